@@ -1,0 +1,13 @@
+using System;
+
+namespace App
+{
+    [AttributeUsage(AttributeTargets.All)]
+    public class AssemblyInfoAttribute : Attribute
+    {
+        public AssemblyInfoAttribute(String str)
+        {
+
+        }
+    }
+}
