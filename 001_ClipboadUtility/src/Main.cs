@@ -889,7 +889,7 @@ namespace ClipboadUtility
 			this.tsbHeart.Name = "tsbHeart";
 			this.tsbHeart.Size = new System.Drawing.Size(23, 25);
 			this.tsbHeart.Text = "Helpを見る";
-			this.tsbHeart.Click += new System.EventHandler(this.tsbHideAppClick);
+			this.tsbHeart.Click += new System.EventHandler(this.tsbHeartClick);
 			// 
 			// tsbFolder
 			// 
@@ -900,7 +900,7 @@ namespace ClipboadUtility
 			this.tsbFolder.Name = "tsbFolder";
 			this.tsbFolder.Size = new System.Drawing.Size(25, 25);
 			this.tsbFolder.Text = "Helpを見る";
-			this.tsbFolder.Click += new System.EventHandler(this.tsbHeartClick);
+			this.tsbFolder.Click += new System.EventHandler(this.tsbFolderClick);
 			// 
 			// tsbApply
 			// 
@@ -927,7 +927,7 @@ namespace ClipboadUtility
 			this.tsbHideApp.Name = "tsbHideApp";
 			this.tsbHideApp.Size = new System.Drawing.Size(23, 25);
 			this.tsbHideApp.Text = "トレイアイコンに格納する";
-			this.tsbHideApp.Click += new System.EventHandler(this.tsbFolderClick);
+			this.tsbHideApp.Click += new System.EventHandler(this.tsbHideAppClick);
 			// 
 			// toolStrip1
 			// 
@@ -936,7 +936,8 @@ namespace ClipboadUtility
 									this.tsbHideApp,
 									this.tsbHeart,
 									this.tsbFolder,
-									this.tsbApply});
+									this.tsbApply,
+									this.tsbExit});
 			this.toolStrip1.Location = new System.Drawing.Point(0, 0);
 			this.toolStrip1.Name = "toolStrip1";
 			this.toolStrip1.Size = new System.Drawing.Size(395, 28);
@@ -995,6 +996,7 @@ namespace ClipboadUtility
 			this.tsbExit.Name = "tsbExit";
 			this.tsbExit.Size = new System.Drawing.Size(23, 22);
 			this.tsbExit.Text = "tsbExit";
+			this.tsbExit.Click += new System.EventHandler(this.tsbExitClick);
 			// 
 			// Main
 			// 
@@ -1015,6 +1017,7 @@ namespace ClipboadUtility
 			this.Text = "Form2TeX";
 			this.TopMost = true;
 			this.Load += new System.EventHandler(this.Main_Load);
+			this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.FrmQ01_FormClosed);
 			this.GbOutput.ResumeLayout(false);
 			this.GbOutput.PerformLayout();
 			this.GbConfigApp.ResumeLayout(false);
