@@ -210,7 +210,7 @@ namespace Pridelix.MDI {
                 }
                 // Only mdvipdfm has its whole process tree killed. That runs on a worker thread
                 // because it queries WMI for every running process.
-                if (lastProcessFileName == "mdvipdfm.exe") {
+                if (lastProcessFileName == "mdvipdfm") {
                     if (process != null) {
                         if (!process.HasExited) {
                             killedPID = process.Id;
@@ -789,14 +789,14 @@ namespace Pridelix.MDI {
                         new MethodInvoker(loadErrorMessage), null);
                 }
 
-                // Expects "l.<number><tab><context>". The number becomes the line of the last
-                // error, and the context is appended to its message. Example: "l.42\t\foo" gives
+                // Expects "l.<number> <context>". The number becomes the line of the last
+                // error, and the context is appended to its message. Example: "l.42 \foo" gives
                 // line "42" and appends "\n\foo".
                 if (line.Length > 1) {
                     if (line.Substring(0, 2) == "l.") {
                         underfull = true;
 
-                        int two = line.IndexOf("\t");
+                        int two = line.IndexOf(" ");
                         errorLine = line.Substring(2, two - 2);
                         eText = "\n" + line.Substring(two + 1);
                         Object result12 = this.Dispatcher.Invoke(

@@ -42,7 +42,7 @@ namespace Pridelix.MDI
 		List<PyScript> pys;
         bool refreshingItems = false;
         public bool busy = false;
-        private string pythonFile = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\Live Texteditor\scripts.vxs";
+        private string pythonFile = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\scripts.vxs";
         XmlTextReader serverContent = null;
         String content = null;
         String lastUploadedContent = "";
