@@ -438,10 +438,10 @@ namespace Pridelix
 
                     if (endPos != -1)
                     {
-                        // The text between the command name and the next '}' is split on commas.
+                        // The text between the command's '{' and the next '}' is split on commas.
                         // Each piece becomes one child file, with ".tex" added unless already
                         // present.
-                        string[] fName = stream.Substring(startPos + INPUT_DEFINITION.Length, endPos - startPos - INPUT_DEFINITION.Length).Split(',');
+                        string[] fName = stream.Substring(startPos + INPUT_DEFINITION.Length + 1, endPos - startPos - INPUT_DEFINITION.Length - 1).Split(',');
                         for (int i = 0; i < fName.Length; i++)
                         {
                             string shortName = fName[i];
@@ -478,7 +478,7 @@ namespace Pridelix
 
                     if (endPos != -1)
                     {
-                        string[] fName = stream.Substring(startPos + INCLUDE_DEFINITION.Length, endPos - startPos - INCLUDE_DEFINITION.Length).Split(',');
+                        string[] fName = stream.Substring(startPos + INCLUDE_DEFINITION.Length + 1, endPos - startPos - INCLUDE_DEFINITION.Length - 1).Split(',');
                         for (int i = 0; i < fName.Length; i++)
                         {
                             string shortName = fName[i];
@@ -631,7 +631,7 @@ namespace Pridelix
 
                     if (endPos != -1)
                     {
-                        string[] fName = stream.Substring(startPos + BIBLIOGRAPHY_DEFINITION.Length, endPos - startPos - BIBLIOGRAPHY_DEFINITION.Length).Split(',');
+                        string[] fName = stream.Substring(startPos + BIBLIOGRAPHY_DEFINITION.Length + 1, endPos - startPos - BIBLIOGRAPHY_DEFINITION.Length - 1).Split(',');
                         for (int i = 0; i < fName.Length; i++)
                         {
                             string shortName = fName[i];
