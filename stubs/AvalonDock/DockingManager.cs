@@ -169,8 +169,8 @@ namespace AvalonDock
                 Image icon = new Image { Width = 16, Height = 16 };
                 icon.SetBinding(Image.SourceProperty, new Binding("Icon") { Source = content });
                 header.Children.Add(icon);
-                // A TabColor that names no brush leaves the default background.
-                tab.SetBinding(Control.BackgroundProperty, new Binding("TabColor") { Source = content });
+                // A TabColor that names no brush leaves the header uncoloured.
+                header.SetBinding(Panel.BackgroundProperty, new Binding("TabColor") { Source = content });
             }
             TextBlock title = new TextBlock();
             title.SetBinding(TextBlock.TextProperty, new Binding("Title") { Source = content });

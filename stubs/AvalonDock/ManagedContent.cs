@@ -87,7 +87,7 @@ namespace AvalonDock
         }
 
         /// <summary>
-        /// The tab's background, as a brush name or colour string.
+        /// The background of the tab header, as a brush name or colour string.
         /// </summary>
         public string TabColor
         {
