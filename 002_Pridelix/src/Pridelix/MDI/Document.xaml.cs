@@ -3167,7 +3167,7 @@ namespace Pridelix.MDI
                 {
                     // DDE to the running viewer. Execute waits up to 1000 ms, and any failure is
                     // swallowed by the catch below.
-                    DdeClient client = new DdeClient(TopicName, SerName);
+                    DdeClient client = new DdeClient(SerName, TopicName);
                     client.Connect();
                     client.Execute(topic, 1000);
                 }
