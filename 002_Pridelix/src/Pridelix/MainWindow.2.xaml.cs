@@ -21,12 +21,6 @@ namespace Pridelix
     /// </summary>
     public sealed partial class MainWindow : Window
     {
-        [DllImport("user32.dll")]
-        private static extern int GetWindowThreadProcessId(IntPtr hWnd, out int procId);
-
-        [DllImport("wininet.dll")]
-        private static extern bool InternetGetConnectedState(out int conDescription, int reservedValue);
-
         public void OpenPDF(bool forceShow)
         {
             if (File.Exists(lastOutputPath))

@@ -30,15 +30,6 @@ namespace Pridelix
 {
     public sealed partial class MainWindow : Window
     {
-        [DllImport("user32.dll", CharSet = CharSet.Auto)]
-        static extern int GetWindowThreadProcessId(IntPtr hWnd, out System.Int32 lpdwProcessId);
-
-        #region Dll-Imports fuer Clipboard-Viewer
-        [DllImport("wininet.dll")]
-        private extern static bool InternetGetConnectedState(out int Description, int ReservedValue);
-
-        #endregion
-
         public void refreshProfiles(List<CompilerProfile> c) {
 
             // The selected names must be read before Clear, because clearing the items drops the
@@ -352,10 +343,10 @@ namespace Pridelix
                 GlassHelper.ExtendGlass(this);
                 handled = true;
             } else if (msg == WM_COPYDATA) {
-                COPYDATASTRUCT var;
-                var = new COPYDATASTRUCT();
+                App.COPYDATASTRUCT var;
+                var = new App.COPYDATASTRUCT();
                 Type var_type = var.GetType();
-                var = (COPYDATASTRUCT)Marshal.PtrToStructure(lParam, var_type);
+                var = (App.COPYDATASTRUCT)Marshal.PtrToStructure(lParam, var_type);
                 string str = var.lpData;
                 bool isStart = false;
                 if (str.Length > 6) {

@@ -152,7 +152,7 @@ namespace Pridelix
         {
             if (ActiveEditorForm == null)
             {
-                DialogResult num = (DialogResult)System.Windows.Forms.MessageBox.Show(Language.ioManager.GetString("noEditorFoundMessage"), Language.ioManager.GetString("noEditorFoundMessageBoxTitle"), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
+                DialogResult num = (DialogResult)System.Windows.Forms.MessageBox.Show(Pridelix.Language.ioManager.GetString("noEditorFoundMessage"), Pridelix.Language.ioManager.GetString("noEditorFoundMessageBoxTitle"), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
             }
             else
             {
@@ -213,7 +213,7 @@ namespace Pridelix
         {
             if (ActiveEditorForm == null)
             {
-                DialogResult num = (DialogResult)System.Windows.Forms.MessageBox.Show(Language.ioManager.GetString("noEditorFoundMessage"), Language.ioManager.GetString("noEditorFoundMessageBoxTitle"), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
+                DialogResult num = (DialogResult)System.Windows.Forms.MessageBox.Show(Pridelix.Language.ioManager.GetString("noEditorFoundMessage"), Pridelix.Language.ioManager.GetString("noEditorFoundMessageBoxTitle"), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
             }
             else
             {
@@ -225,26 +225,26 @@ namespace Pridelix
                     tabsInActiveLine = TabsBeforePosition(navigator.TagStart);
                 string text;
                 if (numbered)
-                    text = Core.StringResources.fc(13166);
+                    text = global::Core.StringResources.fc(13166);
                 else
-                    text = Core.StringResources.fc(13205);
+                    text = global::Core.StringResources.fc(13205);
                 // Each line of the text box becomes one item. An empty box yields only the opening
                 // and closing parts.
                 for (int index = 0; index < txt.Lines.Length; ++index)
-                    text = text + tabsInActiveLine + Core.StringResources.fc(13240) + txt.Lines[index] + "\r\n";
+                    text = text + tabsInActiveLine + global::Core.StringResources.fc(13240) + txt.Lines[index] + "\r\n";
                 if (label != "")
                 {
                     // With addTypesToLabel, a fixed prefix is put before the user's label. An
                     // empty label writes no \label at all.
                     if (addTypesToLabel)
-                        label = Core.StringResources.fc(13255) + label;
+                        label = global::Core.StringResources.fc(13255) + label;
                     text = text + tabsInActiveLine + "\\label{" + label + "}";
                 }
                 text = ReplaceTabsWithSpaces(text);
                 if (numbered)
-                    text = text + tabsInActiveLine + Core.StringResources.fc(13264);
+                    text = text + tabsInActiveLine + global::Core.StringResources.fc(13264);
                 else
-                    text = text + tabsInActiveLine + Core.StringResources.fc(13295);
+                    text = text + tabsInActiveLine + global::Core.StringResources.fc(13295);
                 if (edit)
                     ActiveEditor.Document.Replace(navigator.TagStart, navigator.TagEnd - navigator.TagStart, text);
                 else
@@ -282,7 +282,7 @@ namespace Pridelix
         {
             if (ActiveEditorForm == null)
             {
-                DialogResult num = (DialogResult)System.Windows.Forms.MessageBox.Show(Language.ioManager.GetString("noEditorFoundMessage"), Language.ioManager.GetString("noEditorFoundMessageBoxTitle"), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
+                DialogResult num = (DialogResult)System.Windows.Forms.MessageBox.Show(Pridelix.Language.ioManager.GetString("noEditorFoundMessage"), Pridelix.Language.ioManager.GetString("noEditorFoundMessageBoxTitle"), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
             }
             else
             {
@@ -292,13 +292,13 @@ namespace Pridelix
                     tabsInActiveLine = TabsBeforePosition(navigator.TagStart);
                 // The localized "format" text is the placeholder for "no size" and is turned into
                 // an empty size.
-                if (size == Language.ioManager.GetString("format"))
+                if (size == Pridelix.Language.ioManager.GetString("format"))
                     size = "";
                 string insertText = "\\begin{table}[" + position + "]";
                 if (center)
                     insertText = insertText + tabsInActiveLine + "\\centering";
                 string str1 = insertText + tabsInActiveLine + "\\begin{tabular}{" + size + "\r\n";
-                string str2 = str1 + tabsInActiveLine + Core.StringResources.fc(13369);
+                string str2 = str1 + tabsInActiveLine + global::Core.StringResources.fc(13369);
                 // A non-null special string replaces the whole column specification, and the
                 // border and align settings are then ignored for it.
                 if (special != null)
@@ -373,7 +373,7 @@ namespace Pridelix
                 if (lab != "")
                 {
                     if (addTypesToLabel)
-                        lab = Core.StringResources.fc(13511) + lab;
+                        lab = global::Core.StringResources.fc(13511) + lab;
                     str4 = str4 + tabsInActiveLine + "\\label{" + lab + "}";
                 }
                 string text = str4 + tabsInActiveLine + "\\end{table}";
@@ -404,7 +404,7 @@ namespace Pridelix
         {
             if (ActiveEditorForm == null)
             {
-                DialogResult num = (DialogResult)System.Windows.Forms.MessageBox.Show(Language.ioManager.GetString("noEditorFoundMessage"), Language.ioManager.GetString("noEditorFoundMessageBoxTitle"), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
+                DialogResult num = (DialogResult)System.Windows.Forms.MessageBox.Show(Pridelix.Language.ioManager.GetString("noEditorFoundMessage"), Pridelix.Language.ioManager.GetString("noEditorFoundMessageBoxTitle"), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
             }
             else
             {
@@ -487,7 +487,7 @@ namespace Pridelix
         {
             if (ActiveEditorForm == null)
             {
-                DialogResult num = (DialogResult)System.Windows.Forms.MessageBox.Show(Language.ioManager.GetString("noEditorFoundMessage"), Language.ioManager.GetString("noEditorFoundMessageBoxTitle"), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
+                DialogResult num = (DialogResult)System.Windows.Forms.MessageBox.Show(Pridelix.Language.ioManager.GetString("noEditorFoundMessage"), Pridelix.Language.ioManager.GetString("noEditorFoundMessageBoxTitle"), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
             }
             else
             {
@@ -620,7 +620,7 @@ namespace Pridelix
             }
             // The stored value is compared with the localized ANSI label. Any other value selects
             // UTF-8 without a byte order mark. Encoding.Default is the system's ANSI code page.
-            if ((string)settings.getValue("encoding") == Language.ioManager.GetString("encodingAnsi"))
+            if ((string)settings.getValue("encoding") == Pridelix.Language.ioManager.GetString("encodingAnsi"))
                 fileEncoding = System.Text.Encoding.Default;
             else
                 fileEncoding = new System.Text.UTF8Encoding(false);

@@ -8,10 +8,10 @@ namespace Pridelix
     using NHunspell;
     using AvalonDock;
     using System.Windows.Controls;
-    using Core;
+    using global::Core;
     using Pridelix.MDI;
 
-    public partial class MainWindow : Window
+    public sealed partial class MainWindow : Window
     {
         /// <summary>
         /// This method refreshes the details of the SpellChecker for the passed document

@@ -17,7 +17,7 @@ using log4net;
 
 namespace Pridelix
 {
-    public sealed partial class MainWindow
+    public sealed partial class MainWindow : Window
     {
         /// <summary>
         /// Picks the lowest free number. With titles versionTitle+"1" and versionTitle+"3" open,

@@ -70,13 +70,6 @@ namespace Pridelix
 	/// </summary>
 	public sealed partial class MainWindow : System.Windows.Window
     {
-
-        [System.Runtime.InteropServices.DllImport("user32.dll")]
-        private static extern int GetWindowThreadProcessId(IntPtr hwnd, out int lpdwProcessId);
-
-        [System.Runtime.InteropServices.DllImport("wininet.dll")]
-        private static extern bool InternetGetConnectedState(out int description, int reservedValue);
-
         /// <summary>
         /// Removes one level of comment marker from the start of the caret's line, or from the
         /// start of each selected line.
@@ -545,7 +538,7 @@ namespace Pridelix
                 // it.
                 if (inSelection && !isFile) t = t.Substring(0, tb.SelectionStart + tb.SelectionLength);
                 if (start > t.Length) break;
-                m = Core.SecondMarker.FindMatch(t, s, start, matchCase, matchWholeWord, useRegex, false);
+                m = global::Core.SecondMarker.FindMatch(t, s, start, matchCase, matchWholeWord, useRegex, false);
                 if (m == null)
                     break;
                 if (!m.Success)
@@ -609,7 +602,7 @@ namespace Pridelix
             // instead of finding the selected one again.
             int start = tb.SelectionStart + tb.SelectionLength;
 
-            Match found = Core.SecondMarker.FindMatch(tb.Text, s, start, matchCase, matchWholeWord, useRegex, wrapSearch);
+            Match found = global::Core.SecondMarker.FindMatch(tb.Text, s, start, matchCase, matchWholeWord, useRegex, wrapSearch);
             if (found != null)
             {
                 if (found.Success)
