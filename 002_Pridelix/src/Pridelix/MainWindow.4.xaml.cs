@@ -556,7 +556,7 @@ namespace Pridelix
             // the text if that offset is past it.
             if (ActiveEditor.SelectionLength == 0)
             {
-                TextAnchor ta = ActiveEditor.Document.CreateAnchor(ActiveEditor.CaretOffset);
+                ICSharpCode.AvalonEdit.Document.TextAnchor ta = ActiveEditor.Document.CreateAnchor(ActiveEditor.CaretOffset);
                 int intPos = ActiveEditor.Document.GetOffset(new TextLocation(ta.Line, 0));
                 if (ActiveEditor.Text.Length > intPos)
                     ActiveEditor.Document.Insert(intPos, "%");

@@ -62,7 +62,7 @@ namespace Pridelix
         {
             openTexDialog.InitialDirectory = lastOpenedPath;
             openTexDialog.FileName = "";
-            if (openTexDialog.ShowDialog() == DialogResult.OK)
+            if (openTexDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 int openedCount = openFiles(openTexDialog.FileNames, 0);
                 // The folder of the first chosen file is remembered for the next dialog.
@@ -80,7 +80,7 @@ namespace Pridelix
                     return;
                 }
             }
-            if (openBibDialog.ShowDialog() == DialogResult.OK)
+            if (openBibDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 OpenProjectFile(openBibDialog.FileName);
             }
@@ -132,7 +132,7 @@ namespace Pridelix
 
         private void SaveProjectAs_Click(object sender, EventArgs e)
         {
-            if (saveBibDialog.ShowDialog() == DialogResult.OK)
+            if (saveBibDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 ActiveProject.SaveProject(saveBibDialog.FileName, dockingManager);
                 AddRecentFile(ActiveProject.FileName);
@@ -175,12 +175,12 @@ namespace Pridelix
                 if (!ActiveProject.Saved)
                 {
                     DialogResult result = System.Windows.Forms.MessageBox.Show("The project "+ActiveProject.ProjectName+" has been modified. Do you want to save your changes?", "PridelixLaTeX", System.Windows.Forms.MessageBoxButtons.YesNoCancel, System.Windows.Forms.MessageBoxIcon.Question);
-                    if (result == DialogResult.Cancel)
+                    if (result == System.Windows.Forms.DialogResult.Cancel)
                     {
                         CloseProjectCancelled = true;
                         return;
                     }
-                    if (result == DialogResult.Yes)
+                    if (result == System.Windows.Forms.DialogResult.Yes)
                     {
                         SaveProject_Click(sender, null);
                     }
@@ -237,7 +237,7 @@ namespace Pridelix
             {
                 return;
             }
-            if (openImageDialog.ShowDialog() == DialogResult.OK)
+            if (openImageDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 int caretOffset = ActiveEditor.CaretOffset;
                 string latex = XmlTransformUtil.Transform(new FileStream(openImageDialog.FileName, FileMode.Open), mml2latex);
@@ -327,7 +327,7 @@ namespace Pridelix
             string filter = openTexDialog.Filter;
             openTexDialog.Filter = "All accepted formats\t*.pro;*.tex;*.bib|Pridelix project example (*.pro)\t*.pro|Pridelix file example (*.tex)|*.tex|Bibtex database file (*.bib)|*.bib";
             openTexDialog.Multiselect = false;
-            if (openTexDialog.ShowDialog() == DialogResult.OK)
+            if (openTexDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 PridelixProject project = new PridelixProject(openTexDialog.FileName, fileEncoding);
                 MDI.Project projectTab = new MDI.Project(this, project);
@@ -513,7 +513,7 @@ namespace Pridelix
             }
             try
             {
-                if (saveTexDialog.ShowDialog() == DialogResult.OK)
+                if (saveTexDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
                     var streamWriter = new StreamWriter(new System.IO.FileStream(saveTexDialog.FileName, FileMode.Create), fileEncoding);
                     streamWriter.Write(form.Editor.Text);
@@ -554,7 +554,7 @@ namespace Pridelix
                 {
                     if (!File.Exists(fileName))
                     {
-                        if (System.Windows.Forms.MessageBox.Show("The file " + fileName + " doesn't exists. Would you like to create it?", "PridelixLaTeX", System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Exclamation) == DialogResult.Yes)
+                        if (System.Windows.Forms.MessageBox.Show("The file " + fileName + " doesn't exists. Would you like to create it?", "PridelixLaTeX", System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Exclamation) == System.Windows.Forms.DialogResult.Yes)
                         {
                             // Missing folders are created one level at a time. For example
                             // C:\a\b\x.tex gives C:\, then C:\a\, then C:\a\b\.
@@ -994,7 +994,7 @@ namespace Pridelix
                 return;
             }
             ColorChooser chooser = new ColorChooser();
-            if (chooser.ShowDialog() == DialogResult.OK)
+            if (chooser.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 DialogResult result = new ColorName(this, chooser.Color).ShowDialog();
             }
