@@ -578,7 +578,7 @@ namespace Pridelix
                     if (OrgText.Length > intPos && intPos >= 0)
                     {
                         OrgText = OrgText.Substring(0, intPos) + "%" + OrgText.Substring(intPos);
-                        counter += 2;
+                        counter++;
                     }
                     else
                         OrgText.Insert(OrgText.Length, "%");

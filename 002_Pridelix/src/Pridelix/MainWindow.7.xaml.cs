@@ -325,7 +325,7 @@ namespace Pridelix
                 }
             }
             string filter = openTexDialog.Filter;
-            openTexDialog.Filter = "All accepted formats\t*.pro;*.tex;*.bib|Pridelix project example (*.pro)\t*.pro|Pridelix file example (*.tex)|*.tex|Bibtex database file (*.bib)|*.bib";
+            openTexDialog.Filter = "All accepted formats|*.pro;*.tex;*.bib|Pridelix project example (*.pro)|*.pro|Pridelix file example (*.tex)|*.tex|Bibtex database file (*.bib)|*.bib";
             openTexDialog.Multiselect = false;
             if (openTexDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {

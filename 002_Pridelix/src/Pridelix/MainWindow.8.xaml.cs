@@ -279,9 +279,10 @@ namespace Pridelix
         }
 
         /// <summary>
-        /// Sends a command to a running Sumatra through DDE. False when none runs or it does not answer.
+        /// Hands the file to a running Sumatra through its DDE Open command (file, new window, focus,
+        /// reload). False when none runs or it does not answer.
         /// </summary>
-        private static bool SumatraDde(string command)
+        private static bool SumatraOpen(string pdf, bool focus, bool reload)
         {
             if (FindProcessWindow("SumatraPDF") == IntPtr.Zero)
             {
@@ -291,7 +292,7 @@ namespace Pridelix
             {
                 DdeClient client = new DdeClient("SUMATRA", "control");
                 client.Connect();
-                client.Execute(command, 1000);
+                client.Execute("[Open(\"" + pdf + "\", 0, " + (focus ? 1 : 0) + ", " + (reload ? 1 : 0) + ")]", 1000);
                 return true;
             }
             catch
@@ -301,11 +302,12 @@ namespace Pridelix
         }
 
         /// <summary>
-        /// A running Sumatra shows the file; otherwise the custom viewer is started with it.
+        /// A running Sumatra shows the file, taking the focus when the settings ask for it;
+        /// otherwise the custom viewer is started with it.
         /// </summary>
         private void OpenInSumatra(string pdf)
         {
-            if (!SumatraDde("[Open(\"" + pdf + "\", 0, 1, 0)]"))
+            if (!SumatraOpen(pdf, focusPdf, false))
             {
                 bool ok = new Process
                 {
@@ -319,7 +321,7 @@ namespace Pridelix
         /// </summary>
         public void openFileWithSumatra(string pdf)
         {
-            if (SumatraDde("[Open(\"" + pdf + "\", 0, 1, 0)]"))
+            if (SumatraOpen(pdf, focusPdf, false))
             {
                 return;
             }
@@ -336,11 +338,11 @@ namespace Pridelix
 
         /// <summary>
         /// As a compile starts, a Sumatra that already runs reloads the file without taking the
-        /// focus. Without one nothing happens; the compile opens the viewer when it ends.
+        /// focus. Without one nothing happens here.
         /// </summary>
         private void UpdateSumatraView(string pdf)
         {
-            bool sent = SumatraDde("[Open(\"" + pdf + "\", 0, 0, 1)]");
+            bool sent = SumatraOpen(pdf, false, true);
         }
 
         /// <summary>
