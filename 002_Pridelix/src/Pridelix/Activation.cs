@@ -15,6 +15,7 @@ namespace Pridelix
         bool caninstert = false;
         public int DaysLeft;
         public string UniqueId;
+        public static readonly string linkk = "http://project.example/profiles?email=";
         public Activation(string mac)
         {
             this.mac = mac;

@@ -1,0 +1,10 @@
+namespace Pridelix
+{
+    public enum FileType
+    {
+        Project,
+        Latex,
+        Bibtex,
+        Image
+    }
+}
