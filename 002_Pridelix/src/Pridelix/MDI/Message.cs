@@ -1,4 +1,4 @@
-namespace Pridelix
+namespace Pridelix.MDI
 {
     /// <summary>
     /// A row of the compiler output list
