@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Windows;
 using System.Windows.Media;
 using System.Xml;
 using ICSharpCode.AvalonEdit.Document;
@@ -37,6 +38,7 @@ namespace ICSharpCode.AvalonEdit.Highlighting
     {
         public string Name { get; set; }
         public HighlightingBrush Foreground { get; set; }
+        public FontWeight? FontWeight { get; set; }
     }
 
     public class HighlightingRule
@@ -218,12 +220,12 @@ namespace ICSharpCode.AvalonEdit.Highlighting.Xshd
     /// <summary>
     /// Reads a syntax definition in the XSHD format of 2008
     /// (xmlns="http://icsharpcode.net/sharpdevelop/syntaxdefinition/2008"): named Color elements
-    /// (name, foreground), RuleSet elements (name, ignoreCase; the one without a name is the main
-    /// rule set) holding Span (color, begin, end, ruleSet, multiline attributes, or Begin/End/RuleSet
-    /// children), Keywords (color, Word children), Rule (color, the expression as text) and
-    /// Digits (color) elements. A color is a reference to a named Color or given by a foreground
-    /// attribute on the element itself. Without a Digits element a rule set's Digits rule has the
-    /// named color "Digits", else a color of that name without a brush.
+    /// (name, foreground, fontWeight), RuleSet elements (name, ignoreCase; the one without a name
+    /// is the main rule set) holding Span (color, begin, end, ruleSet, multiline attributes, or
+    /// Begin/End/RuleSet children), Keywords (color, Word children), Rule (color, the expression
+    /// as text) and Digits (color) elements. A color is a reference to a named Color or given by
+    /// foreground and fontWeight attributes on the element itself. Without a Digits element a rule
+    /// set's Digits rule has the named color "Digits", else a color of that name without a brush.
     /// </summary>
     public static class HighlightingLoader
     {
@@ -306,17 +308,19 @@ namespace ICSharpCode.AvalonEdit.Highlighting.Xshd
         }
 
         // A named Color element (definition null), or for other elements the named color their
-        // color attribute refers to or a color of their own foreground attribute (null for neither).
+        // color attribute refers to or a color of their own foreground and fontWeight attributes
+        // (null for none of these).
         static HighlightingColor ReadColor(XmlElement element, Definition definition)
         {
             HighlightingColor color;
             if (definition != null && element.HasAttribute("color") && definition.Colors.TryGetValue(element.GetAttribute("color"), out color))
                 return color;
-            if (definition != null && !element.HasAttribute("foreground"))
+            if (definition != null && !element.HasAttribute("foreground") && !element.HasAttribute("fontWeight"))
                 return null;
             return new HighlightingColor {
                 Name = definition == null ? element.GetAttribute("name") : null,
-                Foreground = element.HasAttribute("foreground") ? new SimpleHighlightingBrush((Color)ColorConverter.ConvertFromString(element.GetAttribute("foreground"))) : null
+                Foreground = element.HasAttribute("foreground") ? new SimpleHighlightingBrush((Color)ColorConverter.ConvertFromString(element.GetAttribute("foreground"))) : null,
+                FontWeight = element.HasAttribute("fontWeight") ? (FontWeight)new FontWeightConverter().ConvertFromInvariantString(element.GetAttribute("fontWeight")) : (FontWeight?)null
             };
         }
 
