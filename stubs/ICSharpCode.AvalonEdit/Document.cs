@@ -61,11 +61,6 @@ namespace ICSharpCode.AvalonEdit.Document
         {
             get { return Offset + Length; }
         }
-
-        public int TotalLength
-        {
-            get { return Length + DelimiterLength; }
-        }
     }
 
     public class DocumentChangeEventArgs : EventArgs
@@ -141,15 +136,6 @@ namespace ICSharpCode.AvalonEdit.Document
         readonly List<WeakReference> anchors = new List<WeakReference>();
         readonly Stack<DocumentChangeEventArgs> undoStack = new Stack<DocumentChangeEventArgs>();
         readonly Stack<DocumentChangeEventArgs> redoStack = new Stack<DocumentChangeEventArgs>();
-
-        public TextDocument()
-        {
-        }
-
-        public TextDocument(string initialText)
-        {
-            text = initialText ?? "";
-        }
 
         public event EventHandler<DocumentChangeEventArgs> Changed;
 

@@ -47,8 +47,6 @@ namespace ICSharpCode.AvalonEdit.Editing
                     TextEntered(this, e);
             }), true);
             textBox.PreviewKeyDown += TextBox_PreviewKeyDown;
-            textBox.CommandBindings.Add(new CommandBinding(ApplicationCommands.Undo, delegate { editor.Undo(); }));
-            textBox.CommandBindings.Add(new CommandBinding(ApplicationCommands.Redo, delegate { editor.Redo(); }));
             editor.Document.Changed += Document_Changed;
             editor.Document.ChangeCompleted += delegate { OnCaretMoved(); };
             LeftMargins = new ObservableCollection<UIElement>();
@@ -136,6 +134,8 @@ namespace ICSharpCode.AvalonEdit.Editing
             while (head < oldText.Length && head < newText.Length && oldText[head] == newText[head])
                 head++;
             int tail = 0;
+            if (head == oldText.Length && head == newText.Length)
+                return;
             while (tail < oldText.Length - head && tail < newText.Length - head
                    && oldText[oldText.Length - 1 - tail] == newText[newText.Length - 1 - tail])
                 tail++;
@@ -171,13 +171,20 @@ namespace ICSharpCode.AvalonEdit.Editing
             Caret.OnPositionChanged();
         }
 
+        // Undo and redo use the document's history (the box keeps none); Tab inserts spaces when the
+        // options ask for them.
         void TextBox_PreviewKeyDown(object sender, KeyEventArgs e)
         {
-            if (e.Key == Key.Tab && Keyboard.Modifiers == ModifierKeys.None && Options.ConvertTabsToSpaces) {
+            if (e.Key == Key.Z && Keyboard.Modifiers == ModifierKeys.Control)
+                editor.Undo();
+            else if (e.Key == Key.Y && Keyboard.Modifiers == ModifierKeys.Control)
+                editor.Redo();
+            else if (e.Key == Key.Tab && Keyboard.Modifiers == ModifierKeys.None && Options.ConvertTabsToSpaces) {
                 editor.SelectedText = new string(' ', Options.IndentationSize);
                 editor.Select(editor.SelectionStart + editor.SelectionLength, 0);
-                e.Handled = true;
-            }
+            } else
+                return;
+            e.Handled = true;
         }
 
         protected override void OnGotKeyboardFocus(KeyboardFocusChangedEventArgs e)

@@ -123,31 +123,30 @@ namespace ICSharpCode.AvalonEdit.Highlighting
     }
 
     /// <summary>
-    /// Highlights lines of a document. The spans open at each line start are remembered until the
-    /// document changes.
+    /// Highlights lines of a document. The spans open at each line start are remembered for as
+    /// long as the text stays the same.
     /// </summary>
     public class DocumentHighlighter
     {
         readonly TextDocument document;
         readonly HighlightingRuleSet baseRuleSet;
-        // openSpans[i]: the spans open at the start of line i + 1, innermost last.
+        // openSpans[i]: the spans open at the start of line i + 1 of highlightedText, innermost last.
         readonly List<HighlightingSpan[]> openSpans = new List<HighlightingSpan[]>();
+        string highlightedText;
 
         public DocumentHighlighter(TextDocument document, HighlightingRuleSet baseRuleSet)
         {
             this.document = document;
             this.baseRuleSet = baseRuleSet;
-            document.Changed += delegate(object sender, DocumentChangeEventArgs e) {
-                int line = document.GetLineByOffset(e.Offset).LineNumber;
-                if (openSpans.Count > line)
-                    openSpans.RemoveRange(line, openSpans.Count - line);
-            };
         }
 
         public HighlightedLine HighlightLine(int lineNumber)
         {
-            if (openSpans.Count == 0)
+            if (!ReferenceEquals(highlightedText, document.Text)) {
+                highlightedText = document.Text;
+                openSpans.Clear();
                 openSpans.Add(new HighlightingSpan[0]);
+            }
             while (openSpans.Count < lineNumber)
                 openSpans.Add(Highlight(document.GetLineByNumber(openSpans.Count), null));
             HighlightedLine result = new HighlightedLine(document.GetLineByNumber(lineNumber));

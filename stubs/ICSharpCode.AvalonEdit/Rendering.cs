@@ -16,15 +16,12 @@ namespace ICSharpCode.AvalonEdit.Rendering
     public enum KnownLayer
     {
         Background,
-        Selection,
-        Text,
-        Caret
+        Selection
     }
 
     public enum VisualYPosition
     {
-        LineTop,
-        LineBottom
+        LineTop
     }
 
     public interface IBackgroundRenderer
@@ -89,7 +86,7 @@ namespace ICSharpCode.AvalonEdit.Rendering
             Rect rect = GetCharacterRect(Document.GetOffset(position.Line, position.Column));
             if (rect.IsEmpty)
                 return new Point();
-            return new Point(rect.Left, yPositionMode == VisualYPosition.LineTop ? rect.Top : rect.Bottom) + ScrollOffset;
+            return rect.TopLeft + ScrollOffset;
         }
 
         /// <summary>
