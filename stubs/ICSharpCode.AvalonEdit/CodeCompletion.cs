@@ -186,6 +186,14 @@ namespace ICSharpCode.AvalonEdit.CodeCompletion
             textArea.PreviewKeyDown -= TextArea_PreviewKeyDown;
         }
 
+        // The list starts with its first entry selected.
+        protected override void OnSourceInitialized(EventArgs e)
+        {
+            base.OnSourceInitialized(e);
+            if (CompletionList.SelectedItem == null)
+                CompletionList.SelectItem("");
+        }
+
         protected override void OnClosed(EventArgs e)
         {
             Detach();

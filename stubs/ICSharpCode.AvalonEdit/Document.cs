@@ -86,15 +86,16 @@ namespace ICSharpCode.AvalonEdit.Document
             get { return InsertedText.Length; }
         }
 
-        // Where an offset lies after this change; an offset at the change point (or inside the
-        // removed text) goes behind the inserted text unless stayBefore is set.
+        // Where an offset lies after this change: one at the end of the removed text (for an
+        // insertion: at the change point) goes behind the inserted text unless stayBefore is set,
+        // one inside the removed text goes to the change point.
         internal int GetNewOffset(int offset, bool stayBefore)
         {
             if (offset < Offset || (offset == Offset && stayBefore))
                 return offset;
-            if (offset > Offset + RemovalLength)
+            if (offset >= Offset + RemovalLength)
                 return offset - RemovalLength + InsertionLength;
-            return Offset + (stayBefore ? 0 : InsertionLength);
+            return Offset;
         }
     }
 

@@ -21,6 +21,7 @@ namespace ICSharpCode.AvalonEdit.Editing
         internal readonly TextBox textBox;
         bool updatingTextBox;
         int lastCaretOffset;
+        TextCompositionEventArgs enteredInput;
 
         internal TextArea(TextEditor editor)
         {
@@ -38,13 +39,16 @@ namespace ICSharpCode.AvalonEdit.Editing
             textBox.SetBinding(ContextMenuProperty, new Binding("ContextMenu") { Source = editor });
             textBox.TextChanged += TextBox_TextChanged;
             textBox.SelectionChanged += delegate { OnCaretMoved(); };
+            // TextEntered follows only input that the TextEntering handlers left unhandled.
             textBox.PreviewTextInput += delegate(object sender, TextCompositionEventArgs e) {
                 if (TextEntering != null)
                     TextEntering(this, e);
+                enteredInput = e.Handled ? null : e;
             };
             textBox.AddHandler(TextInputEvent, new TextCompositionEventHandler(delegate(object sender, TextCompositionEventArgs e) {
-                if (TextEntered != null)
+                if (e == enteredInput && TextEntered != null)
                     TextEntered(this, e);
+                enteredInput = null;
             }), true);
             textBox.PreviewKeyDown += TextBox_PreviewKeyDown;
             editor.Document.Changed += Document_Changed;
@@ -133,9 +137,9 @@ namespace ICSharpCode.AvalonEdit.Editing
             int head = 0;
             while (head < oldText.Length && head < newText.Length && oldText[head] == newText[head])
                 head++;
-            int tail = 0;
             if (head == oldText.Length && head == newText.Length)
                 return;
+            int tail = 0;
             while (tail < oldText.Length - head && tail < newText.Length - head
                    && oldText[oldText.Length - 1 - tail] == newText[newText.Length - 1 - tail])
                 tail++;
