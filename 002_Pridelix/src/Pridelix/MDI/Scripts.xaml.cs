@@ -279,7 +279,7 @@ namespace Pridelix.MDI
             {
                 Activation act = new Activation(mainWindow.mac);
                 string email = act.GetEmail();
-                string uri = "notebook.galronia.com/app/scriptsreader.php?email=" + About.getMd5Hash(email);
+                string uri = "http://notebook.galronia.com/app/scriptsreader.php?email=" + About.getMd5Hash(email);
                 WebRequest wr = WebRequest.Create(uri);
                 string result = FirstMarker.GetDocument(uri, 2000, 0);
 
