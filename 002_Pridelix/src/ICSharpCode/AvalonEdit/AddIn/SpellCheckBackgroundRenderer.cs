@@ -416,17 +416,6 @@ namespace ICSharpCode.AvalonEdit.AddIn
                     }
                 }
 
-                MatchCollection col = new Regex(@"\w+").Matches(verifyTextRaw);
-                foreach (System.Text.RegularExpressions.Match m in col)
-                {
-                    if (m.Captures.Count == 0)
-                        continue;
-
-                    System.Text.RegularExpressions.Capture c = m.Captures[0];
-                    TextSegment item = new TextSegment() { StartOffset = c.Index, Length = c.Length };
-                    errors.Add(item);
-                }
-
                 Segments = errors.ToArray();
             }
             catch( Exception ex2 )
