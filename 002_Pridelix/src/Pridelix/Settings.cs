@@ -150,8 +150,18 @@ namespace Pridelix
             cbViewer.SelectedIndex = 0;
             AddLanguages(cbNoProject, ma.ApplicationPath + "addons\\dictionaries\\", "*.aff", ".dic");
             AddLanguages(cbLanguage, ma.ApplicationPath + "lang\\", "*.dic", ".aff");
+            // The copy constructor shares the programs, so they are copied too: the dialog edits
+            // only its own profiles until OK.
             foreach (CompilerProfile p in ma.compilerProfiles)
-                profiles.Add(new CompilerProfile(p));
+            {
+                CompilerProfile copy = new CompilerProfile(p);
+                for (int i = 0; i < copy.compiler.Count; i++)
+                {
+                    CompilerSettings cs = copy.compiler[i];
+                    copy.compiler[i] = new CompilerSettings(cs.implementation) { binary = cs.binary, parameter = cs.parameter, customFile = cs.customFile, synctex = cs.synctex, nonstopmode = cs.nonstopmode, addExtension = cs.addExtension, activeFile = cs.activeFile };
+                }
+                profiles.Add(copy);
+            }
             RefreshProfileList();
             LoadSettings();
             lstColors.SelectedIndex = 0;
