@@ -855,22 +855,29 @@ namespace Pridelix
             setValue("CompletionText", "Press \"Enter\" to paste");
             setValue("Renaming", false);
             setValue("Highlighting", true);
-            setValue("SpellChecker", true);
+            setValue("spellcheck", true);
             setValue("Bracketstyle", true);
             setValue("Autocommenting", "true");
 
-            setValue("BackColor", Color.Black);
-            setValue("ForeColor", Color.White);
-            setValue("TagsColor", Color.FromArgb(0, 156, 200));
-            setValue("CommandSymbolsColor", Color.FromArgb(14, 109, 109));
-            setValue("CommandsColor", Color.FromArgb(0, 54, 135));
+            setValue("background", Color.Black);
+            setValue("foreground", Color.White);
+            setValue("ParameterForeground", Color.FromArgb(0, 156, 200));
+            setValue("BackslashForeground", Color.FromArgb(14, 109, 109));
+            setValue("CommandForeground", Color.FromArgb(0, 54, 135));
             setValue("MathSymbolsColor", Color.FromArgb(185, 185, 185));
-            setValue("NumberColor", Color.FromArgb(78, 173, 231));
+            setValue("optParameterForeground", Color.FromArgb(78, 173, 231));
             setValue("CommentsColor", "Italic");
             setValue("QuotingColor", "Italic");
 
-            setValue("SelectorForeColor", Color.White);
-            setValue("SelectorBackColor", Color.FromArgb(112, 183, 255));
+            setValue("selectionForeground", Color.White);
+            setValue("selectionBackground", Color.FromArgb(112, 183, 255));
+            setValue("ActiveLineColor", Color.FromArgb(232, 242, 254));
+            setValue("commentcolorfg", Color.Green);
+            setValue("commenttagcolorfg", Color.Green);
+            setValue("spellcheckcolor", Color.Red);
+            setValue("fontfamily", "Consolas");
+            setValue("fontsize", "10");
+            setValue("autocompletiontype", "100");
             setValue("SelectorFont", "Consolas, 9.75pt");
 
             setValue("AutoInsert", "enable");
@@ -881,14 +888,14 @@ namespace Pridelix
             setValue("SalamanderFilemanager", true);
             setValue("AutoQuotes", "");
             setValue("AutoLineBreaking", false);
-            setValue("WordWrap", false);
+            setValue("wordWrap", false);
             setValue("SpellCheckerStrictness", "normal");
             setValue("RefreshOtherTabspageOnSave", false);
 
             setValue("CompilePackage", "none");
             setValue("CompileOutput", true);
 
-            setValue("TextEncoding", "ANSI");
+            setValue("encoding", "ANSI");
             setValue("ChangeEncodingAcrossSystem", false);
 
             setValue("AllowDebugger", "false");
@@ -905,7 +912,7 @@ namespace Pridelix
             {
                 setValue("Language", "auto");
             }            
-            setValue("Intellisense", true);
+            setValue("autocompletion", true);
             setValue("Refreshing", true);
             setValue("NTFS", false);
             setValue("onlyPDFMultiPreview", false);
