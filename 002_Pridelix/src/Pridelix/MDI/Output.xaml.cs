@@ -121,9 +121,9 @@ namespace Pridelix.MDI {
         }
 
         /// <summary>
-        /// Stores the inputs, derives the dvi and log paths, clears the panel and starts the
-        /// compile thread. It returns the dvi path. Example: "C:\doc\paper.tex" with output
-        /// directory "out\" gives "C:\doc\out\paper.dvi".
+        /// Stores the inputs, derives the pdf and log paths, clears the panel and starts the
+        /// compile thread. It returns the pdf path. Example: "C:\doc\paper.tex" with output
+        /// directory "out\" gives "C:\doc\out\paper.pdf".
         /// </summary>
         public string compile(string f, string mt, string tl, CompilerProfile c) {
             string outPath;
@@ -135,12 +135,12 @@ namespace Pridelix.MDI {
             errorPath = mt;
             texliveString = tl;
 
-            // The last three characters are replaced by "dvi" or "log", so shorter names return ""
+            // The last three characters are replaced by "pdf" or "log", so shorter names return ""
             // and nothing runs.
             if (Path.GetFileName(errorFile).Length <= 3)
                 return "";
             outPath = getOuputFilePath(c);
-            errorName = Path.GetDirectoryName(errorFile) + "\\" + outPath + Path.GetFileName(errorFile).Substring(0, Path.GetFileName(errorFile).Length - 3) + "dvi";
+            errorName = Path.GetDirectoryName(errorFile) + "\\" + outPath + Path.GetFileName(errorFile).Substring(0, Path.GetFileName(errorFile).Length - 3) + "pdf";
             pathLog = Path.GetDirectoryName(errorFile) + "\\" + outPath + Path.GetFileName(errorFile).Substring(0, Path.GetFileName(errorFile).Length - 3) + "log";
 
             resetErrors();
