@@ -441,6 +441,7 @@ namespace Pridelix
             ProfileComboBox.SelectionChanged += new SelectionChangedEventHandler(cMode_SelectionChanged);
             Activated += new EventHandler(MainWindow_Activated);
             this.SizeChanged += new SizeChangedEventHandler(MainWindow_SizeChanged);
+            ContentRendered += (sender, e) => openFiles(startupFile, startupLine);
         }
 
         /// <summary>
