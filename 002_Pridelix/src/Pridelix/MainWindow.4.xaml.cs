@@ -556,7 +556,7 @@ namespace Pridelix
             // the text if that offset is past it.
             if (ActiveEditor.SelectionLength == 0)
             {
-                TextAnchor ta = ActiveEditor.Document.CreateAnchor(ActiveEditor.CaretOffset);
+                ICSharpCode.AvalonEdit.Document.TextAnchor ta = ActiveEditor.Document.CreateAnchor(ActiveEditor.CaretOffset);
                 int intPos = ActiveEditor.Document.GetOffset(new TextLocation(ta.Line, 0));
                 if (ActiveEditor.Text.Length > intPos)
                     ActiveEditor.Document.Insert(intPos, "%");
@@ -578,7 +578,7 @@ namespace Pridelix
                     if (OrgText.Length > intPos && intPos >= 0)
                     {
                         OrgText = OrgText.Substring(0, intPos) + "%" + OrgText.Substring(intPos);
-                        counter += 2;
+                        counter++;
                     }
                     else
                         OrgText.Insert(OrgText.Length, "%");

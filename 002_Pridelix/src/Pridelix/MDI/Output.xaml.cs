@@ -121,9 +121,9 @@ namespace Pridelix.MDI {
         }
 
         /// <summary>
-        /// Stores the inputs, derives the dvi and log paths, clears the panel and starts the
-        /// compile thread. It returns the dvi path. Example: "C:\doc\paper.tex" with output
-        /// directory "out\" gives "C:\doc\out\paper.dvi".
+        /// Stores the inputs, derives the pdf and log paths, clears the panel and starts the
+        /// compile thread. It returns the pdf path. Example: "C:\doc\paper.tex" with output
+        /// directory "out\" gives "C:\doc\out\paper.pdf".
         /// </summary>
         public string compile(string f, string mt, string tl, CompilerProfile c) {
             string outPath;
@@ -135,12 +135,12 @@ namespace Pridelix.MDI {
             errorPath = mt;
             texliveString = tl;
 
-            // The last three characters are replaced by "dvi" or "log", so shorter names return ""
+            // The last three characters are replaced by "pdf" or "log", so shorter names return ""
             // and nothing runs.
             if (Path.GetFileName(errorFile).Length <= 3)
                 return "";
             outPath = getOuputFilePath(c);
-            errorName = Path.GetDirectoryName(errorFile) + "\\" + outPath + Path.GetFileName(errorFile).Substring(0, Path.GetFileName(errorFile).Length - 3) + "dvi";
+            errorName = Path.GetDirectoryName(errorFile) + "\\" + outPath + Path.GetFileName(errorFile).Substring(0, Path.GetFileName(errorFile).Length - 3) + "pdf";
             pathLog = Path.GetDirectoryName(errorFile) + "\\" + outPath + Path.GetFileName(errorFile).Substring(0, Path.GetFileName(errorFile).Length - 3) + "log";
 
             resetErrors();
@@ -210,7 +210,7 @@ namespace Pridelix.MDI {
                 }
                 // Only mdvipdfm has its whole process tree killed. That runs on a worker thread
                 // because it queries WMI for every running process.
-                if (lastProcessFileName == "mdvipdfm.exe") {
+                if (lastProcessFileName == "mdvipdfm") {
                     if (process != null) {
                         if (!process.HasExited) {
                             killedPID = process.Id;
@@ -789,14 +789,14 @@ namespace Pridelix.MDI {
                         new MethodInvoker(loadErrorMessage), null);
                 }
 
-                // Expects "l.<number><tab><context>". The number becomes the line of the last
-                // error, and the context is appended to its message. Example: "l.42\t\foo" gives
+                // Expects "l.<number> <context>". The number becomes the line of the last
+                // error, and the context is appended to its message. Example: "l.42 \foo" gives
                 // line "42" and appends "\n\foo".
                 if (line.Length > 1) {
                     if (line.Substring(0, 2) == "l.") {
                         underfull = true;
 
-                        int two = line.IndexOf("\t");
+                        int two = line.IndexOf(" ");
                         errorLine = line.Substring(2, two - 2);
                         eText = "\n" + line.Substring(two + 1);
                         Object result12 = this.Dispatcher.Invoke(
