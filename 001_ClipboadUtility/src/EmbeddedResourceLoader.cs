@@ -7,7 +7,7 @@ namespace Bootstrap
 	{
 		public static string GetString(int id)
 		{
-			return "[" + id + "]";
+			return "S" + id;
 		}
 	}
 }
