@@ -261,16 +261,15 @@ namespace Pridelix
                 {
                     end = syntax.Length;
                 }
-                // Each entry runs from k up to the separator. Because k advances by 2, not by 3,
-                // every entry after the first begins with the separator's closing quote. For
-                // example, a","b gives a and "b.
+                // Each entry runs from k up to the separator, and k then moves past the three
+                // characters of the separator. For example, a","b gives a and b.
                 latexCommands[j++] = syntax.Substring(k, end - k);
                 
                 if(q == -1)
                 {
                     break;
                 }
-                k = q + 2;
+                k = q + 3;
             }
                 
          
@@ -300,7 +299,7 @@ namespace Pridelix
                 {
                     break;
                 }
-                k = q + 2;
+                k = q + 3;
             }
                   
           
@@ -326,7 +325,7 @@ namespace Pridelix
                     break;
                 }
                 latexEnvironments[j++] = LatexEnvironmentList.Substring(k, q - k);
-                k = q + 2;
+                k = q + 3;
             }
         }
 
