@@ -248,6 +248,7 @@ namespace Pridelix
 
         private void UserCommands_Click(object sender, RoutedEventArgs e)
         {
+            DialogResult result = new CustomizeAC(this).ShowDialog();
         }
         private void CompilerOptions_Click(object sender, RoutedEventArgs e)
         {
