@@ -283,7 +283,7 @@ namespace Pridelix
                     }
                 }
                 return true;
-            } catch { return false; }
+            } catch { return false; } finally { r.Close(); }
         }
 
         private void cMode_SelectionChanged(object sender, SelectionChangedEventArgs e) {

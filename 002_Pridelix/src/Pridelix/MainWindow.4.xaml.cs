@@ -227,9 +227,9 @@ namespace Pridelix
 
         public void Abort_Click(object sender, RoutedEventArgs e)
         {
-            // With no document or project open there is nothing to abort, so the call returns
-            // without touching the output tool.
-            if (ActiveEditorForm == null && ActiveProjectForm == null)
+            // Abort acts only while a compile has it enabled, and with no document or project open
+            // there is nothing to abort, so the call returns without touching the output tool.
+            if (!abortMenuItem.IsEnabled || ActiveEditorForm == null && ActiveProjectForm == null)
                 return;
             // Stopping the output tool comes first, and then the compiling state is cleared so the
             // toolbar reflects that no run is active.

@@ -195,7 +195,7 @@ namespace Pridelix
                                     }
                                 }
 
-                                // The caret offset is read back by OpenProject as the "caret,"
+                                // The caret offset is read back by OpenProject as the "caret|"
                                 // prefix of the returned entry.
                                 writer.WriteAttributeString("CaretPosition", md.Editor.CaretOffset.ToString());
                                 
@@ -316,11 +316,11 @@ namespace Pridelix
                                 // but the prefixes are only used by Openfile and OpenProjectView.
                                 if (reader["CaretPosition"] != null)
                                 {
-                                    opennamen = reader["CaretPosition"] + ",";
+                                    opennamen = reader["CaretPosition"] + "|";
                                 }
                                 if (reader["active"] != null)
                                 {
-                                    activeName = "*";
+                                    activeName = "A";
                                 }
                                 #endregion
 
@@ -344,14 +344,14 @@ namespace Pridelix
                                         break;
 
                                     case "Openfile":
-                                        // Each entry is returned as an optional "*" for the active
-                                        // tab, then "caret," when CaretPosition is present, then
-                                        // the full path, e.g. "*120,C:\proj\ch1.tex". Callers have
-                                        // to strip these prefixes in that order.
+                                        // Each entry is returned as an optional "A" for the active
+                                        // tab, then "caret|" when CaretPosition is present, then
+                                        // the full path, e.g. "A120|C:\proj\ch1.tex", the form
+                                        // OpenProjectFile splits.
                                         files.Add(activeName + opennamen + System.IO.Path.GetDirectoryName(FileName) + "\\" + reader["filename"]);
                                         break;
                                     case "OpenProjectView":
-                                        // A project view entry carries only the optional "*" and
+                                        // A project view entry carries only the optional "A" and
                                         // the project file path, never a caret offset.
                                         files.Add(activeName + FileName);
                                         break;

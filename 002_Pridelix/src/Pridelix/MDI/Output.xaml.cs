@@ -81,6 +81,9 @@ namespace Pridelix.MDI {
         public Output(MainWindow m) {
             this.InitializeComponent();
             this.main = m;
+            displayList = new List<Message>();
+            registerList();
+            CollectionViewSource.GetDefaultView(messageListView.ItemsSource).SortDescriptions.Add(new SortDescription("Number", ListSortDirection.Ascending));
             contextMenu.IsVisibleChanged += new DependencyPropertyChangedEventHandler(main.contextMenu_IsVisibleChanged);
             System.Windows.Forms.Timer t = new System.Windows.Forms.Timer() {
                 Interval = 100,
@@ -109,14 +112,7 @@ namespace Pridelix.MDI {
             messageListView.ItemsSource = displayList;
         }
 
-        /// <summary>
-        /// displayList is created here, so compile and resetErrors need the panel to have loaded
-        /// first.
-        /// </summary>
         private void DockableContent_Loaded(object sender, RoutedEventArgs e) {
-            displayList = new List<Message>();
-            registerList();
-            CollectionViewSource.GetDefaultView(messageListView.ItemsSource).SortDescriptions.Add(new SortDescription("Number", ListSortDirection.Ascending));
             CollectionViewSource.GetDefaultView(messageListView.ItemsSource).Refresh();
         }
 
@@ -355,6 +351,11 @@ namespace Pridelix.MDI {
 				if (!File.Exists(binary)){
 					System.Windows.Forms.DialogResult error = System.Windows.Forms.MessageBox.Show(binary + " doesn't exist!", "Error", System.Windows.Forms.MessageBoxButtons.OK,
 							   System.Windows.Forms.MessageBoxIcon.Error);
+					main.LogEnd();
+					this.process.Dispose();
+					this.process = null;
+					main.autoSaveTimer.Enabled = main.autoSave;
+					Object result = this.Dispatcher.Invoke(new MethodInvoker(main.CompileDone), null);
 					return;
 				}
 				this.process.StartInfo.FileName = binary;
