@@ -146,7 +146,7 @@ namespace Pridelix
         /// <summary>
         /// Fügt eine vorhandene Environment in Abhängigkeit vom Cursorposition/Selektion ein
         /// </summary>
-        /// <param name="Name">Der Name der Environment</param>
+        /// <param name="Name">Der öffnende Text, z. B. "\begin{center}" oder "$$"; der schließende Text wird daraus abgeleitet</param>
         /// <param name="SelectInside">Gibt an, ob der Cursor in die Umgebung gepasst wird</param>
         private void WrapInEnvironment(string Name, bool SelectInside = true)
         {
@@ -158,7 +158,8 @@ namespace Pridelix
             {
                 SelectInside = true;
                 string str1 = TabsInActiveLine();
-                string str2 = "\\begin{" + Name + "}";
+                string str2 = Name;
+                string end = Name.StartsWith("\\begin{") ? "\\end" + Name.Substring(6, Name.IndexOf('}') - 5) : Name.Replace('[', ']').Replace('(', ')');
                 string str3 = "";
                 if (SelectInside)
                 {
@@ -172,7 +173,7 @@ namespace Pridelix
                     // The selection follows \begin{...} on the same line, after one indent unit
                     // and the line's indentation. Only "\r\n" breaks inside the selection get that
                     // indentation added, so a lone "\n" is left as it is.
-                    string str4 = (str2 + str3 + str1 + ActiveEditor.SelectedText.Replace("\r\n", "\r\n" + str1 + str3) + "\r\n" + str1 + "\\end{" + Name + "}");
+                    string str4 = (str2 + str3 + str1 + ActiveEditor.SelectedText.Replace("\r\n", "\r\n" + str1 + str3) + "\r\n" + str1 + end);
                     ActiveEditor.SelectedText = (str4);
                     ActiveEditor.SelectionLength = (0);
                     ActiveEditor.SelectionStart = (ActiveEditor.SelectionStart + str4.Length);
@@ -180,8 +181,8 @@ namespace Pridelix
                 else
                 {
                     int offset = ActiveEditor.TextArea.Caret.Offset;
-                    ActiveEditor.Document.Insert(ActiveEditor.TextArea.Caret.Offset, str2 + str3 + str1 + "\r\n" + str1 + "\\end{" + Name + "}");
-                    // The anchor sits right after \begin{Name} and follows the text if it shifts.
+                    ActiveEditor.Document.Insert(ActiveEditor.TextArea.Caret.Offset, str2 + str3 + str1 + "\r\n" + str1 + end);
+                    // The anchor sits right after the opening text and follows the text if it shifts.
                     // Its line and column place the caret inside the new environment.
                     ICSharpCode.AvalonEdit.Document.TextAnchor textAnchor = ActiveEditor.Document.CreateAnchor(offset + str2.Length);
                     ActiveEditor.TextArea.Caret.Line = (textAnchor.Line);

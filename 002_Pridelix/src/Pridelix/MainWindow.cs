@@ -663,19 +663,19 @@ namespace Pridelix
             switch (fontSizeList.SelectedIndex)
             {
                 case 0:
-                    WrapInEnvironment("\\tiny{", true);
+                    WrapInEnvironment("\\begin{tiny}", true);
                     break;
                 case 1:
-                    WrapInEnvironment("\\scriptsize{", true);
+                    WrapInEnvironment("\\begin{scriptsize}", true);
                     break;
                 case 2:
-                    WrapInEnvironment("\\footnotesize{", true);
+                    WrapInEnvironment("\\begin{footnotesize}", true);
                     break;
                 case 3:
-                    WrapInEnvironment("\\small{", true);
+                    WrapInEnvironment("\\begin{small}", true);
                     break;
                 case 4:
-                    WrapInEnvironment("\\large{", true);
+                    WrapInEnvironment("\\begin{large}", true);
                     break;
             }
             fontSizePopup.IsOpen = false;
@@ -736,8 +736,7 @@ namespace Pridelix
 
         private void InsertFraction_Click(System.Object sender, System.Windows.RoutedEventArgs e)
         {
-            InsertTag("\\frac{}{}", false);
-            ActiveEditor.SelectionStart -= 2;
+            WrapSelection("frac", "", "{}");
         }
 
         private void Default_Click(System.Object sender, System.Windows.RoutedEventArgs e)
@@ -1089,7 +1088,7 @@ namespace Pridelix
 
             // The selection is wrapped first. The definition line and the package are then added
             // only if missing.
-            WrapSelection("\\textcolor{" + cName + "}", "{", "}", true);
+            WrapSelection("textcolor{" + cName + "}", "", "", true);
             InsertLineIfMissing("\\definecolor{" + cName + "}" + addparam3);
             UpdatePackage("color");
 
@@ -1160,7 +1159,7 @@ namespace Pridelix
 
         private void InsertTag(string insertText, bool selection = true)
         {
-            WrapSelection(insertText, "", "", selection);
+            WrapSelection(insertText.Trim('\\', '{'), "", "", selection);
         }
 	}
 }

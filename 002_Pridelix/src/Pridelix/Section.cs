@@ -32,9 +32,9 @@ namespace Pridelix
             if (label != null)
             {
                 // The navigator's title still holds the \label that InsertSection put inside the
-                // braces, and the label the prefix it added.
+                // braces and the " (Label: ...)" that ListItem.Text adds, and the label the prefix it added.
                 if (title != null)
-                    title = title.Replace("\\label{" + label + "}", "");
+                    title = title.Replace("\\label{" + label + "}", "").Replace(" (Label: " + label + ")", "");
                 if (ma.addTypesToLabel && label.StartsWith("sec:"))
                     label = label.Substring(4);
                 txtLabel.Text = label;
