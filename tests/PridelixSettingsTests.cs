@@ -17,6 +17,7 @@ namespace Tests
             Assert.Equal(Color.FromArgb(255, 0, 54, 135), first.getColorWF((string)first.getValue("CommandForeground")));
             Assert.Equal("Consolas", first.getValue("fontfamily"));
             Assert.Equal("True", first.getValue("spellcheck"));
+            Assert.Equal("0", first.getValue("pdfviewer"));
             Assert.Equal("auto", first.getValue("Language"));
 
             first.setValue("fontsize", "12");

@@ -849,7 +849,7 @@ namespace Pridelix
             setValue("excelVisible", false);
             setValue("enableMasterFilePreview", true);
             setValue("InverseSearch", true);
-            setValue("pdfViewer", "true");
+            setValue("pdfviewer", "0");
             setValue("dviViewer", "true");
             setValue("InsertCompletion", true);
             setValue("CompletionText", "Press \"Enter\" to paste");
