@@ -768,7 +768,7 @@ namespace Pridelix
             {
                 // Folding is only uninstalled when both manager and strategy exist. Nulling them
                 // lets a later switch-on install a fresh pair.
-                if (editor.pridelixDocument.foldingManager != null && editor.pridelixDocument.foldingStrategy != null)
+                if (editor.pridelixDocument != null && editor.pridelixDocument.foldingManager != null && editor.pridelixDocument.foldingStrategy != null)
                 {
                     ICSharpCode.AvalonEdit.Folding.FoldingManager.Uninstall(editor.pridelixDocument.foldingManager);
                     editor.pridelixDocument.foldingManager = null;
