@@ -358,6 +358,38 @@ namespace Pridelix
         }
 
         /// <summary>
+        /// Every document closes through its own save prompt; Cancel there keeps the window open.
+        /// Only a close that goes ahead stores the two profile names and saves the scripts.
+        /// </summary>
+        private void MainWindow_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+        {
+            isClosing = true;
+            CloseCanceled = false;
+            for (int index = dockingManager.Documents.Count - 1; index >= 0 && !CloseCanceled; index--)
+            {
+                if (dockingManager.Documents[index].GetType() == typeof(Pridelix.MDI.Document))
+                {
+                    bool closed = dockingManager.Documents[index].Close();
+                }
+            }
+            if (CloseCanceled)
+            {
+                isClosing = false;
+                e.Cancel = true;
+                return;
+            }
+            if (currentProfile >= 0 && currentProfile < ProfileComboBox.Items.Count)
+            {
+                settings.setValue("currentProfileDocument", ProfileComboBox.Items[currentProfile].ToString());
+            }
+            if (ProfileComboBoxAlt.SelectedItem != null)
+            {
+                settings.setValue("currentProfileEditButton", ProfileComboBoxAlt.SelectedItem.ToString());
+            }
+            scripts.saveScripts();
+        }
+
+        /// <summary>
         /// While a project file is active and the project names a compiler, the profile box is
         /// locked to that compiler. Otherwise the user's currentProfile is restored.
         /// </summary>

@@ -355,6 +355,7 @@ namespace Pridelix.MDI
             { 
                 result = false;
             }
+            r.Close();
 
             loadScripts(pys);
 
