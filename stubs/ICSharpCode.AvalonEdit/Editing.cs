@@ -31,9 +31,7 @@ namespace ICSharpCode.AvalonEdit.Editing
                 AcceptsTab = true,
                 IsUndoEnabled = false,
                 BorderThickness = new Thickness(0),
-                Background = Brushes.Transparent,
-                HorizontalScrollBarVisibility = ScrollBarVisibility.Auto,
-                VerticalScrollBarVisibility = ScrollBarVisibility.Auto
+                Background = Brushes.Transparent
             };
             textBox.SetBinding(ForegroundProperty, new Binding("Foreground") { Source = this });
             textBox.SetBinding(ContextMenuProperty, new Binding("ContextMenu") { Source = editor });
@@ -109,21 +107,22 @@ namespace ICSharpCode.AvalonEdit.Editing
             textBox.Select(start, length);
         }
 
+        // The text box is as large as its text; the editor's scroll viewer scrolls it.
         internal void ScrollTo(int offset)
         {
+            ScrollViewer scrollViewer = editor.scrollViewer;
             Rect rect = textBox.GetRectFromCharacterIndex(offset);
             if (rect.IsEmpty)
                 return;
-            if (rect.Top < 0 || rect.Bottom > textBox.ViewportHeight)
-                textBox.ScrollToVerticalOffset(textBox.VerticalOffset + rect.Top - textBox.ViewportHeight / 2);
-            if (rect.Left < 0 || rect.Left > textBox.ViewportWidth)
-                textBox.ScrollToHorizontalOffset(textBox.HorizontalOffset + rect.Left - textBox.ViewportWidth / 2);
+            if (rect.Top < scrollViewer.VerticalOffset || rect.Bottom > scrollViewer.VerticalOffset + scrollViewer.ViewportHeight)
+                scrollViewer.ScrollToVerticalOffset(rect.Top - scrollViewer.ViewportHeight / 2);
+            if (rect.Left < scrollViewer.HorizontalOffset || rect.Left > scrollViewer.HorizontalOffset + scrollViewer.ViewportWidth)
+                scrollViewer.ScrollToHorizontalOffset(rect.Left - scrollViewer.ViewportWidth / 2);
         }
 
         internal void SetWordWrap(bool wrap)
         {
             textBox.TextWrapping = wrap ? TextWrapping.Wrap : TextWrapping.NoWrap;
-            textBox.HorizontalScrollBarVisibility = wrap ? ScrollBarVisibility.Disabled : ScrollBarVisibility.Auto;
         }
 
         // A change typed into the box: the part between the common head and tail goes into the

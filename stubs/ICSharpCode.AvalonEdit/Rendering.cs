@@ -43,7 +43,6 @@ namespace ICSharpCode.AvalonEdit.Rendering
             ElementGenerators = new List<VisualLineElementGenerator>();
             ClipToBounds = true;
             AddVisualChild(textBox);
-            textBox.AddHandler(ScrollViewer.ScrollChangedEvent, new ScrollChangedEventHandler(delegate { InvalidateVisual(); }));
         }
 
         public IList<IBackgroundRenderer> BackgroundRenderers { get; private set; }
@@ -60,7 +59,7 @@ namespace ICSharpCode.AvalonEdit.Rendering
         /// </summary>
         public Vector ScrollOffset
         {
-            get { return new Vector(textBox.HorizontalOffset, textBox.VerticalOffset); }
+            get { return new Vector(textArea.editor.scrollViewer.HorizontalOffset, textArea.editor.scrollViewer.VerticalOffset); }
         }
 
         public void InvalidateLayer(KnownLayer knownLayer)
