@@ -3736,7 +3736,7 @@ namespace Pridelix.MDI
 
         /// <summary>
         /// Rewrites the user dictionary with the word added on a new line, then reloads spelling
-        /// for the main language.
+        /// with the dictionary this document uses.
         /// </summary>
         private void addToDict_Click(object sender, RoutedEventArgs e)
         {
@@ -3758,7 +3758,7 @@ namespace Pridelix.MDI
                 streamWriter.Write(data + "\n" + wrongWord);
             }
             streamWriter.Close();
-            Editor.RefreshHun(mainForm.SpellLanguage);
+            Editor.RefreshHun(Editor.Spell);
         }
 
         private void googleWord_Click(object sender, RoutedEventArgs e)

@@ -277,7 +277,7 @@ namespace ICSharpCode.AvalonEdit.AddIn
                             string pre = "";
                             for (int i = 0; i < code.Length; i++)
                             {
-                                pre += "x";
+                                pre += " ";
                             }
                             verifyTextRaw = verifyTextRaw.Substring(0, lastPos) + pre + verifyTextRaw.Substring(lastPos + code.Length);
                         }
@@ -297,7 +297,7 @@ namespace ICSharpCode.AvalonEdit.AddIn
                         string replace = "";
                         for (int i = 0; i < pre.Length; i++)
                         {
-                            replace += "x";
+                            replace += " ";
                         }
                         verifyTextRaw = verifyTextRaw.Substring(0, lastPos) + replace + verifyTextRaw.Substring(lastPos + pre.Length);
                     }
@@ -329,22 +329,20 @@ namespace ICSharpCode.AvalonEdit.AddIn
                         string pre = "";
                         for(int ii = 0;ii<len;ii++)
                         {
-                            pre += "x";
+                            pre += " ";
                         }
                         verifyTextRaw = verifyTextRaw.Substring(0, spos) + pre + verifyTextRaw.Substring(spos + len);
                         spos = verifyTextRaw.IndexOf("%", spos + 1);
                     }
                 }
 
-                string langname = "";
-                if( Language.ToLower().IndexOf("us") != -1) { langname = "US"; }
-                string patt = @"(?<!\\)" + langname + "(\\b[a-z]+)((\\[)((\\b[a-z]+))(\\]))? ?({((.*?)|(\\b[a-z]+))})?";
+                string patt = @"(?<!\\)[^\w'.\\\n]";
 
-                VerifyText = Regex.Replace(verifyTextRaw, patt, "x");
+                VerifyText = Regex.Replace(verifyTextRaw, patt, " ");
 
                 offsetStart = startOffset;
                 int lastindex = -1;
-                int pos = VerifyText.IndexOf("x");
+                int pos = VerifyText.IndexOfAny(new[] { ' ', '\n' });
                 if (pos == -1)
                 {
                     pos = VerifyText.Length;
@@ -409,7 +407,7 @@ namespace ICSharpCode.AvalonEdit.AddIn
 
                     if (pos == VerifyText.Length) { break; }
                     lastindex = pos;
-                    pos = VerifyText.IndexOf("x", pos + 1);
+                    pos = VerifyText.IndexOfAny(new[] { ' ', '\n' }, pos + 1);
                     if (pos == -1)
                     {
                         pos = VerifyText.Length;
