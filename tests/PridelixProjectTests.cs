@@ -30,7 +30,7 @@ namespace Tests
             PridelixProject project = new PridelixProject(Encoding.UTF8);
             string[] open = project.OpenProject(projectFile, false);
 
-            Assert.Equal(new[] { "A12|" + dir + "\\chapter.tex", dir + "\\main.tex", projectFile }, open);
+            Assert.Equal(new[] { "*12|" + dir + "\\chapter.tex", dir + "\\main.tex", projectFile }, open);
             Assert.Equal("Thesis", project.ProjectName);
             Assert.Equal("pdflatex", project.Compiler);
             Assert.Equal("de_DE", project.Language);

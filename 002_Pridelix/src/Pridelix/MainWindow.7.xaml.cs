@@ -791,7 +791,7 @@ namespace Pridelix
                 string entry = files[i];
                 if (entry.Length > 0)
                 {
-                    if (entry[0] == "A"[0])
+                    if (entry[0] == "*"[0])
                     {
                         entry = entry.Substring(1);
                         isActive = true;

@@ -320,7 +320,7 @@ namespace Pridelix
                                 }
                                 if (reader["active"] != null)
                                 {
-                                    activeName = "A";
+                                    activeName = "*";
                                 }
                                 #endregion
 
@@ -344,14 +344,14 @@ namespace Pridelix
                                         break;
 
                                     case "Openfile":
-                                        // Each entry is returned as an optional "A" for the active
+                                        // Each entry is returned as an optional "*" for the active
                                         // tab, then "caret|" when CaretPosition is present, then
-                                        // the full path, e.g. "A120|C:\proj\ch1.tex", the form
+                                        // the full path, e.g. "*120|C:\proj\ch1.tex", the form
                                         // OpenProjectFile splits.
                                         files.Add(activeName + opennamen + System.IO.Path.GetDirectoryName(FileName) + "\\" + reader["filename"]);
                                         break;
                                     case "OpenProjectView":
-                                        // A project view entry carries only the optional "A" and
+                                        // A project view entry carries only the optional "*" and
                                         // the project file path, never a caret offset.
                                         files.Add(activeName + FileName);
                                         break;
