@@ -35,6 +35,7 @@ namespace Updater {
             else
             {
                 DialogResult result = System.Windows.Forms.MessageBox.Show(AppToUpdate + " doesn't appear to exist at its default filepath.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                CancelClosing = true;
                 Close();
             }
         }
@@ -81,6 +82,12 @@ namespace Updater {
                     Close();
                     return;
                 }
+            }
+            else
+            {
+                DialogResult result = System.Windows.Forms.MessageBox.Show("Website appears to be unavailable.", "Update", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                CancelClosing = true;
+                Close();
             }
         }
 
@@ -177,6 +184,13 @@ namespace Updater {
             }
         }
         private void Completed(object sender, AsyncCompletedEventArgs e) {
+            if (e.Error != null)
+            {
+                DialogResult result = System.Windows.Forms.MessageBox.Show("Website appears to be unavailable.", "Update", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                CancelClosing = true;
+                Close();
+                return;
+            }
             Thread t = new Thread(new ThreadStart(UpdateFile));
             t.Start();
         }
