@@ -172,15 +172,49 @@ namespace Tests
             Assert.Equal("plain text", Clipboard.GetText());
 
             // The stylesheet is a hidden string: its placeholder cannot be loaded, so the TeX shown is the
-            // transform's error text. The OLE text is kept with <ms> written <mml:ms>, and the clipboard is left empty.
+            // transform's error text. The OLE text is kept with <ms> written <mml:ms>, and auto-copy leaves the TeX on the clipboard.
             const string mathMl = "<math xmlns=\"http://www.w3.org/1998/Math/MathML\"><ms>a</ms></math>";
             Clipboard.SetData("OLE", new MemoryStream(Encoding.UTF8.GetBytes(mathMl)));
             ClipboardUpdate(form);
             Assert.StartsWith("error: ", shown.Text);
             Assert.Null(Clipboard.GetData("OLE"));
-            Assert.False(Clipboard.ContainsText());
+            Assert.Equal(shown.Text, Clipboard.GetText());
             Get<ComboBox>(form, "cbOutputSelect").SelectedIndex = 1;
             Assert.Equal(mathMl.Replace("<ms>", "<mml:ms>"), shown.Text);
+            form.Close();
+        }
+
+        [Fact]
+        public void ClipboardUpdate_WithAutoCopyKeepsTheTexForAPasteIntoTheChosenWindowOnly()
+        {
+            const string mathMl = "<math xmlns=\"http://www.w3.org/1998/Math/MathML\"><mi>x</mi></math>";
+            var form = Start();
+            var targets = Get<ComboBox>(form, "cbActiveProcess");
+            using (var target = Window("Form2TeX paste target", true))
+            {
+                var box = new TextBox { Dock = DockStyle.Fill };
+                target.Controls.Add(box);
+                Click(form, "tsbApply");
+
+                // With "none" chosen no paste is sent, even to the window in front.
+                var native = typeof(Main).Assembly.GetType("ClipboadUtility.WindowNative");
+                native.GetMethod("SetForegroundWindow").Invoke(null, new object[] { native.GetMethod("FindWindow").Invoke(null, new object[] { null, target.Text }) });
+                box.Focus();
+                Pump();
+                Clipboard.SetData("OLE", new MemoryStream(Encoding.UTF8.GetBytes(mathMl)));
+                ClipboardUpdate(form);
+                Pump();
+                Assert.Equal("", box.Text);
+                Assert.Equal(Get<TextBox>(form, "txtResult").Text, Clipboard.GetText());
+
+                // The chosen window is brought to the front and pastes the TeX, which stays on the clipboard.
+                targets.SelectedItem = "Form2TeX paste target";
+                Clipboard.SetData("OLE", new MemoryStream(Encoding.UTF8.GetBytes(mathMl)));
+                ClipboardUpdate(form);
+                Pump();
+                Assert.StartsWith("error: ", box.Text);
+                Assert.Equal(box.Text, Clipboard.GetText());
+            }
             form.Close();
         }
 

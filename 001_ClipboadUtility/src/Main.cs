@@ -222,7 +222,7 @@ namespace ClipboadUtility
 				}
 
 				//再取得（XMLに変換途中で消えてしまうみたい）
-				ms = (MemoryStream)Clipboard.GetData("OLE");
+				ms = (MemoryStream)Clipboard.GetData("OLE") ?? ms;
 
 				//OLE
 				string txtMML = StreamToString(ms);
@@ -252,10 +252,15 @@ namespace ClipboadUtility
 
 				txtResult.Text = copyTxt;
 
-				// Clearing leaves no "OLE" format on the clipboard, so the update notifications
-				// caused by this method's own writes stop at the null check above and do nothing.
-				Clipboard.SetDataObject("", true);
-				Clipboard.Clear();
+				// With auto-copy the copied text stays on the clipboard for the paste that
+				// SEND_PASET queued. Otherwise clearing leaves no "OLE" format on the clipboard.
+				// Either way the update notifications caused by this method's own writes stop at
+				// the null check above and do nothing.
+				if (!cbAutoCopy.Checked)
+				{
+					Clipboard.SetDataObject("", true);
+					Clipboard.Clear();
+				}
 			}
 		}
 		#endregion
@@ -270,7 +275,7 @@ namespace ClipboadUtility
 			try
 			{
                 //転写先が未選択の場合無処理
-				if (cbActiveProcess.SelectedItem == null) { return; }
+				if (cbActiveProcess.SelectedIndex <= 0) { return; }
 
                 //転写先のウィンドウをアクティブ化
 				int activeHandle = WindowNative.SetForegroundWindow(WindowNative.FindWindow(null, cbActiveProcess.SelectedItem.ToString()));
