@@ -17,7 +17,7 @@ namespace Updater {
         private List<String> LocalFilenames;
         private int CurrentFilenameIndex;
         private bool CopySucceeded, CancelClosing, IsWindows7OrNewer = true, TaskbarIsAvailable = true;
-        private String UpdaterService = "http://updater.example/";
+        private String UpdaterService = "https://updater.example/";
 
 
 
