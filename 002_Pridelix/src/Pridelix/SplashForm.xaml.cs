@@ -316,9 +316,10 @@ namespace Pridelix
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
-                masterThread.Abort();
+                log.Error("Startup step " + flow + " failed", ex);
+                exitProcess = true;
             }
 
         }
@@ -398,9 +399,9 @@ namespace Pridelix
                     exitProcess = true;
 
                 }
-                catch
+                catch (Exception ex)
                 {
-                    
+                    log.Error("Could not start the updater", ex);
                 }
                 
             }

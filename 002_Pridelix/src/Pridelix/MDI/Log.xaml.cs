@@ -82,7 +82,7 @@ namespace Pridelix.MDI
             // The editor is cleared before the worker starts so that earlier log text is not
             // shown.
             object d = this.Dispatcher.Invoke(new System.Windows.Forms.MethodInvoker(logSetText), new object[] { });
-            t = new Thread(new ThreadStart(logWork));
+            t = new Thread(new ThreadStart(logWork)) { IsBackground = true };
             t.Start();
         }
 

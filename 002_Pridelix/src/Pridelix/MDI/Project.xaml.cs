@@ -206,6 +206,7 @@ namespace Pridelix.MDI
         private void Project_Closed_1(object sender, EventArgs e)
         {
             mainWindow.ActiveProjectTab = null;
+            timer.Dispose();
         }
 
         private void DocumentContent_Closing(object sender, CancelEventArgs e)

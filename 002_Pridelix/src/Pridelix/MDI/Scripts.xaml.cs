@@ -233,7 +233,7 @@ namespace Pridelix.MDI
                     XmlWriter w0 = XmlWriter.Create(mem, settings);
                     saveScripts(w0);
                     lastUploadedContent = Encoding.UTF8.GetString(mem.ToArray());
-                    string lastDownloadedContent = FirstMarker.GetDocument("http://notebook.galronia.com/app/synchivereader.php", "email=" + Uri.EscapeDataString(About.getMd5Hash(email)) + "&type=scripts&content=" + Uri.EscapeDataString(SecondMarker.Compress(lastUploadedContent)));
+                    string lastDownloadedContent = FirstMarker.GetDocument("https://notebook.galronia.com/app/synchivereader.php", "email=" + Uri.EscapeDataString(About.getMd5Hash(email)) + "&type=scripts&content=" + Uri.EscapeDataString(SecondMarker.Compress(lastUploadedContent)));
                 }
             }
             catch
@@ -241,9 +241,9 @@ namespace Pridelix.MDI
                 
             }
 
-            XmlWriter writer = XmlWriter.Create(fs, settings);
-            saveScripts(writer);
-            fs.Close();
+            using (fs)
+            using (XmlWriter writer = XmlWriter.Create(fs, settings))
+                saveScripts(writer);
         }
 
         public void saveScripts(XmlWriter w)
@@ -279,7 +279,7 @@ namespace Pridelix.MDI
             {
                 Activation act = new Activation(mainWindow.mac);
                 string email = act.GetEmail();
-                string uri = "http://notebook.galronia.com/app/scriptsreader.php?email=" + About.getMd5Hash(email);
+                string uri = "https://notebook.galronia.com/app/scriptsreader.php?email=" + About.getMd5Hash(email);
                 WebRequest wr = WebRequest.Create(uri);
                 string result = FirstMarker.GetDocument(uri, 2000, 0);
 
@@ -324,7 +324,8 @@ namespace Pridelix.MDI
             string localFile = mainWindow.ApplicationDataPath + "\\scripts.vxs";
             if (System.Windows.Forms.MessageBox.Show("Content missmatch. Do you want to replace the lokal scripts with the ones with the server.", "Synchronisation", System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Information) == System.Windows.Forms.DialogResult.No)
             { loadScripts(XmlReader.Create(localFile)); return; }
-            loadScripts(serverContent);
+            if (!loadScripts(serverContent))
+            { loadScripts(XmlReader.Create(localFile)); return; }
             StreamWriter sw = new StreamWriter(localFile);
             sw.Write(content);
             sw.Close();
