@@ -124,8 +124,8 @@ namespace Pridelix
 
         /// <summary>
         /// WM_DRAWCLIPBOARD is passed on to the next window in the chain. On WM_CHANGECBCHAIN,
-        /// lParam is stored as the new next window and the message is forwarded. Zero is always
-        /// returned and handled is never set.
+        /// lParam is stored as the new next window when wParam is the next window, and the
+        /// message is forwarded otherwise. Zero is always returned and handled is never set.
         /// </summary>
         private IntPtr ClipboardChainProc(IntPtr handle, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
         {
@@ -139,9 +139,9 @@ namespace Pridelix
             }
             else if (msg == WM_CHANGECBCHAIN)
             {
-                clipboardNextHwnd = lParam;
-
-                if (clipboardNextHwnd != IntPtr.Zero)
+                if (wParam == clipboardNextHwnd)
+                    clipboardNextHwnd = lParam;
+                else if (clipboardNextHwnd != IntPtr.Zero)
                 {
                     int i = SendMessage(clipboardNextHwnd, msg, wParam, lParam);
                 }
@@ -209,13 +209,13 @@ namespace Pridelix
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
-
+                DialogResult dgr = System.Windows.Forms.MessageBox.Show(ex.Message, "Pridelix Standard Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
 
 
-            // Every exception in the paste is swallowed, and the navigator is still refreshed. The
+            // Every exception in the paste is reported, and the navigator is still refreshed. The
             // early returns above skip this refresh.
             navigator.refreshDoc(true);
 
@@ -389,10 +389,9 @@ namespace Pridelix
             body = body.Replace(@"\iiiint;", @"\int\int\int\int\,");
             body = body.Replace(@"\iiint;", @"\int\int\int\,");
             body = body.Replace(@"\iint;", @"\int\int\,");
-            // Substring(0, 4) keeps only the first four characters, so the pattern searched for is
-            // "\int" itself and every "\int" left in the body at this point gets the infinite
-            // limits appended.
-            body = body.Replace(@"\int▒$".Substring(0, 4), @"\int_{-\infty}^\infty\");
+            // An integral left without limits ("\int▒") gets the infinite limits, as \prod and
+            // \sum below get theirs.
+            body = body.Replace(@"\int▒", @"\int_{-\infty}^\infty ");
             body = body.Replace(@"\upint", @"\smallint");
             body = body.Replace(@"\ointctrclockwise", @"\oint\limits_{-}");
             body = body.Replace(@"\oiint", @"\int\int");
@@ -523,7 +522,7 @@ namespace Pridelix
                 int result = GetWindowText(handle, chars, chars.Length);
                 if (result > 0 && result <= chars.Length)
                 {
-                    return chars.Trim();
+                    return chars.Substring(0, result).Trim();
                 }
                 else
                 {

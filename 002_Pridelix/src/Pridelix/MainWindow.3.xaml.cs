@@ -445,7 +445,7 @@ namespace Pridelix
                 string[] files = Directory.GetFiles(mtf + @"\", "*.sty");
                 for (int i = 0; i < files.Length; i++)
                 {
-                    string data = new StreamReader(files[i]).ReadToEnd();
+                    string data = File.ReadAllText(files[i]);
                     int start = data.IndexOf("provides ");
                     int end = data.IndexOf("\\par ");
                     if (start != -1 && end != -1)

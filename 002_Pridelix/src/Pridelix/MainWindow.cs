@@ -460,7 +460,7 @@ namespace Pridelix
                 {
                     for (int t = 1; t < lastMatchFound.Groups.Count; t++)
                     {
-                        replacement = Regex.Replace(replacement, "\\" + t, lastMatchFound.Groups[t].Value);
+                        replacement = replacement.Replace("\\" + t, lastMatchFound.Groups[t].Value);
                     }
                 }
             }
@@ -555,7 +555,7 @@ namespace Pridelix
                     {
                         for (int t2 = 1; t2 < m.Groups.Count; t2++)
                         {
-                            repl = Regex.Replace(repl, "\\" + t2, m.Groups[t2].Value);
+                            repl = repl.Replace("\\" + t2, m.Groups[t2].Value);
                         }
                     }
                 }
@@ -1018,7 +1018,7 @@ namespace Pridelix
                         labeln = "fig:" + labeln;
                     insText += tabs + "  \\label{" + labeln + "}";
                 }
-                insText += tabs + "}";
+                insText += tabs + "\\end{table}";
             }
             insText = ReplaceTabsWithSpaces(insText);
 
@@ -1115,7 +1115,7 @@ namespace Pridelix
                 {
                     ActiveEditor.Document.Insert(ms, addparam3 + "\n");
                 }
-                ActiveEditor.SelectionStart = prevSelection + addparam3.Length + 2;
+                ActiveEditor.SelectionStart = prevSelection + addparam3.Length + 1;
             }
             System.Threading.Thread test = new System.Threading.Thread(new System.Threading.ThreadStart(activateEditor));
             test.Start();
