@@ -150,7 +150,13 @@ namespace Pridelix
         {
             // The master file is used only when the project uses one and the project view is
             // active, or the active editor's file belongs to the project. Otherwise the active
-            // editor's own file decides.
+            // editor's own file decides. With no profile selected there is no output folder to
+            // look in, so Run_Click opens the compiler settings instead.
+            if (ProfileComboBox.SelectedIndex == -1 && (ActiveEditorForm != null || ActiveProjectForm != null))
+            {
+                Run_Click(sender, e);
+                return;
+            }
             if (ActiveProject != null)
                 if (ActiveProject.UseMasterFile && ActiveProject.MasterFile != null && ioPath.GetFileName(ActiveProject.MasterFile.Filename).Length >= 3)
                     if (ActiveProjectForm != null || (ActiveEditorForm != null && ActiveEditorForm.fileName != null && ActiveProject.HasFileInProject(ActiveEditorForm.fileName)))
@@ -170,7 +176,7 @@ namespace Pridelix
                         return;
                     }
             if (ActiveEditorForm != null)
-                if (ioPath.GetFileName(ActiveEditorForm.fileName).Length >= 3)
+                if (ActiveEditorForm.fileName != null && ioPath.GetFileName(ActiveEditorForm.fileName).Length >= 3)
                 {
                     lastOutputPath = ioPath.GetDirectoryName(ActiveEditorForm.fileName) + "\\" + Pridelix.MDI.Output.getOuputFilePath(compilerProfiles[ProfileComboBox.SelectedIndex]) + ioPath.GetFileName(ActiveEditorForm.fileName).Substring(0, ioPath.GetFileName(ActiveEditorForm.fileName).Length - 3) + "pdf";
                     if (System.IO.File.Exists(lastOutputPath))

@@ -496,7 +496,7 @@ namespace Pridelix
                 string text = "\\begin{document}";
                 int startIndex = ActiveEditor.Text.IndexOf(text);
                 if (startIndex != -1)
-                    offset = startIndex + text.Length + 2;
+                    offset = ActiveEditor.Document.GetLineByOffset(startIndex).EndOffset + ActiveEditor.Document.GetLineByOffset(startIndex).DelimiterLength;
                 ActiveEditor.Document.Insert(offset, insert);
                 navigator.refreshDoc(true);
                 ActiveEditorForm.saved = false;

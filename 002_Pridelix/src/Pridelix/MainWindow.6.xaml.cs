@@ -541,12 +541,12 @@ namespace Pridelix
 
         private bool IsNumLockOn()
         {
-            return GetKeyState(0x90) != 0;
+            return (GetKeyState(0x90) & 1) != 0;
         }
 
         private bool IsCapsLockOn()
         {
-            return GetKeyState(0x14) != 0;
+            return (GetKeyState(0x14) & 1) != 0;
         }
 
         public void checkMDIButtons()

@@ -501,11 +501,17 @@ namespace Pridelix
                         form.watcher.EnableRaisingEvents = false;
                     }
                     // FileMode.Create truncates the existing file before writing.
-                    var streamWriter = new StreamWriter(new System.IO.FileStream(form.fileName, FileMode.Create), fileEncoding);
-                    streamWriter.Write(form.Editor.Text);
-                    streamWriter.Close();
+                    using (var streamWriter = new StreamWriter(new System.IO.FileStream(form.fileName, FileMode.Create), fileEncoding))
+                        streamWriter.Write(form.Editor.Text);
                     form.saved = true;
                     AddRecentFile(form.fileName);
+                }
+                catch
+                {
+                    DialogResult result = System.Windows.Forms.MessageBox.Show("Pridelix was not able to save the file in the specified path.", "Pridelix must finalize", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
+                }
+                finally
+                {
                     if (form.watcher != null)
                     {
                         if (Directory.Exists(form.watcher.Path))
@@ -513,10 +519,6 @@ namespace Pridelix
                             form.watcher.EnableRaisingEvents = true;
                         }
                     }
-                }
-                catch
-                {
-                    DialogResult result = System.Windows.Forms.MessageBox.Show("Pridelix was not able to save the file in the specified path.", "Pridelix must finalize", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
                 }
             }
             else
@@ -547,9 +549,8 @@ namespace Pridelix
             {
                 if (saveTexDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
-                    var streamWriter = new StreamWriter(new System.IO.FileStream(saveTexDialog.FileName, FileMode.Create), fileEncoding);
-                    streamWriter.Write(form.Editor.Text);
-                    streamWriter.Close();
+                    using (var streamWriter = new StreamWriter(new System.IO.FileStream(saveTexDialog.FileName, FileMode.Create), fileEncoding))
+                        streamWriter.Write(form.Editor.Text);
                     form.fileName = saveTexDialog.FileName;
                     form.titleFileName = Path.GetFileName(saveTexDialog.FileName);
                     // The watcher is added after fileName is set, so it watches the new path.
