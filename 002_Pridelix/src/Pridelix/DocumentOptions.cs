@@ -99,7 +99,7 @@ namespace Pridelix
 						// characters long.
 						string cf = content.Substring(fpos+keyIns.Length-1,ePos-fpos-keyIns.Length+1);
 						cf = cf.Replace(StringResources.fc(974),StringResources.fc(971));
-						if(cf[0] == ' ')
+						if(cf.Length>0&&cf[0] == ' ')
 							cf = cf.Substring(1);
 						// Entries matching either test are counted instead of listed. They are
 						// written back on OK through checkBoxRvk, not as list items.
@@ -504,7 +504,7 @@ namespace Pridelix
 		{
 			AddPackage ap = new AddPackage(mainForm,this);
 			DialogResult dr = ap.ShowDialog();
-			
+			ap.Dispose();
 		}
 		public void AddPack(string pa){
 			int i = listBoxInsert.Items.Add(pa);

@@ -48,9 +48,8 @@ namespace Pridelix
                 return;
             }
 
-            // Runs in both modes, so an unchanged name is rejected whenever existsProfile reports
-            // it.
-            if (config.existsProfile(txtName.Text))
+            // Runs in both modes; in edit mode an unchanged name is kept, not rejected.
+            if (txtName.Text != oldName && config.existsProfile(txtName.Text))
             {
             	DialogResult res = MessageBox.Show(StringResources.fc(123952), StringResources.fc(3988), MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
@@ -61,6 +60,7 @@ namespace Pridelix
             if(oldName == null)
             	config.createProfile(txtName.Text);
             
+            DialogResult = DialogResult.OK;
             Close();
         }
 		/// <summary>

@@ -238,7 +238,7 @@ namespace Pridelix
             main.settings.setValue("Suchoption.SearchTxtRegEx", cbSearchTxtRegEx.Checked);
             
             // Ersetzen
-            main.settings.setValue("Suchoption.ReplaceMatchCase", cbMatchCaseReplace.Checked);
+            main.settings.setValue("Suchoption.ReplaceMatchCase", cbReplaceRegEx.Checked ? matchCaseReplaceBeforeRegEx : cbMatchCaseReplace.Checked);
             main.settings.setValue("Suchoption.ReplaceSearchUp", cbReplaceSearchUp.Checked);
             main.settings.setValue("Suchoption.InsertAutomatic", cbReplaceRegEx.Checked);
             main.settings.setValue("Suchoption.ReplaceFromCursor", Deletedependingsearch.Checked);
@@ -280,8 +280,8 @@ namespace Pridelix
 
         #region ProcessCmdKey
         /// <summary>
-        /// F5 and F6 are handled at form level on either tab. Returning true keeps the key from
-        /// reaching the focused control.
+        /// F5 is handled at form level on either tab, F6 only on the replace tab while its button
+        /// is enabled. Returning true keeps the key from reaching the focused control.
         /// </summary>
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
         { 
@@ -293,7 +293,7 @@ namespace Pridelix
             }
             
             // F6 soll "Ersetzen" entsprechen
-            if (keyData == Keys.F6)
+            if (keyData == Keys.F6 && btReplace.Enabled && activeTab == ActiveTab.Replace)
             {
                 replaceButton_Click(null, null);
                 return true;
