@@ -374,8 +374,7 @@ namespace Pridelix
         }
 
         /// <summary>
-        /// NewProfile hands back its text however it was closed, so only a new, unused name
-        /// renames.
+        /// Only a new, unused name confirmed with OK renames.
         /// </summary>
         void BtnRenameProfileClick(object sender, EventArgs e)
         {
@@ -383,7 +382,7 @@ namespace Pridelix
                 return;
             NewProfile np = new NewProfile(this, Profile.profileName);
             DialogResult dr = np.ShowDialog();
-            if (np.ProfileName != "" && !existsProfile(np.ProfileName))
+            if (dr == DialogResult.OK && np.ProfileName != "" && !existsProfile(np.ProfileName))
             {
                 Profile.profileName = np.ProfileName;
                 RefreshProfileList();
