@@ -75,7 +75,7 @@ namespace ICSharpCode.AvalonEdit.AddIn
             }
             catch (Exception ex)
             {
-                MessageBoxResult messageBoxResult = System.Windows.MessageBox.Show(ex.Message + Environment.NewLine + ex.Message);
+                SpellCheckBackgroundRenderer.log.Error(ex.ToString());
             }
 		}
 	}

@@ -45,7 +45,7 @@ namespace ICSharpCode.AvalonEdit.AddIn
         public void Draw(TextView t, DrawingContext drawingContext)
         {
             try {
-                if (Line == -1 || Line >= this._editor.LineCount)
+                if (Line == -1 || Line > this._editor.LineCount)
                 {
                     return;
                 }
@@ -65,7 +65,7 @@ namespace ICSharpCode.AvalonEdit.AddIn
                     
                 
             } catch( Exception ex ) {
-                MessageBoxResult messageBoxResult = System.Windows.MessageBox.Show(ex.Message + Environment.NewLine + ex.Message);
+                SpellCheckBackgroundRenderer.log.Error(ex.ToString());
             }
         }
     }

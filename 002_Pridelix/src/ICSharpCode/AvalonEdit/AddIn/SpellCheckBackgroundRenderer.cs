@@ -96,13 +96,14 @@ namespace ICSharpCode.AvalonEdit.AddIn
             hunspell = DictWords;
             try
             {
-                StreamReader sr = new StreamReader(ApplicationDataPath + "OwnWordList.txt");
-                string line;
-                while ((line = sr.ReadLine()) != null)
+                using (StreamReader sr = new StreamReader(ApplicationDataPath + "OwnWordList.txt"))
                 {
-                    bool x = hunspell.Add(line);
+                    string line;
+                    while ((line = sr.ReadLine()) != null)
+                    {
+                        bool x = hunspell.Add(line);
+                    }
                 }
-                sr.Close();
             }
             catch { }
             refresh = true;
@@ -290,10 +291,10 @@ namespace ICSharpCode.AvalonEdit.AddIn
                 lastPos = verifyTextRaw.IndexOf(@"$$");
                 while (lastPos != -1)
                 {
-                    int lastPosClose = verifyTextRaw.IndexOf(@"$$", lastPos);
+                    int lastPosClose = verifyTextRaw.IndexOf(@"$$", lastPos + 2);
                     if (lastPosClose != -1)
                     {
-                        string pre = verifyTextRaw.Substring(lastPos, (lastPosClose - lastPos) + 1);
+                        string pre = verifyTextRaw.Substring(lastPos, (lastPosClose - lastPos) + 2);
                         string replace = "";
                         for (int i = 0; i < pre.Length; i++)
                         {
@@ -418,7 +419,7 @@ namespace ICSharpCode.AvalonEdit.AddIn
             }
             catch( Exception ex2 )
             {
-                MessageBoxResult messageBoxResult = System.Windows.MessageBox.Show(ex2.Message + Environment.NewLine + ex2.Message);
+                log.Error(ex2.ToString());
             }
             return errors.ToArray();
         }
