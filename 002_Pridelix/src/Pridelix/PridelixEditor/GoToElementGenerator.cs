@@ -131,7 +131,7 @@ namespace Pridelix.PridelixEditor
                         if (cmd.IndexOf(":") != -1)
                             userDef = cmd.Substring(0, cmd.IndexOf(":"));
 
-                        Match mName = new Regex(@"\\" + userDef + StringResources.fc(154577)).Match(currentLineFromPos);
+                        Match mName = new Regex(@"\\" + Regex.Escape(userDef) + StringResources.fc(154577)).Match(currentLineFromPos);
                         if (mName.Groups.Count > 0)
                             if (mName.Groups[0].Captures.Count > 0)
                             {
@@ -156,7 +156,7 @@ namespace Pridelix.PridelixEditor
                         if (cmd.IndexOf(":") != -1)
                             userDef = cmd.Substring(0, cmd.IndexOf(":"));
 
-                        Match mLabel = new Regex(StringResources.fc(154614) + userDef + StringResources.fc(154635)).Match(currentLineFromPos);
+                        Match mLabel = new Regex(StringResources.fc(154614) + Regex.Escape(userDef) + StringResources.fc(154635)).Match(currentLineFromPos);
                         if (mLabel.Groups.Count > 1)
                             if (mLabel.Groups[0].Captures.Count > 0)
                             {
@@ -168,7 +168,7 @@ namespace Pridelix.PridelixEditor
                                 }
                             }
 
-                        mLabel = new Regex(StringResources.fc(154642) + userDef + StringResources.fc(154635)).Match(currentLineFromPos);
+                        mLabel = new Regex(StringResources.fc(154642) + Regex.Escape(userDef) + StringResources.fc(154635)).Match(currentLineFromPos);
                         if (mLabel.Groups.Count > 1)
                             if (mLabel.Groups[0].Captures.Count > 0)
                             {
@@ -182,56 +182,61 @@ namespace Pridelix.PridelixEditor
                     }
             }
             catch { }
-            if (cap != null)
+            // the match that starts first on the line is linked first, else later calls start behind it
+            int first = int.MaxValue;
+            foreach (Match m in new Match[] { citation, section, label, reference, include, listing, image })
+                if (m.Success && m.Index < first)
+                    first = m.Index;
+            if (cap != null && cap.Index <= first)
                 return cap;
 
             // ====================================
             // standard LaTeX
             // ====================================
 
-            if (citation.Groups.Count > 1)
+            if (citation.Groups.Count > 1 && citation.Index == first)
             {
                 cap = citation.Groups[1].Captures[0];
                 targetNameHeader = StringResources.fc(154435);
                 return cap;
             }
 
-            if (section.Groups.Count > 2)
+            if (section.Groups.Count > 2 && section.Index == first)
             {
                 cap = section.Groups[2].Captures[0];
                 targetNameHeader = StringResources.fc(154153);
                 return cap;
             }
 
-            if (label.Groups.Count > 1)
+            if (label.Groups.Count > 1 && label.Index == first)
             {
                 cap = label.Groups[1].Captures[0];
                 targetNameHeader = StringResources.fc(154659);
                 return cap;
             }
 
-            if (reference.Groups.Count > 1)
+            if (reference.Groups.Count > 1 && reference.Index == first)
             {
                 cap = reference.Groups[1].Captures[0];
                 targetNameHeader = StringResources.fc(154674);
                 return cap;
             }
 
-            if (include.Groups.Count > 1)
+            if (include.Groups.Count > 1 && include.Index == first)
             {
                 cap = include.Groups[1].Captures[0];
                 targetNameHeader = StringResources.fc(154685);
                 return cap;
             }
 
-            if (listing.Groups.Count > 2)
+            if (listing.Groups.Count > 2 && listing.Index == first)
             {
                 cap = listing.Groups[2].Captures[0];
                 targetNameHeader = StringResources.fc(154710);
                 return cap;
             }
 
-            if (image.Groups.Count > 2)
+            if (image.Groups.Count > 2 && image.Index == first)
             {
                 cap = image.Groups[2].Captures[0];
                 targetNameHeader = StringResources.fc(154739);
