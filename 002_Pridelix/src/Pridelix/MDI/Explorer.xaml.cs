@@ -80,8 +80,8 @@ namespace Pridelix.MDI
                 if (mainWindow.ActiveEditorForm != null && mainWindow.ActiveEditorForm.fileName != null)
                 {
                     PridelixProject p = new PridelixProject(mainWindow.ActiveEditorForm.fileName, mainWindow.fileEncoding);
-                    fileListTreeInsert(p.MasterFile);
                     activeFileListItem = null;
+                    fileListTreeInsert(p.MasterFile);
                     fli = new List<FileListItem>();
                     fli.Add(masterFileTreeItem);
                 }
@@ -92,6 +92,7 @@ namespace Pridelix.MDI
             }
 
             setTreeItems(fli);
+            collapse_Click(null, null);
 
             if (mainWindow.ActiveEditorForm != null && mainWindow.ActiveProject == null)
             {
@@ -102,7 +103,6 @@ namespace Pridelix.MDI
             }
 
             CollectionViewSource.GetDefaultView(fileTree.ItemsSource).Refresh();
-            collapse_Click(null, null);
             
         }
 
@@ -248,7 +248,7 @@ namespace Pridelix.MDI
             for (int i = 0; i < imgLength; i++)
             {
                 string path = Master.ImageFiles[i];
-                activeFileListItem.Children.Add(new FileListItem() { Name = path, Type = FileType.Image });
+                x.Children.Add(new FileListItem() { Name = path, Type = FileType.Image });
             }
         }
 

@@ -502,7 +502,9 @@ namespace Pridelix.MDI
                 // now look for the caption of the figure
 
                 int index2 = parent.ActiveEditor.Text.IndexOf(captionAltStr, index);
-                if (index2 == -1)
+                oldStyle = true;
+                // an alternate caption behind this figure's end belongs to a later figure
+                if (index2 == -1 || index2 > parent.ActiveEditor.Text.IndexOf(figureEnd, index))
                 {
                     oldStyle = false;
                     index2 = parent.ActiveEditor.Text.IndexOf(captionStr, index); 
@@ -585,7 +587,7 @@ namespace Pridelix.MDI
                     if (!exists) { label_ = test; break; }
                 }
 
-                ListItem figure = new ListItem { Text = title, Type = ItemType.Figure, EndPos = index3, StartPos = index - index1.Length - 1, Label = label_, Environment = "figure" };
+                ListItem figure = new ListItem { Text = title, Type = ItemType.Figure, EndPos = index3, StartPos = index - 1, Label = label_, Environment = "figure" };
                 list.Add(figure);
                 index = parent.ActiveEditor.Text.IndexOf(index1, index) + 1;
             }
@@ -1093,8 +1095,8 @@ namespace Pridelix.MDI
             if ((int)t.Type >= 100)
             {
                 string textTmp = parent.ActiveEditor.Text.ToLower();
-                result = textTmp.IndexOf('@'.ToString() + t.ToolTipType.ToLower() + '{' + t.Text, start);
-                if (result == -1) result = textTmp.IndexOf('@'.ToString() + t.ToolTipType.ToLower() + '[' + t.Text, start);
+                result = textTmp.IndexOf('@'.ToString() + t.ToolTipType.ToLower() + '{' + t.Text.ToLower(), start);
+                if (result == -1) result = textTmp.IndexOf('@'.ToString() + t.ToolTipType.ToLower() + '[' + t.Text.ToLower(), start);
                 if (result != -1) tagEnd = matchingBracket(result + ('@'.ToString() + t.ToolTipType.ToLower() + '[' + t.Text).Length, textTmp);
                 // Include the closing brace in the range.
                 if (tagEnd != -1) tagEnd++;
