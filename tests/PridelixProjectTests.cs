@@ -42,6 +42,21 @@ namespace Tests
         }
 
         [Fact]
+        public void BracedListingAndBibliographyNamesJoinTheMasterFilesTree()
+        {
+            string dir = NewFolder();
+            string master = Path.Combine(dir, "main.tex");
+            File.WriteAllText(master, "\\inputminted{python}{run.py}\n\\includegraphics{fig.png}\n\\lstinputlisting{code}\n\\bibliographystyle{plain}\n\\bibliography{refs}\n");
+            File.WriteAllText(Path.Combine(dir, "code.tikz"), "\\draw (0,0) -- (1,1);\n");
+
+            PridelixProject project = new PridelixProject(master, Encoding.UTF8);
+
+            Assert.Equal(new[] { dir + "\\code.tikz", dir + "\\refs.bib" }, project.Files);
+            Assert.Equal(dir + "\\code.tikz", Assert.Single(project.MasterFile.Files).Filename);
+            Assert.Equal(new[] { dir + "\\refs.bib" }, project.MasterFile.BibtexFiles);
+        }
+
+        [Fact]
         public void AFileThatIsNotAProjectGivesNoFilesAndNoMasterFile()
         {
             string file = Path.Combine(NewFolder(), "broken.itproj");

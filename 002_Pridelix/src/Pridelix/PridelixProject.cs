@@ -427,7 +427,7 @@ namespace Pridelix
                 stream = stream.Replace("\n", "\r\n");
             }
 
-            int startPos = stream.IndexOf(INPUT_DEFINITION);
+            int startPos = stream.IndexOf(INPUT_DEFINITION + "{");
             while (startPos != -1)
             {
                 if (!IsComment(startPos, stream))
@@ -464,10 +464,10 @@ namespace Pridelix
                         }
                     }
                 }
-                startPos = stream.IndexOf(INPUT_DEFINITION, startPos + 1);
+                startPos = stream.IndexOf(INPUT_DEFINITION + "{", startPos + 1);
             }
             
-            startPos = stream.IndexOf(INCLUDE_DEFINITION);
+            startPos = stream.IndexOf(INCLUDE_DEFINITION + "{");
             while (startPos != -1)
             {
                 if (!IsComment(startPos, stream))
@@ -496,7 +496,7 @@ namespace Pridelix
                         }
                     }
                 }
-                startPos = stream.IndexOf(INCLUDE_DEFINITION, startPos + 1);
+                startPos = stream.IndexOf(INCLUDE_DEFINITION + "{", startPos + 1);
             }
 
 
@@ -557,7 +557,7 @@ namespace Pridelix
 
                     if (endPos != -1)
                     {
-                        string[] fName = stream.Substring(startPos + LSTINPUTLISTING_DEFINITION.Length, endPos - startPos - LSTINPUTLISTING_DEFINITION.Length).Split(',');
+                        string[] fName = stream.Substring(startPos + LSTINPUTLISTING_DEFINITION.Length + 1, endPos - startPos - LSTINPUTLISTING_DEFINITION.Length - 1).Split(',');
                         for (int i = 0; i < fName.Length; i++)
                         {
                             string shortName = fName[i];
@@ -620,7 +620,7 @@ namespace Pridelix
                 }
             }
 
-            startPos = stream.IndexOf(BIBLIOGRAPHY_DEFINITION);
+            startPos = stream.IndexOf(BIBLIOGRAPHY_DEFINITION + "{");
             while (startPos != -1)
             {
                 if (!IsComment(startPos, stream))
@@ -651,7 +651,7 @@ namespace Pridelix
                         }
                     }
                 }
-                startPos = stream.IndexOf(BIBLIOGRAPHY_DEFINITION, startPos + 1);
+                startPos = stream.IndexOf(BIBLIOGRAPHY_DEFINITION + "{", startPos + 1);
             }
 
 
