@@ -867,7 +867,7 @@ namespace Pridelix.MDI
             {
                 if (Editor.CaretOffset == Editor.Text.Length ||
                     Editor.Text.Substring(Editor.CaretOffset, 1) == StringResources.Get(122333) ||
-                    Editor.Text.Substring(Editor.CaretOffset, 1) == Environment.NewLine)
+                    "\r\n".Contains(Editor.Text.Substring(Editor.CaretOffset, 1)))
                     return;
                 Editor.Select(Editor.CaretOffset, 1);
                 Editor.SelectedText = "";
@@ -1285,20 +1285,22 @@ namespace Pridelix.MDI
             string[] array = AddUserCommands(new string[0]);
             foreach (string text in array)
             {
+                if (text.IndexOf(StringResources.Get(123160)) == -1)
+                    continue;
                 string b = text.Substring(0, text.IndexOf(StringResources.Get(123160)));
-                if (b == command && b == command + "{")
+                if (b == command || b == command + "{")
                 {
-                    if (text.Substring(text.Length - 1, 1) == "0")
+                    if (text.Substring(text.Length - 1, 1) == "1")
                     {
                         ShowCitationCompletion();
                         return;
                     }
-                    if (text.Substring(text.Length - 1, 1) == "1")
+                    if (text.Substring(text.Length - 1, 1) == "2")
                     {
                         ShowLabelCompletion();
                         return;
                     }
-                    if (text.Substring(text.Length - 1, 1) == "2")
+                    if (text.Substring(text.Length - 1, 1) == "3")
                     {
                         ShowTexFileCompletionInCurrentDir();
                         return;
@@ -2430,7 +2432,7 @@ namespace Pridelix.MDI
                 string file = list[i];
                 if (File.Exists(file))
                 {
-                    StreamReader streamReader = new StreamReader(new FileStream(file, FileMode.Open));
+                    StreamReader streamReader = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
                     string text2 = streamReader.ReadToEnd();
                     streamReader.Close();
                     for (int num = text2.IndexOf("@"); num != -1; num = text2.IndexOf("@", num + 1))
@@ -2438,7 +2440,7 @@ namespace Pridelix.MDI
                         int num2 = text2.IndexOf("{", num);
                         if (num2 == -1)
                             continue;
-                        if (num != 0 && text2.Substring(num - 1, 1) != Environment.NewLine)
+                        if (num != 0 && text2.Substring(num - 1, 1) != "\n")
                             continue;
                         // The entry type lies between '@' and '{', and the key runs up to resource
                         // 13103.
@@ -3934,9 +3936,9 @@ namespace Pridelix.MDI
                 this.commandCompletionWindow.Detach();
                 Editor.Document.Insert(Editor.SelectionStart, "\\");
                 Editor.CaretOffset -= 2;
-                this.commandWindowSize = new Size(Convert.ToInt32(this.commandWindowSize.Width), Convert.ToInt32(this.commandWindowSize.Height));
-                this.commandCompletionWindow = null;
             }
+            this.commandWindowSize = new Size(Convert.ToInt32(this.commandCompletionWindow.Width), Convert.ToInt32(this.commandCompletionWindow.Height));
+            this.commandCompletionWindow = null;
         }
 
         /// <summary>

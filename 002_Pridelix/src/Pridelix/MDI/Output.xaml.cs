@@ -285,17 +285,20 @@ namespace Pridelix.MDI {
                 // Defaults to running the tools. In live preview, getErrorFile overwrites it with
                 // whether a save happened.
                 secondRun = true;
+                bool livepreview;
                 lock (compileLock) {
-                    if (compiler.livepreview) {
-                        main.autoSaveTimer.Enabled = false;
-                        secondRun = false;
-                        // getErrorFile reads editor state and resets the lists, so it has to run
-                        // on the UI thread. Invoke blocks until it returns.
-                        Object result = this.Dispatcher.Invoke(
-                          new MethodInvoker(getErrorFile), null);
-                        if (noErrorFile)
-                            break;
-                    }
+                    livepreview = compiler.livepreview;
+                }
+                if (livepreview) {
+                    main.autoSaveTimer.Enabled = false;
+                    secondRun = false;
+                    // getErrorFile reads editor state and resets the lists, so it has to run
+                    // on the UI thread. Invoke blocks until it returns, so it is called outside
+                    // the lock that compile and loadErrorMessage take on the UI thread.
+                    Object result = this.Dispatcher.Invoke(
+                      new MethodInvoker(getErrorFile), null);
+                    if (noErrorFile)
+                        break;
                 }
 
                 CompilerSettings p = null;
@@ -776,9 +779,7 @@ namespace Pridelix.MDI {
                         if (errorText.Substring(errorText.Length - 1) == "\t")
                             errorText = errorText.Substring(0, errorText.Length - 1);
                         errorLine = "";
-                        // Unlike the other rows, this one is queued with BeginInvoke, so the
-                        // parser goes on without waiting for the row to be added.
-                        DispatcherOperation dispatcherOp = Dispatcher.BeginInvoke(
+                        Object result9 = this.Dispatcher.Invoke(
                             new MethodInvoker(loadErrorMessage), null);
                     }
                 }
@@ -794,7 +795,7 @@ namespace Pridelix.MDI {
                 // error, and the context is appended to its message. Example: "l.42 \foo" gives
                 // line "42" and appends "\n\foo".
                 if (line.Length > 1) {
-                    if (line.Substring(0, 2) == "l.") {
+                    if (line.Substring(0, 2) == "l." && line.IndexOf(" ") != -1) {
                         underfull = true;
 
                         int two = line.IndexOf(" ");
