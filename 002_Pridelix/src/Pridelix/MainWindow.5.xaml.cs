@@ -496,7 +496,10 @@ namespace Pridelix
                 string text = "\\begin{document}";
                 int startIndex = ActiveEditor.Text.IndexOf(text);
                 if (startIndex != -1)
-                    offset = ActiveEditor.Document.GetLineByOffset(startIndex).EndOffset + ActiveEditor.Document.GetLineByOffset(startIndex).DelimiterLength;
+                {
+                    ICSharpCode.AvalonEdit.Document.DocumentLine beginLine = ActiveEditor.Document.GetLineByOffset(startIndex);
+                    offset = beginLine.EndOffset + beginLine.DelimiterLength;
+                }
                 ActiveEditor.Document.Insert(offset, insert);
                 navigator.refreshDoc(true);
                 ActiveEditorForm.saved = false;

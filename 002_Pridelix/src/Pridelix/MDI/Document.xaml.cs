@@ -1285,9 +1285,10 @@ namespace Pridelix.MDI
             string[] array = AddUserCommands(new string[0]);
             foreach (string text in array)
             {
-                if (text.IndexOf(StringResources.Get(123160)) == -1)
+                int separator = text.IndexOf(StringResources.Get(123160));
+                if (separator == -1)
                     continue;
-                string b = text.Substring(0, text.IndexOf(StringResources.Get(123160)));
+                string b = text.Substring(0, separator);
                 if (b == command || b == command + "{")
                 {
                     if (text.Substring(text.Length - 1, 1) == "1")
