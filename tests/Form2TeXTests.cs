@@ -181,6 +181,13 @@ namespace Tests
             Assert.Equal(shown.Text, Clipboard.GetText());
             Get<ComboBox>(form, "cbOutputSelect").SelectedIndex = 1;
             Assert.Equal(mathMl.Replace("<ms>", "<mml:ms>"), shown.Text);
+
+            // An empty OLE stream gives the transform's error text and no OLE text, and the handler goes on.
+            Clipboard.SetData("OLE", new MemoryStream());
+            ClipboardUpdate(form);
+            Assert.Equal("", shown.Text);
+            Get<ComboBox>(form, "cbOutputSelect").SelectedIndex = 0;
+            Assert.StartsWith("error: ", shown.Text);
             form.Close();
         }
 

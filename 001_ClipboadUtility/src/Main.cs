@@ -222,10 +222,10 @@ namespace ClipboadUtility
 				}
 
 				//再取得（XMLに変換途中で消えてしまうみたい）
-				ms = (MemoryStream)Clipboard.GetData("OLE") ?? ms;
+				MemoryStream again = (MemoryStream)Clipboard.GetData("OLE");
 
-				//OLE
-				string txtMML = StreamToString(ms);
+				//OLE: if the second read gives no data or an empty stream, the first stream's text is used
+				string txtMML = StreamToString(again) ?? StreamToString(ms) ?? "";
 				mmlText = txtMML.Replace("<ms>", "<mml:ms>");
 
 				//TeX後のコード
