@@ -60,11 +60,11 @@ namespace Pridelix
             CreateFileTree();
         }
 
-        private static readonly string INPUT_DEFINITION = "\\input";
-        private static readonly string INCLUDE_DEFINITION = "\\include";
+        private static readonly string INPUT_DEFINITION = "\\input{";
+        private static readonly string INCLUDE_DEFINITION = "\\include{";
         private static readonly string SUBFILEGIVEN_DEFINITION = "\\subfile";
         private static readonly string LSTINPUTLISTING_DEFINITION = "\\lstinputlisting";
-        private static readonly string BIBLIOGRAPHY_DEFINITION = "\\bibliography";
+        private static readonly string BIBLIOGRAPHY_DEFINITION = "\\bibliography{";
         private static readonly string ADDBIBRESOURCE_DEFINITION = "\\addbibresource";
         private static readonly string INCLUDEGRAPHICS_DEFINITION = "\\includegraphics";
 
@@ -427,7 +427,7 @@ namespace Pridelix
                 stream = stream.Replace("\n", "\r\n");
             }
 
-            int startPos = stream.IndexOf(INPUT_DEFINITION + "{");
+            int startPos = stream.IndexOf(INPUT_DEFINITION);
             while (startPos != -1)
             {
                 if (!IsComment(startPos, stream))
@@ -441,7 +441,7 @@ namespace Pridelix
                         // The text between the command's '{' and the next '}' is split on commas.
                         // Each piece becomes one child file, with ".tex" added unless already
                         // present.
-                        string[] fName = stream.Substring(startPos + INPUT_DEFINITION.Length + 1, endPos - startPos - INPUT_DEFINITION.Length - 1).Split(',');
+                        string[] fName = stream.Substring(startPos + INPUT_DEFINITION.Length, endPos - startPos - INPUT_DEFINITION.Length).Split(',');
                         for (int i = 0; i < fName.Length; i++)
                         {
                             string shortName = fName[i];
@@ -464,10 +464,10 @@ namespace Pridelix
                         }
                     }
                 }
-                startPos = stream.IndexOf(INPUT_DEFINITION + "{", startPos + 1);
+                startPos = stream.IndexOf(INPUT_DEFINITION, startPos + 1);
             }
             
-            startPos = stream.IndexOf(INCLUDE_DEFINITION + "{");
+            startPos = stream.IndexOf(INCLUDE_DEFINITION);
             while (startPos != -1)
             {
                 if (!IsComment(startPos, stream))
@@ -478,7 +478,7 @@ namespace Pridelix
 
                     if (endPos != -1)
                     {
-                        string[] fName = stream.Substring(startPos + INCLUDE_DEFINITION.Length + 1, endPos - startPos - INCLUDE_DEFINITION.Length - 1).Split(',');
+                        string[] fName = stream.Substring(startPos + INCLUDE_DEFINITION.Length, endPos - startPos - INCLUDE_DEFINITION.Length).Split(',');
                         for (int i = 0; i < fName.Length; i++)
                         {
                             string shortName = fName[i];
@@ -496,7 +496,7 @@ namespace Pridelix
                         }
                     }
                 }
-                startPos = stream.IndexOf(INCLUDE_DEFINITION + "{", startPos + 1);
+                startPos = stream.IndexOf(INCLUDE_DEFINITION, startPos + 1);
             }
 
 
@@ -620,7 +620,7 @@ namespace Pridelix
                 }
             }
 
-            startPos = stream.IndexOf(BIBLIOGRAPHY_DEFINITION + "{");
+            startPos = stream.IndexOf(BIBLIOGRAPHY_DEFINITION);
             while (startPos != -1)
             {
                 if (!IsComment(startPos, stream))
@@ -631,7 +631,7 @@ namespace Pridelix
 
                     if (endPos != -1)
                     {
-                        string[] fName = stream.Substring(startPos + BIBLIOGRAPHY_DEFINITION.Length + 1, endPos - startPos - BIBLIOGRAPHY_DEFINITION.Length - 1).Split(',');
+                        string[] fName = stream.Substring(startPos + BIBLIOGRAPHY_DEFINITION.Length, endPos - startPos - BIBLIOGRAPHY_DEFINITION.Length).Split(',');
                         for (int i = 0; i < fName.Length; i++)
                         {
                             string shortName = fName[i];
@@ -651,7 +651,7 @@ namespace Pridelix
                         }
                     }
                 }
-                startPos = stream.IndexOf(BIBLIOGRAPHY_DEFINITION + "{", startPos + 1);
+                startPos = stream.IndexOf(BIBLIOGRAPHY_DEFINITION, startPos + 1);
             }
 
 
