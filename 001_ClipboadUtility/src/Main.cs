@@ -132,7 +132,7 @@ namespace ClipboadUtility
 			// its lifetime.
 			if (!AddClipboardFormatListener(this.Handle))          //イベント生成
 			{
-				DialogResult res = MessageBox.Show("WM_CLIPBOARDUPDATE registration error");
+				MessageBox.Show("WM_CLIPBOARDUPDATE registration error");
 			}
 
 			// Setting the index raises SelectedIndexChanged, which shows the still-empty TeX text.
@@ -217,7 +217,7 @@ namespace ClipboadUtility
 				// TeX. The result is rejected and nothing is copied or shown.
 				if (result.IndexOf("xml version") != -1)
 				{
-					DialogResult res = MessageBox.Show("Failed XML_to_TEX.", "Failed");
+					MessageBox.Show("Failed XML_to_TEX.", "Failed");
 					return;
 				}
 
@@ -278,7 +278,7 @@ namespace ClipboadUtility
 				if (cbActiveProcess.SelectedIndex <= 0) { return; }
 
                 //転写先のウィンドウをアクティブ化
-				int activeHandle = WindowNative.SetForegroundWindow(WindowNative.FindWindow(null, cbActiveProcess.SelectedItem.ToString()));
+				WindowNative.SetForegroundWindow(WindowNative.FindWindow(null, cbActiveProcess.SelectedItem.ToString()));
 
 				//ペーストを試行
 				SendKeys.Send("^v");
@@ -490,7 +490,7 @@ namespace ClipboadUtility
 		{
 			cbActiveProcess.Items.Clear();
 			// Index 0 is always the "none" entry, and it is selected again after every refresh.
-			int add = cbActiveProcess.Items.Add("none");
+			cbActiveProcess.Items.Add("none");
 
 			// Walks top-level windows in Z-order, starting from the desktop's first child.
 			int hWnd = WindowNative.GetWindow(WindowNative.GetDesktopWindow(), GW_CHILD);
@@ -513,7 +513,7 @@ namespace ClipboadUtility
 					{
 						// Windows sharing a title appear more than once, but SEND_PASET finds a
 						// target only by its title.
-						int listAdd = cbActiveProcess.Items.Add(windowName);
+						cbActiveProcess.Items.Add(windowName);
 					}
 				}
 				hWnd = WindowNative.GetWindow(hWnd, GW_HWNDNEXT);
@@ -526,10 +526,10 @@ namespace ClipboadUtility
 
 
 		#region ウィンドウ関連
-		private void FrmQ01_FormClosed(object sender, FormClosedEventArgs e)
+		private void Main_FormClosed(object sender, FormClosedEventArgs e)
 		{
 			//イベント削除
-			bool res = RemoveClipboardFormatListener(this.Handle);
+			RemoveClipboardFormatListener(this.Handle);
 		}
 
 		//アプリケーション透明度調整
@@ -634,11 +634,11 @@ namespace ClipboadUtility
 		{
 			try
 			{
-				Process heartRate = new Process();
+				Process process = new Process();
 
 				// The resource string is started through the shell. Failures are ignored.
-				heartRate.StartInfo.FileName = EmbeddedResourceLoader.GetString(16472);
-				heartRate.Start();
+				process.StartInfo.FileName = EmbeddedResourceLoader.GetString(16472);
+				process.Start();
 			}
 			catch
 			{
@@ -1022,7 +1022,7 @@ namespace ClipboadUtility
 			this.Text = "Form2TeX";
 			this.TopMost = true;
 			this.Load += new System.EventHandler(this.Main_Load);
-			this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.FrmQ01_FormClosed);
+			this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.Main_FormClosed);
 			this.GbOutput.ResumeLayout(false);
 			this.GbOutput.PerformLayout();
 			this.GbConfigApp.ResumeLayout(false);
