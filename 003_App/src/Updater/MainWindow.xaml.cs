@@ -24,7 +24,7 @@ namespace Updater {
         public MainWindow() {
             System.Windows.Forms.Application.EnableVisualStyles();
             InitializeComponent();
-            String str = GetWindowsVersion(false);
+            GetWindowsVersion(false);
             WebClient = new WebClient();
             WebClient.DownloadFileCompleted += new AsyncCompletedEventHandler(Completed);
             WebClient.DownloadProgressChanged += new DownloadProgressChangedEventHandler(ProgressChanged);
@@ -34,7 +34,7 @@ namespace Updater {
             }
             else
             {
-                DialogResult result = System.Windows.Forms.MessageBox.Show(AppToUpdate + " doesn't appear to exist at its default filepath.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                System.Windows.Forms.MessageBox.Show(AppToUpdate + " doesn't appear to exist at its default filepath.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 CancelClosing = true;
                 Close();
             }
@@ -50,7 +50,7 @@ namespace Updater {
         public void CheckForUpdates()
         {
             CurrentFilenameIndex = 0;
-            Version ver = AssemblyName.GetAssemblyName("LansaLin.Launcher.exe").Version;
+            Version ver = AssemblyName.GetAssemblyName(AppToUpdate).Version;
 
             String RemoteFilenames = FetchTextWithRetry(
                 UpdaterService + "updated.aspx?versionnumber=" + ver.MinorRevision,
@@ -58,16 +58,16 @@ namespace Updater {
             if (RemoteFilenames != null)
             {
                 LocalFilenames = new List<string>();
-                foreach (String i in RemoteFilenames.Split(';'))
+                foreach (String filename in RemoteFilenames.Split(';'))
                 {
-                    if (i == "OutDated" || !IsInsideBaseFolder(i))
+                    if (filename == "OutDated" || !IsInsideBaseFolder(filename))
                     {
-                        DialogResult result = System.Windows.Forms.MessageBox.Show("Website appears to be unavailable.", "Update", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        System.Windows.Forms.MessageBox.Show("Website appears to be unavailable.", "Update", MessageBoxButtons.OK, MessageBoxIcon.Error);
                         CancelClosing = true;
                         Close();
                         return;
                     }
-                    LocalFilenames.Add(i);
+                    LocalFilenames.Add(filename);
                 }
                 if (LocalFilenames.Count > 0)
                 {
@@ -77,7 +77,7 @@ namespace Updater {
                 }
                 else
                 {
-                    DialogResult result = System.Windows.Forms.MessageBox.Show("Website appears to be unavailable.", "Update", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    System.Windows.Forms.MessageBox.Show("Website appears to be unavailable.", "Update", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     CancelClosing = true;
                     Close();
                     return;
@@ -85,7 +85,7 @@ namespace Updater {
             }
             else
             {
-                DialogResult result = System.Windows.Forms.MessageBox.Show("Website appears to be unavailable.", "Update", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                System.Windows.Forms.MessageBox.Show("Website appears to be unavailable.", "Update", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 CancelClosing = true;
                 Close();
             }
@@ -140,7 +140,7 @@ namespace Updater {
                     System.IO.File.Copy(LocalFilenames[CurrentFilenameIndex] + ".updated", LocalFilenames[CurrentFilenameIndex], true);
                     System.IO.File.Delete(LocalFilenames[CurrentFilenameIndex] + ".updated");
                     this.CopySucceeded = true;
-                    object tmp = this.Dispatcher.Invoke(new MethodInvoker(delegate
+                    this.Dispatcher.Invoke(new MethodInvoker(delegate
                     {
                         CurrentFilenameIndex++;
                         if (CurrentFilenameIndex < LocalFilenames.Count)
@@ -154,11 +154,11 @@ namespace Updater {
 
                             if (System.IO.File.Exists(AppToUpdate))
                             {
-                                bool start = p.Start();
+                                p.Start();
                             }
                             else
                             {
-                                DialogResult result = System.Windows.Forms.MessageBox.Show("Program doesn't exist.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                                System.Windows.Forms.MessageBox.Show("Program doesn't exist.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                             }
                             CancelClosing = true;
                             Close();
@@ -174,9 +174,9 @@ namespace Updater {
             }
             if (!this.CopySucceeded)
             {
-                DialogResult result = System.Windows.Forms.MessageBox.Show("Unable to copy files.\nCan't write to file " + LocalFilenames[CurrentFilenameIndex] + ".\nMake sure that it isn't open.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                System.Windows.Forms.MessageBox.Show("Unable to copy files.\nCan't write to file " + LocalFilenames[CurrentFilenameIndex] + ".\nMake sure that it isn't open.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
 
-                object tmp = this.Dispatcher.Invoke(new MethodInvoker(delegate
+                this.Dispatcher.Invoke(new MethodInvoker(delegate
                 {
                     CancelClosing = true;
                     Close();
@@ -186,7 +186,7 @@ namespace Updater {
         private void Completed(object sender, AsyncCompletedEventArgs e) {
             if (e.Error != null)
             {
-                DialogResult result = System.Windows.Forms.MessageBox.Show("Website appears to be unavailable.", "Update", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                System.Windows.Forms.MessageBox.Show("Website appears to be unavailable.", "Update", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 CancelClosing = true;
                 Close();
                 return;
@@ -203,7 +203,7 @@ namespace Updater {
                     e.Cancel = true;
             }
         }
-        public String GetWindowsVersion(Boolean flag = false) {
+        public String GetWindowsVersion(Boolean detailed = false) {
             OperatingSystem os = Environment.OSVersion;
             String edition = String.Empty;
             if (os.Platform == PlatformID.Win32Windows) {
@@ -264,7 +264,7 @@ namespace Updater {
                         break;
                 }
             }
-            if (flag)
+            if (detailed)
                 edition = String.Concat(edition, " Service Pack ", os.ServicePack, ", Revision ", os.Version.Revision.ToString(), ", build ", os.VersionString);
             if (edition == "")
             {
