@@ -163,8 +163,7 @@ namespace Pridelix
 
         void TsbAddClick(object sender, EventArgs e)
         {
-            AutoCompletionCmd c = new AutoCompletionCmd();
-            int idx = lstCmds.Items.Add(c);
+            lstCmds.Items.Add(new AutoCompletionCmd());
             // Selecting the new empty entry loads it into the editors through
             // LstCmdsSelectedIndexChanged1.
             lstCmds.SelectedIndex = lstCmds.Items.Count - 1;
@@ -177,8 +176,7 @@ namespace Pridelix
                 (lstCmds.Items[lstCmds.SelectedIndex] as AutoCompletionCmd).Command = tbCmd.Text;
                 // Writing the item back makes the list redraw its text, which comes from ToString
                 // and therefore from Command.
-                AutoCompletionCmd c = lstCmds.Items[lstCmds.SelectedIndex] as AutoCompletionCmd;
-                lstCmds.Items[lstCmds.SelectedIndex] = c;
+                lstCmds.Items[lstCmds.SelectedIndex] = lstCmds.Items[lstCmds.SelectedIndex];
             }
         }
 

@@ -50,8 +50,7 @@ namespace Pridelix
 		chkRvk = checkGraphicx;
 		pridelixTabControl1.SelectedIndex = si;
 		// Must come before the newDoc branch below, which writes through txtBody.
-		TextControl t = new TextControl();
-		elementHost1.Child = t;
+		elementHost1.Child = new TextControl();
 		selectedTab= si;
 		SetTabForms(si);
 		newDocMode = newDoc;
@@ -59,7 +58,7 @@ namespace Pridelix
 		txtBody.Text=StringResources.fc(132691);
 		//setzt den Fokus auf den Button "OK"
 		button1.Select();
-		bool focus = button1.Focus();
+		button1.Focus();
 		}
 		
 		void DocumentOptions_Load(object sender, System.EventArgs e)
@@ -485,8 +484,7 @@ namespace Pridelix
 		/// controls, and blocks until it is done.
 		/// </summary>
 		void delegatePkgChanged(){
-			MethodInvoker mi = new MethodInvoker(pkgChanged);
-			object obj = this.Invoke(mi);
+			this.Invoke(new MethodInvoker(pkgChanged));
 		}
 		void TextBoxPackFilterTextChanged(object sender, EventArgs e)
 		{
@@ -503,11 +501,11 @@ namespace Pridelix
 		private void ReadPackage(object sender, EventArgs e)
 		{
 			AddPackage ap = new AddPackage(mainForm,this);
-			DialogResult dr = ap.ShowDialog();
+			ap.ShowDialog();
 			ap.Dispose();
 		}
 		public void AddPack(string pa){
-			int i = listBoxInsert.Items.Add(pa);
+			listBoxInsert.Items.Add(pa);
 		}
 		/// <summary>
 		/// Opens the file through its shell association. If the file is missing, it shows an error
@@ -516,7 +514,7 @@ namespace Pridelix
 		private void EditBib_Click(object sender, EventArgs e)
 		{
 			if(!File.Exists(fpath+StringResources.fc(133599))){
-				DialogResult drr = MessageBox.Show(StringResources.fc(3891)+fpath
+				MessageBox.Show(StringResources.fc(3891)+fpath
 				                                   +StringResources.fc(133646),StringResources.fc(3988),
 				                                   MessageBoxButtons.OK,MessageBoxIcon.Error);
 				return;
@@ -524,7 +522,7 @@ namespace Pridelix
 			Process p = new Process();
 			p.StartInfo.WorkingDirectory = Path.GetDirectoryName(fpath+StringResources.fc(133717));
 			p.StartInfo.FileName = fpath+StringResources.fc(133599);
-			bool end = p.Start();
+			p.Start();
 		}
 		
 		//---------------Tabpages' control----------------------

@@ -44,14 +44,14 @@ namespace Pridelix
             // Whitespace-only names pass.
             if (txtName.Text == "")
             {
-            	DialogResult res = MessageBox.Show(StringResources.fc(123897), StringResources.fc(3988), MessageBoxButtons.OK, MessageBoxIcon.Error);
+            	MessageBox.Show(StringResources.fc(123897), StringResources.fc(3988), MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
 
             // Runs in both modes; in edit mode an unchanged name is kept, not rejected.
             if (txtName.Text != oldName && config.existsProfile(txtName.Text))
             {
-            	DialogResult res = MessageBox.Show(StringResources.fc(123952), StringResources.fc(3988), MessageBoxButtons.OK, MessageBoxIcon.Error);
+            	MessageBox.Show(StringResources.fc(123952), StringResources.fc(3988), MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
             

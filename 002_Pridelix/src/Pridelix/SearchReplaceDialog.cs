@@ -464,7 +464,7 @@ namespace Pridelix
                     insertautomatic.Checked, null);
             }
 
-            DialogResult result = MessageBox.Show(n.ToString() + " Treffer ersetzt.", "Ersetzen", MessageBoxButtons.OK ,MessageBoxIcon.Information);
+            MessageBox.Show(n.ToString() + " Treffer ersetzt.", "Ersetzen", MessageBoxButtons.OK ,MessageBoxIcon.Information);
         }
         #endregion
 

@@ -370,7 +370,7 @@ namespace Pridelix
 
         void BtnNewProfileClick(object sender, EventArgs e)
         {
-            DialogResult dr = new NewProfile(this).ShowDialog();
+            new NewProfile(this).ShowDialog();
         }
 
         /// <summary>
