@@ -145,7 +145,7 @@ namespace Pridelix
         /// Wired to the timer's Tick, not to the list, so the edit group is enabled and cleared on
         /// each tick rather than at the moment the selection changes.
         /// </summary>
-        void LstCmdsSelectedIndexChanged(object sender, EventArgs e)
+        void Timer1Tick(object sender, EventArgs e)
         {
             if (lstCmds.SelectedItem != null)
             {
@@ -165,7 +165,7 @@ namespace Pridelix
         {
             lstCmds.Items.Add(new AutoCompletionCmd());
             // Selecting the new empty entry loads it into the editors through
-            // LstCmdsSelectedIndexChanged1.
+            // LstCmdsSelectedIndexChanged.
             lstCmds.SelectedIndex = lstCmds.Items.Count - 1;
         }
 
@@ -219,7 +219,7 @@ namespace Pridelix
             }
         }
 
-        void LstCmdsSelectedIndexChanged1(object sender, EventArgs e)
+        void LstCmdsSelectedIndexChanged(object sender, EventArgs e)
         {
             if (lstCmds.SelectedIndex == -1) return;
             // Stops a second reload of the same entry, which would rewrite the text boxes and fire
@@ -345,7 +345,7 @@ namespace Pridelix
             lstCmds.Name = StringResources.fc(123492);
             lstCmds.Size = new System.Drawing.Size(181, 169);
             lstCmds.TabIndex = 1;
-            lstCmds.SelectedIndexChanged += new EventHandler(LstCmdsSelectedIndexChanged1);
+            lstCmds.SelectedIndexChanged += new EventHandler(LstCmdsSelectedIndexChanged);
 
             btnOk.Location = new System.Drawing.Point(437, 357);
             btnOk.Name = StringResources.fc(121579);
@@ -490,7 +490,7 @@ namespace Pridelix
             tbCmd.TextChanged += new EventHandler(TbCmdTextChanged);
 
             timer1.Enabled = true;
-            timer1.Tick += new EventHandler(LstCmdsSelectedIndexChanged);
+            timer1.Tick += new EventHandler(Timer1Tick);
 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6f, 13f);
             this.AutoScaleMode = AutoScaleMode.Font;
