@@ -96,9 +96,9 @@ namespace Pridelix
 			// The click handlers ignore their arguments, so null is passed. They set the page and
 			// the active marker image.
 			if (mode == ActiveTab.Search)
-			    tabPage1_Click(null,null);
+			    pbSearchTab_Click(null,null);
 			 else
-			    tabPage2_Click(null,null);
+			    pbReplaceTab_Click(null,null);
         
             // Setting the tab raises SelectedIndexChanged and thus DefaultFocus. At this point the
             // search boxes are still empty.
@@ -303,8 +303,8 @@ namespace Pridelix
         }
         #endregion
 
-        #region combobox1Search_SelectedIndexChanged
-        void combobox1Search_SelectedIndexChanged(object sender, System.EventArgs e)
+        #region TabControl_SelectedIndexChanged
+        void TabControl_SelectedIndexChanged(object sender, System.EventArgs e)
         {
             DefaultFocus();
         }
@@ -468,13 +468,6 @@ namespace Pridelix
         }
         #endregion
 
-        #region replaceClose_Click
-        void replaceClose_Click(object sender, System.EventArgs e)
-        {
-            Close();
-        }
-        #endregion
-
         #region combobox1Search_KeyDown
         void combobox1Search_KeyDown(object sender, KeyEventArgs e)
         {
@@ -550,7 +543,7 @@ namespace Pridelix
         #endregion
 
         #region tab2_Click-> "Ersetzen"
-        void tabPage2_Click(object sender, System.EventArgs e)
+        void pbReplaceTab_Click(object sender, System.EventArgs e)
         {
             TabControl.SelectedIndex = 1;
             pbReplaceActive.Visible = true; // markiert das Bild als aktive Tab
@@ -559,7 +552,7 @@ namespace Pridelix
         #endregion
 
         #region tab1_Click-> "Suchen"
-        void tabPage1_Click(object sender, System.EventArgs e)
+        void pbSearchTab_Click(object sender, System.EventArgs e)
         {
             TabControl.SelectedIndex = 0;
             pbReplaceActive.Visible = false;
@@ -681,7 +674,7 @@ namespace Pridelix
             resources.ApplyResources(this.pbSearchTab, "pbSearchTab");
             this.pbSearchTab.Name = "pbSearchTab";
             this.pbSearchTab.TabStop = false;
-            this.pbSearchTab.Click += new System.EventHandler(this.tabPage1_Click);
+            this.pbSearchTab.Click += new System.EventHandler(this.pbSearchTab_Click);
             this.pbSearchTab.MouseEnter += new System.EventHandler(this.pbSearchTab_MouseEnter);
             this.pbSearchTab.MouseLeave += new System.EventHandler(this.pbSearchTab_MouseLeave);
             // 
@@ -701,7 +694,7 @@ namespace Pridelix
             resources.ApplyResources(this.pbReplaceTab, "pbReplaceTab");
             this.pbReplaceTab.Name = "pbReplaceTab";
             this.pbReplaceTab.TabStop = false;
-            this.pbReplaceTab.Click += new System.EventHandler(this.tabPage2_Click);
+            this.pbReplaceTab.Click += new System.EventHandler(this.pbReplaceTab_Click);
             this.pbReplaceTab.MouseEnter += new System.EventHandler(this.pbReplaceTab_MouseEnter);
             this.pbReplaceTab.MouseLeave += new System.EventHandler(this.pbReplaceTab_MouseLeave);
             // 
@@ -749,7 +742,7 @@ namespace Pridelix
             this.TabControl.Controls.Add(this.tabPage1);
             this.TabControl.Name = "TabControl";
             this.TabControl.SelectedIndex = 0;
-            this.TabControl.SelectedIndexChanged += new System.EventHandler(this.combobox1Search_SelectedIndexChanged);
+            this.TabControl.SelectedIndexChanged += new System.EventHandler(this.TabControl_SelectedIndexChanged);
             // 
             // tabPage2
             // 
@@ -874,7 +867,7 @@ namespace Pridelix
             resources.ApplyResources(this.btReplaceClose, "btReplaceClose");
             this.btReplaceClose.Name = "btReplaceClose";
             this.btReplaceClose.UseVisualStyleBackColor = true;
-            this.btReplaceClose.Click += new System.EventHandler(this.replaceClose_Click);
+            this.btReplaceClose.Click += new System.EventHandler(this.close_Click);
             // 
             // btNextSearch
             // 
