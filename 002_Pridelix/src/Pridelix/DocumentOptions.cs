@@ -19,7 +19,7 @@ namespace Pridelix
 		/// Maximum character distance between an option and the marker for Load to treat the option
 		/// as set.
 		/// </summary>
-		private const int MaginMargin = 200;
+		private const int MaxOptionDistance = 200;
 		/// <summary>
 		/// Which of the two field forms GetValue last found; this decides the form OK writes.
 		/// </summary>
@@ -40,12 +40,12 @@ namespace Pridelix
 		/// si picks the starting tab. newDoc replaces the body with default text and skips reading
 		/// settings back in Load.
 		/// </summary>
-		public DocumentOptions(MainWindow m,string mtf,string content,bool checkGraphicx,int si,bool newDoc = false)
+		public DocumentOptions(MainWindow m,string miktexFolder,string content,bool checkGraphicx,int si,bool newDoc = false)
 		{
 		Application.EnableVisualStyles();
 		mainForm = m;
 		InitializeComponent();
-		fpath = mtf;
+		fpath = miktexFolder;
 		this.content = content;
 		chkRvk = checkGraphicx;
 		pridelixTabControl1.SelectedIndex = si;
@@ -141,14 +141,14 @@ namespace Pridelix
 					comboBoxPackage.SelectedIndex = index4shortTitlepage;
 			}else pictureBoxRefresh.Enabled = false;
 			if(!newDocMode){
-				// An option counts as set only if its first occurrence lies within MaginMargin
+				// An option counts as set only if its first occurrence lies within MaxOptionDistance
 				// characters of the marker's first occurrence, so the same word elsewhere in the
 				// document is ignored. With the marker at 15, a match at 40 is taken and one at
 				// 900 is not. Without the marker, IndexOf gives -1 and the distance is measured
 				// from the start.
 				for(int d=0;d<checkedListBoxClassOption.Items.Count;d++){
 					if(content.IndexOf(checkedListBoxClassOption.Items[d].ToString())!=-1){
-						if(Math.Abs(content.IndexOf(StringResources.fc(13052))-content.IndexOf(checkedListBoxClassOption.Items[d].ToString()))<MaginMargin){
+						if(Math.Abs(content.IndexOf(StringResources.fc(13052))-content.IndexOf(checkedListBoxClassOption.Items[d].ToString()))<MaxOptionDistance){
 							checkedListBoxClassOption.SetItemChecked(d,true);
 						}
 					}
@@ -157,28 +157,28 @@ namespace Pridelix
 				// The same holds for the loops below.
 				for(int d=0;d<comboBox11.Items.Count;d++){
 					if(content.IndexOf(comboBox11.Items[d].ToString())!=-1){
-						if(Math.Abs(content.IndexOf(StringResources.fc(13052))-content.IndexOf(comboBox11.Items[d].ToString()))<MaginMargin){
+						if(Math.Abs(content.IndexOf(StringResources.fc(13052))-content.IndexOf(comboBox11.Items[d].ToString()))<MaxOptionDistance){
 							comboBox11.SelectedIndex=d;
 						}
 					}
 				}
 				for(int d=0;d<comboBox9.Items.Count;d++){
 					if(content.IndexOf(comboBox9.Items[d].ToString())!=-1){
-						if(Math.Abs(content.IndexOf(StringResources.fc(13052))-content.IndexOf(comboBox9.Items[d].ToString()))<MaginMargin){
+						if(Math.Abs(content.IndexOf(StringResources.fc(13052))-content.IndexOf(comboBox9.Items[d].ToString()))<MaxOptionDistance){
 							comboBox9.SelectedIndex=d;
 						}
 					}
 				}
 				for(int d=0;d<comboBoxPackage.Items.Count;d++){
 					if(content.IndexOf(comboBoxPackage.Items[d].ToString())!=-1){
-						if(Math.Abs(content.IndexOf(StringResources.fc(13052))-content.IndexOf(comboBoxPackage.Items[d].ToString()))<MaginMargin){
+						if(Math.Abs(content.IndexOf(StringResources.fc(13052))-content.IndexOf(comboBoxPackage.Items[d].ToString()))<MaxOptionDistance){
 							comboBoxPackage.SelectedIndex=d;
 						}
 					}
 				}
 				for(int d=0;d<comboBox8.Items.Count;d++){
 					if(content.IndexOf(comboBox8.Items[d].ToString())!=-1){
-						if(Math.Abs(content.IndexOf(StringResources.fc(13052))-content.IndexOf(comboBox8.Items[d].ToString()))<MaginMargin){
+						if(Math.Abs(content.IndexOf(StringResources.fc(13052))-content.IndexOf(comboBox8.Items[d].ToString()))<MaxOptionDistance){
 							comboBox8.SelectedIndex=d;
 						}
 					}
@@ -213,9 +213,9 @@ namespace Pridelix
 						else
 							txtBody.Text=StringResources.fc(132691);
 				}
-				// papersize ends up holding the matched font size item. It is stripped from every
+				// fontSizeItem ends up holding the matched font size item. It is stripped from every
 				// field below because OK appends it after each field.
-				string papersize=StringResources.fc(132732);
+				string fontSizeItem=StringResources.fc(132732);
 				// The font size is read from the first non-empty field, in the order title,
 				// subtitle, author, address, date.
 				string font_size=GetValue(StringResources.fc(132755));
@@ -229,17 +229,17 @@ namespace Pridelix
 					font_size=GetValue(StringResources.fc(132849));
 				foreach(string sy in comboBoxFontSize.Items){
 					if(font_size.IndexOf(sy)!=-1){
-						papersize=sy;
+						fontSizeItem=sy;
 						comboBoxFontSize.SelectedItem=sy;
 					}
 				}
 				// Each GetValue call also sets boldface, so after these lines it reflects the last
 				// field that was found.
-				textBoxTitle.Text=GetValue(StringResources.fc(132755)).Replace(papersize,"").Replace(StringResources.fc(971),"");
-				textBoxSubtitle.Text=GetValue(StringResources.fc(132782)).Replace(papersize,"").Replace(StringResources.fc(971),"");
-				textBoxAuthor.Text=GetValue(StringResources.fc(132811)).Replace(papersize,"").Replace(StringResources.fc(971),"");
-				textBoxAddress.Text=GetValue(StringResources.fc(132830)).Replace(papersize,"").Replace(StringResources.fc(971),"");
-				textBoxDate.Text=GetValue(StringResources.fc(132849)).Replace(papersize,"").Replace(StringResources.fc(971),"");
+				textBoxTitle.Text=GetValue(StringResources.fc(132755)).Replace(fontSizeItem,"").Replace(StringResources.fc(971),"");
+				textBoxSubtitle.Text=GetValue(StringResources.fc(132782)).Replace(fontSizeItem,"").Replace(StringResources.fc(971),"");
+				textBoxAuthor.Text=GetValue(StringResources.fc(132811)).Replace(fontSizeItem,"").Replace(StringResources.fc(971),"");
+				textBoxAddress.Text=GetValue(StringResources.fc(132830)).Replace(fontSizeItem,"").Replace(StringResources.fc(971),"");
+				textBoxDate.Text=GetValue(StringResources.fc(132849)).Replace(fontSizeItem,"").Replace(StringResources.fc(971),"");
 				if(textBoxTitle.Text==""&&textBoxSubtitle.Text==""&&textBoxAuthor.Text==""&&
 				   textBoxAddress.Text==""&&textBoxDate.Text==""){
 					checkBoxShowHeader.Checked=false;
@@ -361,7 +361,7 @@ namespace Pridelix
 		{
 			if(e.KeyData==Keys.Escape)
 				Close();
-			if(e.KeyData==Keys.Return||e.KeyData==Keys.Return)
+			if(e.KeyData==Keys.Return)
 				InsertionClick(sender, e);
 		}
 		
@@ -446,7 +446,7 @@ namespace Pridelix
 		{
 			ButtonAddClick(sender,e);
 		}
-		void ButtonUpdateClick(object sender, System.EventArgs e)
+		void TextBoxPackFilterClick(object sender, System.EventArgs e)
 		{
 		}
 		/// <summary>
@@ -1261,7 +1261,7 @@ namespace Pridelix
 			// 
 			this.textBoxPackFilter.Name = StringResources.fc(135736);
 			resources.ApplyResources(this.textBoxPackFilter, StringResources.fc(135736));
-			this.textBoxPackFilter.Click += new System.EventHandler(this.ButtonUpdateClick);
+			this.textBoxPackFilter.Click += new System.EventHandler(this.TextBoxPackFilterClick);
 			this.textBoxPackFilter.TextChanged += new System.EventHandler(this.TextBoxPackFilterTextChanged);
 			// 
 			// listBoxAddIns

@@ -75,7 +75,7 @@ namespace Pridelix
 		
         void TxtNameKeyDown(object sender, KeyEventArgs e)
         {
-            if (e.KeyCode == Keys.Return || e.KeyCode == Keys.Return)
+            if (e.KeyCode == Keys.Return)
             {
                 // Enter goes through the same checks as the OK button. The handler does not use
                 // the null EventArgs.
