@@ -159,7 +159,7 @@ namespace Pridelix
                                 break;
                             default:
                                 str = text;
-                                if ((int)Type < 100)
+                                if (Type < ItemType.Article)
                                 {
                                     schar = char.ToUpper(str[0]);
                                     str = schar.ToString() + str.Substring(1);
