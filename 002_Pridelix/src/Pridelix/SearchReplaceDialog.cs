@@ -419,31 +419,31 @@ namespace Pridelix
             // hits over all its files.
             if (cbReplaceForMaster.SelectedIndex > 0)
             {
-                PridelixProject ProjectGenerator = null;
+                PridelixProject project = null;
                 
                 // If no project is active, index 1 falls through and builds a project from the
                 // active file. That needs ActiveEditorForm to be set.
                 if (cbReplaceForMaster.SelectedIndex == 1 && main.ActiveProject != null)
                 {
                     // Es sind alle Dateien im Projekt
-                    ProjectGenerator = main.ActiveProject;
+                    project = main.ActiveProject;
                 }
                 else
                 {
-                    ProjectGenerator = new PridelixProject(main.ActiveEditorForm.fileName, main.fileEncoding);
+                    project = new PridelixProject(main.ActiveEditorForm.fileName, main.fileEncoding);
                 }
 
-                ProjectGenerator.CreateFileTree();
+                project.CreateFileTree();
                     
                 //
                 // Wenn das Masterfile ausgewählt wurde, den Files das Masterfile hinzufügen
-                if (ProjectGenerator.UseMasterFile && ProjectGenerator.MasterFile != null)
+                if (project.UseMasterFile && project.MasterFile != null)
                 {
-                    ProjectGenerator.Files.Add(ProjectGenerator.MasterFile.Filename);
+                    project.Files.Add(project.MasterFile.Filename);
                 }
 
                 // Suche + ersetze ALLE in allen Dateien in "Files"
-                foreach (string s in ProjectGenerator.Files)
+                foreach (string s in project.Files)
                 {
                     n += main.ReplaceAllMatchesWith(
                         mbreplacesearchString.Text,  replaceTextBox.Text,
