@@ -19,7 +19,7 @@ namespace Pridelix
 		/// Maximum character distance between an option and the marker for Load to treat the option
 		/// as set.
 		/// </summary>
-		private const int MaginMargin = 200;
+		private const int MaxOptionDistance = 200;
 		/// <summary>
 		/// Which of the two field forms GetValue last found; this decides the form OK writes.
 		/// </summary>
@@ -40,18 +40,17 @@ namespace Pridelix
 		/// si picks the starting tab. newDoc replaces the body with default text and skips reading
 		/// settings back in Load.
 		/// </summary>
-		public DocumentOptions(MainWindow m,string mtf,string content,bool checkGraphicx,int si,bool newDoc = false)
+		public DocumentOptions(MainWindow m,string miktexFolder,string content,bool checkGraphicx,int si,bool newDoc = false)
 		{
 		Application.EnableVisualStyles();
 		mainForm = m;
 		InitializeComponent();
-		fpath = mtf;
+		fpath = miktexFolder;
 		this.content = content;
 		chkRvk = checkGraphicx;
 		pridelixTabControl1.SelectedIndex = si;
 		// Must come before the newDoc branch below, which writes through txtBody.
-		TextControl t = new TextControl();
-		elementHost1.Child = t;
+		elementHost1.Child = new TextControl();
 		selectedTab= si;
 		SetTabForms(si);
 		newDocMode = newDoc;
@@ -59,7 +58,7 @@ namespace Pridelix
 		txtBody.Text=StringResources.fc(132691);
 		//setzt den Fokus auf den Button "OK"
 		button1.Select();
-		bool focus = button1.Focus();
+		button1.Focus();
 		}
 		
 		void DocumentOptions_Load(object sender, System.EventArgs e)
@@ -142,14 +141,14 @@ namespace Pridelix
 					comboBoxPackage.SelectedIndex = index4shortTitlepage;
 			}else pictureBoxRefresh.Enabled = false;
 			if(!newDocMode){
-				// An option counts as set only if its first occurrence lies within MaginMargin
+				// An option counts as set only if its first occurrence lies within MaxOptionDistance
 				// characters of the marker's first occurrence, so the same word elsewhere in the
 				// document is ignored. With the marker at 15, a match at 40 is taken and one at
 				// 900 is not. Without the marker, IndexOf gives -1 and the distance is measured
 				// from the start.
 				for(int d=0;d<checkedListBoxClassOption.Items.Count;d++){
 					if(content.IndexOf(checkedListBoxClassOption.Items[d].ToString())!=-1){
-						if(Math.Abs(content.IndexOf(StringResources.fc(13052))-content.IndexOf(checkedListBoxClassOption.Items[d].ToString()))<MaginMargin){
+						if(Math.Abs(content.IndexOf(StringResources.fc(13052))-content.IndexOf(checkedListBoxClassOption.Items[d].ToString()))<MaxOptionDistance){
 							checkedListBoxClassOption.SetItemChecked(d,true);
 						}
 					}
@@ -158,28 +157,28 @@ namespace Pridelix
 				// The same holds for the loops below.
 				for(int d=0;d<comboBox11.Items.Count;d++){
 					if(content.IndexOf(comboBox11.Items[d].ToString())!=-1){
-						if(Math.Abs(content.IndexOf(StringResources.fc(13052))-content.IndexOf(comboBox11.Items[d].ToString()))<MaginMargin){
+						if(Math.Abs(content.IndexOf(StringResources.fc(13052))-content.IndexOf(comboBox11.Items[d].ToString()))<MaxOptionDistance){
 							comboBox11.SelectedIndex=d;
 						}
 					}
 				}
 				for(int d=0;d<comboBox9.Items.Count;d++){
 					if(content.IndexOf(comboBox9.Items[d].ToString())!=-1){
-						if(Math.Abs(content.IndexOf(StringResources.fc(13052))-content.IndexOf(comboBox9.Items[d].ToString()))<MaginMargin){
+						if(Math.Abs(content.IndexOf(StringResources.fc(13052))-content.IndexOf(comboBox9.Items[d].ToString()))<MaxOptionDistance){
 							comboBox9.SelectedIndex=d;
 						}
 					}
 				}
 				for(int d=0;d<comboBoxPackage.Items.Count;d++){
 					if(content.IndexOf(comboBoxPackage.Items[d].ToString())!=-1){
-						if(Math.Abs(content.IndexOf(StringResources.fc(13052))-content.IndexOf(comboBoxPackage.Items[d].ToString()))<MaginMargin){
+						if(Math.Abs(content.IndexOf(StringResources.fc(13052))-content.IndexOf(comboBoxPackage.Items[d].ToString()))<MaxOptionDistance){
 							comboBoxPackage.SelectedIndex=d;
 						}
 					}
 				}
 				for(int d=0;d<comboBox8.Items.Count;d++){
 					if(content.IndexOf(comboBox8.Items[d].ToString())!=-1){
-						if(Math.Abs(content.IndexOf(StringResources.fc(13052))-content.IndexOf(comboBox8.Items[d].ToString()))<MaginMargin){
+						if(Math.Abs(content.IndexOf(StringResources.fc(13052))-content.IndexOf(comboBox8.Items[d].ToString()))<MaxOptionDistance){
 							comboBox8.SelectedIndex=d;
 						}
 					}
@@ -214,9 +213,9 @@ namespace Pridelix
 						else
 							txtBody.Text=StringResources.fc(132691);
 				}
-				// papersize ends up holding the matched font size item. It is stripped from every
+				// fontSizeItem ends up holding the matched font size item. It is stripped from every
 				// field below because OK appends it after each field.
-				string papersize=StringResources.fc(132732);
+				string fontSizeItem=StringResources.fc(132732);
 				// The font size is read from the first non-empty field, in the order title,
 				// subtitle, author, address, date.
 				string font_size=GetValue(StringResources.fc(132755));
@@ -230,17 +229,17 @@ namespace Pridelix
 					font_size=GetValue(StringResources.fc(132849));
 				foreach(string sy in comboBoxFontSize.Items){
 					if(font_size.IndexOf(sy)!=-1){
-						papersize=sy;
+						fontSizeItem=sy;
 						comboBoxFontSize.SelectedItem=sy;
 					}
 				}
 				// Each GetValue call also sets boldface, so after these lines it reflects the last
 				// field that was found.
-				textBoxTitle.Text=GetValue(StringResources.fc(132755)).Replace(papersize,"").Replace(StringResources.fc(971),"");
-				textBoxSubtitle.Text=GetValue(StringResources.fc(132782)).Replace(papersize,"").Replace(StringResources.fc(971),"");
-				textBoxAuthor.Text=GetValue(StringResources.fc(132811)).Replace(papersize,"").Replace(StringResources.fc(971),"");
-				textBoxAddress.Text=GetValue(StringResources.fc(132830)).Replace(papersize,"").Replace(StringResources.fc(971),"");
-				textBoxDate.Text=GetValue(StringResources.fc(132849)).Replace(papersize,"").Replace(StringResources.fc(971),"");
+				textBoxTitle.Text=GetValue(StringResources.fc(132755)).Replace(fontSizeItem,"").Replace(StringResources.fc(971),"");
+				textBoxSubtitle.Text=GetValue(StringResources.fc(132782)).Replace(fontSizeItem,"").Replace(StringResources.fc(971),"");
+				textBoxAuthor.Text=GetValue(StringResources.fc(132811)).Replace(fontSizeItem,"").Replace(StringResources.fc(971),"");
+				textBoxAddress.Text=GetValue(StringResources.fc(132830)).Replace(fontSizeItem,"").Replace(StringResources.fc(971),"");
+				textBoxDate.Text=GetValue(StringResources.fc(132849)).Replace(fontSizeItem,"").Replace(StringResources.fc(971),"");
 				if(textBoxTitle.Text==""&&textBoxSubtitle.Text==""&&textBoxAuthor.Text==""&&
 				   textBoxAddress.Text==""&&textBoxDate.Text==""){
 					checkBoxShowHeader.Checked=false;
@@ -362,7 +361,7 @@ namespace Pridelix
 		{
 			if(e.KeyData==Keys.Escape)
 				Close();
-			if(e.KeyData==Keys.Return||e.KeyData==Keys.Return)
+			if(e.KeyData==Keys.Return)
 				InsertionClick(sender, e);
 		}
 		
@@ -447,7 +446,7 @@ namespace Pridelix
 		{
 			ButtonAddClick(sender,e);
 		}
-		void ButtonUpdateClick(object sender, System.EventArgs e)
+		void TextBoxPackFilterClick(object sender, System.EventArgs e)
 		{
 		}
 		/// <summary>
@@ -485,8 +484,7 @@ namespace Pridelix
 		/// controls, and blocks until it is done.
 		/// </summary>
 		void delegatePkgChanged(){
-			MethodInvoker mi = new MethodInvoker(pkgChanged);
-			object obj = this.Invoke(mi);
+			this.Invoke(new MethodInvoker(pkgChanged));
 		}
 		void TextBoxPackFilterTextChanged(object sender, EventArgs e)
 		{
@@ -503,11 +501,11 @@ namespace Pridelix
 		private void ReadPackage(object sender, EventArgs e)
 		{
 			AddPackage ap = new AddPackage(mainForm,this);
-			DialogResult dr = ap.ShowDialog();
+			ap.ShowDialog();
 			ap.Dispose();
 		}
 		public void AddPack(string pa){
-			int i = listBoxInsert.Items.Add(pa);
+			listBoxInsert.Items.Add(pa);
 		}
 		/// <summary>
 		/// Opens the file through its shell association. If the file is missing, it shows an error
@@ -516,7 +514,7 @@ namespace Pridelix
 		private void EditBib_Click(object sender, EventArgs e)
 		{
 			if(!File.Exists(fpath+StringResources.fc(133599))){
-				DialogResult drr = MessageBox.Show(StringResources.fc(3891)+fpath
+				MessageBox.Show(StringResources.fc(3891)+fpath
 				                                   +StringResources.fc(133646),StringResources.fc(3988),
 				                                   MessageBoxButtons.OK,MessageBoxIcon.Error);
 				return;
@@ -524,7 +522,7 @@ namespace Pridelix
 			Process p = new Process();
 			p.StartInfo.WorkingDirectory = Path.GetDirectoryName(fpath+StringResources.fc(133717));
 			p.StartInfo.FileName = fpath+StringResources.fc(133599);
-			bool end = p.Start();
+			p.Start();
 		}
 		
 		//---------------Tabpages' control----------------------
@@ -1263,7 +1261,7 @@ namespace Pridelix
 			// 
 			this.textBoxPackFilter.Name = StringResources.fc(135736);
 			resources.ApplyResources(this.textBoxPackFilter, StringResources.fc(135736));
-			this.textBoxPackFilter.Click += new System.EventHandler(this.ButtonUpdateClick);
+			this.textBoxPackFilter.Click += new System.EventHandler(this.TextBoxPackFilterClick);
 			this.textBoxPackFilter.TextChanged += new System.EventHandler(this.TextBoxPackFilterTextChanged);
 			// 
 			// listBoxAddIns

@@ -44,14 +44,14 @@ namespace Pridelix
             // Whitespace-only names pass.
             if (txtName.Text == "")
             {
-            	DialogResult res = MessageBox.Show(StringResources.fc(123897), StringResources.fc(3988), MessageBoxButtons.OK, MessageBoxIcon.Error);
+            	MessageBox.Show(StringResources.fc(123897), StringResources.fc(3988), MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
 
             // Runs in both modes; in edit mode an unchanged name is kept, not rejected.
             if (txtName.Text != oldName && config.existsProfile(txtName.Text))
             {
-            	DialogResult res = MessageBox.Show(StringResources.fc(123952), StringResources.fc(3988), MessageBoxButtons.OK, MessageBoxIcon.Error);
+            	MessageBox.Show(StringResources.fc(123952), StringResources.fc(3988), MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
             
@@ -75,7 +75,7 @@ namespace Pridelix
 		
         void TxtNameKeyDown(object sender, KeyEventArgs e)
         {
-            if (e.KeyCode == Keys.Return || e.KeyCode == Keys.Return)
+            if (e.KeyCode == Keys.Return)
             {
                 // Enter goes through the same checks as the OK button. The handler does not use
                 // the null EventArgs.
