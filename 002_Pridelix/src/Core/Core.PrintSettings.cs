@@ -98,15 +98,15 @@ namespace Core
             {
                 this.windowHandle = windowHandle;
                 this.owner = owner;
-                this.handle = this.byj();
+                this.handle = this.AllocateDevMode();
             }
             ~NativeHandle()
             {
-                this.bnw(true);
+                this.Dispose(true);
             }
             public void Dispose()
             {
-                this.bnw(true);
+                this.Dispose(true);
                 System.GC.SuppressFinalize(this);
             }
         }

@@ -40,7 +40,7 @@ namespace Core
 		public static extern int SetForegroundWindow(int hWnd);
 
         [DllImport("user32")]
-        public static extern int EnumWindows(WindowEnumProc wndenmprc, int lParam);
+        public static extern int EnumWindows(WindowEnumProc lpEnumFunc, int lParam);
 
         [DllImport("user32")]
         public static extern void GetWindowText(int h, StringBuilder s, int nMaxCount);

@@ -58,12 +58,12 @@ namespace Core
             get
             {
                 // The test reduces to !isVertical. Once Vertical has been read, this returns
-                // horizontalValue without switching orientation or calling tc().
+                // horizontalValue without switching orientation or calling ApplyOrientation().
                 if (isVertical == false && isHorizontal == false ||isVertical == false && isHorizontal == true)
                 {
                     isVertical = false;
                     isHorizontal = true;
-                    tc();
+                    ApplyOrientation();
                 }
                 return horizontalValue;
             }
@@ -79,7 +79,7 @@ namespace Core
                 {
                     isVertical = true;
                     isHorizontal = false;
-                    tc();
+                    ApplyOrientation();
                 }
                 return verticalValue;
             }
@@ -87,14 +87,14 @@ namespace Core
 
         public PrintQueue Queue
         {
-            // tb() runs before every read of the queue and, below, of the ticket.
-            get { tb(); return queue; }
+            // EnsureQueueAndTicket() runs before every read of the queue and, below, of the ticket.
+            get { EnsureQueueAndTicket(); return queue; }
             set { queue = value; }
         }
 
         public PrintTicket Ticket
         {
-            get { tb(); return ticket; }
+            get { EnsureQueueAndTicket(); return ticket; }
             set { ticket = value; }
         }
 

@@ -12,7 +12,7 @@ namespace Core
             /// The DEVMODE of the owner's ticket for its queue, copied to global memory; zero while
             /// the owner has no queue or no ticket.
             /// </summary>
-            private IntPtr byj()
+            private IntPtr AllocateDevMode()
             {
                 if (this.owner.Queue == null || this.owner.Ticket == null)
                 {
@@ -28,7 +28,7 @@ namespace Core
                 return memory;
             }
 
-            private void bnw(bool disposing)
+            private void Dispose(bool disposing)
             {
                 if (this.handle != IntPtr.Zero)
                 {

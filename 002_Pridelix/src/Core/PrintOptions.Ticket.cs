@@ -7,7 +7,7 @@ namespace Core
         /// <summary>
         /// Takes the default queue and its ticket for whichever of the two is not set yet.
         /// </summary>
-        private void tb()
+        private void EnsureQueueAndTicket()
         {
             if (queue == null)
             {
@@ -23,9 +23,9 @@ namespace Core
         /// Sets the ticket's orientation from isHorizontal and stores the printable width and
         /// height of the page in that orientation.
         /// </summary>
-        private void tc()
+        private void ApplyOrientation()
         {
-            tb();
+            EnsureQueueAndTicket();
             ticket.PageOrientation = isHorizontal ? PageOrientation.Landscape : PageOrientation.Portrait;
             // The printer reports the imageable area of the upright page.
             PageImageableArea area = queue.GetPrintCapabilities(ticket).PageImageableArea;
