@@ -111,21 +111,21 @@ namespace Pridelix.PridelixEditor
             Match image = ImagePattern.Match(currentLineFromPos);
 
             // then we search for user defined commands and environments
-            List<String> environments = doc.CustomCommands;
+            List<String> commands = doc.CustomCommands;
             if (window.ActiveProject != null)
                 if (fileName != null)
                     if (window.ActiveProject.HasFileInProject(fileName))
-                        environments = window.ActiveProject.CustomCommands;
+                        commands = window.ActiveProject.CustomCommands;
 
-            List<String> commands = doc.CustomEnvironments;
+            List<String> environments = doc.CustomEnvironments;
             if (window.ActiveProject != null && fileName != null)
                 if (window.ActiveProject.HasFileInProject(fileName))
-                    commands = window.ActiveProject.CustomEnvironments;
+                    environments = window.ActiveProject.CustomEnvironments;
 
             try
             {
-                if (environments != null)
-                    foreach (string cmd in environments)
+                if (commands != null)
+                    foreach (string cmd in commands)
                     {
                         string userDef = cmd;
                         if (cmd.IndexOf(":") != -1)
@@ -149,8 +149,8 @@ namespace Pridelix.PridelixEditor
             catch { }
             try
             {
-                if (commands != null)
-                    foreach (string cmd in commands)
+                if (environments != null)
+                    foreach (string cmd in environments)
                     {
                         string userDef = cmd;
                         if (cmd.IndexOf(":") != -1)
