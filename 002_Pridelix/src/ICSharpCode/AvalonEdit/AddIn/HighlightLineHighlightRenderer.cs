@@ -59,9 +59,9 @@ namespace ICSharpCode.AvalonEdit.AddIn
                 _view.EnsureVisualLines();
 
                 
-                    Point autoCompleteStart = _view.GetVisualPosition(new TextViewPosition(Line,1), VisualYPosition.LineTop) - _editor.TextArea.TextView.ScrollOffset;
+                    Point lineTop = _view.GetVisualPosition(new TextViewPosition(Line,1), VisualYPosition.LineTop) - _editor.TextArea.TextView.ScrollOffset;
                     
-                    drawingContext.DrawRoundedRectangle(new SolidColorBrush(Color.FromArgb(30, this.Color.R, this.Color.G, this.Color.B)), new Pen(new SolidColorBrush(Color.FromArgb(0, this.Color.R, this.Color.G, this.Color.B)), 1), new Rect(new Point(0, autoCompleteStart.Y), new Size(_view.ActualWidth, 15)), 0, 0);
+                    drawingContext.DrawRoundedRectangle(new SolidColorBrush(Color.FromArgb(30, this.Color.R, this.Color.G, this.Color.B)), new Pen(new SolidColorBrush(Color.FromArgb(0, this.Color.R, this.Color.G, this.Color.B)), 1), new Rect(new Point(0, lineTop.Y), new Size(_view.ActualWidth, 15)), 0, 0);
                     
                 
             } catch( Exception ex ) {

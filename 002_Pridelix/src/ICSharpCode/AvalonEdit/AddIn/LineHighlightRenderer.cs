@@ -49,11 +49,11 @@ namespace ICSharpCode.AvalonEdit.AddIn
             
             foreach( var g in geo) {
 
-            TextAnchor way = _editor.Document.CreateAnchor(_editor.CaretOffset);
+            TextAnchor caret = _editor.Document.CreateAnchor(_editor.CaretOffset);
 
-            Point autoCompleteStart = _view.GetVisualPosition(new TextViewPosition(way.Line, way.Column), VisualYPosition.LineTop) - _editor.TextArea.TextView.ScrollOffset;
+            Point lineTop = _view.GetVisualPosition(new TextViewPosition(caret.Line, caret.Column), VisualYPosition.LineTop) - _editor.TextArea.TextView.ScrollOffset;
 
-            drawingContext.DrawRoundedRectangle(new SolidColorBrush(Color.FromArgb(30, this.Color.R, this.Color.G, this.Color.B)), new Pen(new SolidColorBrush(Color.FromArgb(0, this.Color.R, this.Color.G, this.Color.B)), 1), new Rect(new Point(0, autoCompleteStart.Y), new Size(_view.ActualWidth, g.Height)), 0, 0);
+            drawingContext.DrawRoundedRectangle(new SolidColorBrush(Color.FromArgb(30, this.Color.R, this.Color.G, this.Color.B)), new Pen(new SolidColorBrush(Color.FromArgb(0, this.Color.R, this.Color.G, this.Color.B)), 1), new Rect(new Point(0, lineTop.Y), new Size(_view.ActualWidth, g.Height)), 0, 0);
             }
         }
     }

@@ -40,7 +40,7 @@ namespace ICSharpCode.AvalonEdit.AddIn
         Vector PreScrollOffset = new Vector(0, 0);
         int PretextLength = 0;
         public string Language = "en-US";
-        ICSharpCode.AvalonEdit.Highlighting.DocumentHighlighter documntHighLighter;
+        ICSharpCode.AvalonEdit.Highlighting.DocumentHighlighter documentHighlighter;
 
         public static log4net.ILog log = log4net.LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
 
@@ -91,7 +91,7 @@ namespace ICSharpCode.AvalonEdit.AddIn
         /// </summary>
         public void RefreshHun()
         {
-            documntHighLighter = new ICSharpCode.AvalonEdit.Highlighting.DocumentHighlighter(_editor.Document, _editor.SyntaxHighlighting.MainRuleSet );
+            documentHighlighter = new ICSharpCode.AvalonEdit.Highlighting.DocumentHighlighter(_editor.Document, _editor.SyntaxHighlighting.MainRuleSet );
 
             hunspell = DictWords;
             try
@@ -101,7 +101,7 @@ namespace ICSharpCode.AvalonEdit.AddIn
                     string line;
                     while ((line = sr.ReadLine()) != null)
                     {
-                        bool x = hunspell.Add(line);
+                        hunspell.Add(line);
                     }
                 }
             }
@@ -181,17 +181,17 @@ namespace ICSharpCode.AvalonEdit.AddIn
                     for (int ii = 0; ii < rects.Length; ii++)
                     {
                         double offset = 2.0;
-                        Point start2 = new Point(rects[ii].Location.X, rects[ii].Location.Y + rects[ii].Height);
+                        Point start = new Point(rects[ii].Location.X, rects[ii].Location.Y + rects[ii].Height);
                         Point end = new Point(rects[ii].Location.X + rects[ii].Width, rects[ii].Location.Y + rects[ii].Height);
-                        int count = (int)((end.X - start2.X) / offset) + 1;
+                        int count = (int)((end.X - start.X) / offset) + 1;
                         count = Math.Max(count, 4);
                         StreamGeometry geometry = new StreamGeometry();
                         using (StreamGeometryContext ctx = geometry.Open())
                         {
-                            ctx.BeginFigure(start2, false, false); // not filled, not closed
+                            ctx.BeginFigure(start, false, false); // not filled, not closed
 
                             // these are the additional points - must all be in the "direction" of the line
-                            ctx.PolyLineTo(GenerateSquigglyLine(start2, end, offset, count).ToArray(), true, false);
+                            ctx.PolyLineTo(GenerateSquigglyLine(start, end, offset, count).ToArray(), true, false);
                         }
                         geometry.Freeze();
                         drawingContext.DrawGeometry(new SolidColorBrush(Color.FromArgb(0, 0, 0, 0)), pen, geometry);
@@ -372,20 +372,20 @@ namespace ICSharpCode.AvalonEdit.AddIn
                         }
 
                         //Check if the world is in a math context
-                        TextAnchor way = _editor.Document.CreateAnchor(pos + startOffset);
+                        TextAnchor wordEnd = _editor.Document.CreateAnchor(pos + startOffset);
 
-                        bool mathmode = documntHighLighter.HighlightLine(way.Line).Sections.Any(k => k.Color.Foreground == _editor.SyntaxHighlighting.MainRuleSet.Digits.Color.Foreground );
-                        for (int pbv = lastindex; pbv >= 0; pbv--)
+                        bool mathmode = documentHighlighter.HighlightLine(wordEnd.Line).Sections.Any(k => k.Color.Foreground == _editor.SyntaxHighlighting.MainRuleSet.Digits.Color.Foreground );
+                        for (int backPos = lastindex; backPos >= 0; backPos--)
                         {
-                            if (VerifyText[pbv] == '\n')
+                            if (VerifyText[backPos] == '\n')
                             {
                                 break;
                             }
 
-                            if (VerifyText[pbv] == '\\')
+                            if (VerifyText[backPos] == '\\')
                             {
-                                string tempword2 = VerifyText.Substring(pbv + 1, (lastindex - pbv) - 1);
-                                if (bracketChars.IndexOf(tempword2) != -1)
+                                string commandName = VerifyText.Substring(backPos + 1, (lastindex - backPos) - 1);
+                                if (bracketChars.IndexOf(commandName) != -1)
                                 {
                                     mathmode = false;
                                 }
