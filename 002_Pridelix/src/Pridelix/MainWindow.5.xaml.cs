@@ -758,7 +758,7 @@ namespace Pridelix
             editor.Options.ShowSpaces = Convert.ToBoolean((string)settings.getValue("showSpaces"));
             editor.Options.ShowEndOfLine = Convert.ToBoolean((string)settings.getValue("showEndOfLine"));
             editor.ShowLineNumbers = Convert.ToBoolean((string)settings.getValue("showLineNumbers"));
-            editor.HightlightBrackets = Convert.ToBoolean((string)settings.getValue("highlightBrackets"));
+            editor.HighlightBrackets = Convert.ToBoolean((string)settings.getValue("highlightBrackets"));
             editor.Options.IndentationSize = Convert.ToInt32((string)settings.getValue("indentSize"));
             // This setting decides the tab unit that TabsInActiveLine and TabsBeforePosition
             // search for.

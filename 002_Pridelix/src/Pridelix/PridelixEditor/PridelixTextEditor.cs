@@ -28,7 +28,7 @@ namespace Pridelix
         public bool SpellCheckingMathMode;
         public bool InstantSpellCheck;
         public Color SpellCheckColor = Colors.Red;
-        public bool HightlightBrackets;
+        public bool HighlightBrackets;
         /// <summary>
         /// Closing of typed brackets, one switch (1 = on) for each of the three kinds
         /// </summary>
@@ -96,7 +96,7 @@ namespace Pridelix
         void Caret_PositionChanged(object sender, EventArgs e)
         {
             TextArea.TextView.InvalidateLayer(KnownLayer.Background);
-            bracketRenderer.SetHighlight(HightlightBrackets ? FindBrackets(CaretOffset) : null);
+            bracketRenderer.SetHighlight(HighlightBrackets ? FindBrackets(CaretOffset) : null);
         }
 
         /// <summary>
