@@ -31,7 +31,7 @@ namespace Pridelix
         public LatexFile MasterFile;
         public List<string> CustomCommands;
         public List<string> CustomEnvironments;
-        private int depth;
+        private int visitBudget;
         public string Compiler = "";
         public string Language = "";
         public string ProjectName = "";
@@ -240,30 +240,30 @@ namespace Pridelix
             int searchstringpos = currentStream.IndexOf(searchstring);
             if (searchstringpos != -1)
             {
-                int sectionpos = currentStream.IndexOf("}", searchstringpos + searchstring.Length);
-                int titlepos = currentStream.IndexOf("{", searchstringpos + searchstring.Length);
-                int abstractpos = currentStream.IndexOf("{", searchstringpos + searchstring.Length);
-                int chapterpos = currentStream.IndexOf("\n", searchstringpos + searchstring.Length);
+                int closeBracePos = currentStream.IndexOf("}", searchstringpos + searchstring.Length);
+                int openBracePos = currentStream.IndexOf("{", searchstringpos + searchstring.Length);
+                int openBracePos2 = currentStream.IndexOf("{", searchstringpos + searchstring.Length);
+                int lineEndPos = currentStream.IndexOf("\n", searchstringpos + searchstring.Length);
 
-                if (sectionpos == -1)
+                if (closeBracePos == -1)
                 {
-                    sectionpos = 999999999;
+                    closeBracePos = 999999999;
                 }
-                if (titlepos == -1)
+                if (openBracePos == -1)
                 {
-                    titlepos = 999999999;
+                    openBracePos = 999999999;
                 }
-                if (abstractpos == -1)
+                if (openBracePos2 == -1)
                 {
-                    abstractpos = 999999999;
+                    openBracePos2 = 999999999;
                 }
-                if (chapterpos == -1)
+                if (lineEndPos == -1)
                 {
-                    chapterpos = 999999999;
+                    lineEndPos = 999999999;
                 }
                 // 999999999 stands for "not found", so Math.Min picks the nearest delimiter that
                 // exists. The name is the text between "\begin{document}" and that delimiter.
-                int position = Math.Min(Math.Min(sectionpos, titlepos), Math.Min(abstractpos, chapterpos));
+                int position = Math.Min(Math.Min(closeBracePos, openBracePos), Math.Min(openBracePos2, lineEndPos));
                 if (position != 999999999)
                 {
                     return currentStream.Substring(searchstringpos + searchstring.Length,position-searchstringpos-searchstring.Length);
@@ -310,17 +310,17 @@ namespace Pridelix
                             if (reader.IsStartElement())
                             {
                                 #region Parameter für Funktionen aus .Pridelix Datei lesen
-                                string opennamen = "";
-                                string activeName = "";
+                                string caretPrefix = "";
+                                string activePrefix = "";
                                 // Attributes are read on every start element before the switch,
                                 // but the prefixes are only used by Openfile and OpenProjectView.
                                 if (reader["CaretPosition"] != null)
                                 {
-                                    opennamen = reader["CaretPosition"] + "|";
+                                    caretPrefix = reader["CaretPosition"] + "|";
                                 }
                                 if (reader["active"] != null)
                                 {
-                                    activeName = "*";
+                                    activePrefix = "*";
                                 }
                                 #endregion
 
@@ -348,12 +348,12 @@ namespace Pridelix
                                         // tab, then "caret|" when CaretPosition is present, then
                                         // the full path, e.g. "*120|C:\proj\ch1.tex", the form
                                         // OpenProjectFile splits.
-                                        files.Add(activeName + opennamen + System.IO.Path.GetDirectoryName(FileName) + "\\" + reader["filename"]);
+                                        files.Add(activePrefix + caretPrefix + System.IO.Path.GetDirectoryName(FileName) + "\\" + reader["filename"]);
                                         break;
                                     case "OpenProjectView":
                                         // A project view entry carries only the optional "*" and
                                         // the project file path, never a caret offset.
-                                        files.Add(activeName + FileName);
+                                        files.Add(activePrefix + FileName);
                                         break;
                                 }
                             }
@@ -387,7 +387,7 @@ namespace Pridelix
         {
             // Resets the shared visit budget and the flat Files list that every recursive call
             // appends to. MasterFile must be set before this call.
-            depth = 200;
+            visitBudget = 200;
             Files = new List<string>();
             CreateFileTree(MasterFile);
         }
@@ -408,7 +408,7 @@ namespace Pridelix
             // nesting depth. This stops a file that inputs itself, or two files that input each
             // other, from recursing forever. Missing files return earlier and do not use up the
             // budget.
-            depth--; if (depth <= 0) return;
+            visitBudget--; if (visitBudget <= 0) return;
 
             // The tree is rebuilt on every call, so this node's child and bibliography lists are
             // emptied first.
@@ -781,7 +781,7 @@ namespace Pridelix
         public bool updateDownload;
         public bool completed;
         public Thread updateQuestion;
-        public string updaterNamer = "updater.exe";
+        public string updaterName = "updater.exe";
         public static string settingsPath = "SOFTWARE\\Pridelix\\";
         public static string pridelixPath = "SOFTWARE\\Pridelix\\Pridelix\\";
         private string pridelixConfigPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\Pridelix";

@@ -394,7 +394,7 @@ namespace Pridelix
                 try
                 {
                     Process p1 = new Process();
-                    p1.StartInfo = new ProcessStartInfo(pridelixSettings.updaterNamer);
+                    p1.StartInfo = new ProcessStartInfo(pridelixSettings.updaterName);
                     bool _ret = p1.Start();
                     exitProcess = true;
 
