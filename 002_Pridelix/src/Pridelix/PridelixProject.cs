@@ -364,7 +364,7 @@ namespace Pridelix
                 // Any read or parse error ends here. Fields already assigned above keep their new
                 // values, and null is returned instead of a list.
                 if (msgBox){
-                    System.Windows.Forms.DialogResult dr = System.Windows.Forms.MessageBox.Show("The selected Pridelix project could not be opened.\nCheck whether the file has the same format as a Pridelix project file.", "Wrong File Format", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+                    System.Windows.Forms.MessageBox.Show("The selected Pridelix project could not be opened.\nCheck whether the file has the same format as a Pridelix project file.", "Wrong File Format", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
                 }
                 return null;
             }
@@ -601,8 +601,7 @@ namespace Pridelix
                     if (endPos != -1)
                     {
                         string shortName = stream.Substring(startPos + 1, endPos - startPos - 1);
-                        string extendedName = shortName;
-                        string fullName = System.IO.Path.GetDirectoryName(currentFile.Filename) + "\\" + extendedName.Replace('/', '\\');
+                        string fullName = System.IO.Path.GetDirectoryName(currentFile.Filename) + "\\" + shortName.Replace('/', '\\');
                         // Image names are used exactly as written, with no extension added, and
                         // only files that exist are listed.
                         if (System.IO.File.Exists(fullName))
@@ -794,20 +793,19 @@ namespace Pridelix
         {
             if (!Directory.Exists(pridelixConfigPath))
             {
-                DirectoryInfo dinfo = Directory.CreateDirectory(pridelixConfigPath);
+                Directory.CreateDirectory(pridelixConfigPath);
             }
 
             if (Microsoft.Win32.Registry.CurrentUser.OpenSubKey(settingsPath, false) == null)
             {
-                Microsoft.Win32.RegistryKey regkey1 = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(settingsPath);
+                Microsoft.Win32.Registry.CurrentUser.CreateSubKey(settingsPath);
             }
             if (Microsoft.Win32.Registry.CurrentUser.OpenSubKey(pridelixPath, false) == null)
             {
-                Microsoft.Win32.RegistryKey regkey2 = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(pridelixPath);
+                Microsoft.Win32.Registry.CurrentUser.CreateSubKey(pridelixPath);
             }
 
             FileVersionInfo version = FileVersionInfo.GetVersionInfo(Assembly.GetExecutingAssembly().Location);
-            string path2 = "SOFTWARE\\Pridelix\\Pridelix\\Pridelix " + version.ProductPrivatePart;
 
             updateQuestion = new Thread(delegate()
             {
@@ -985,7 +983,7 @@ namespace Pridelix
             int pos2 = c.IndexOf(",", pos + 1);
             int g = Convert.ToInt32(c.Substring(pos + 1, pos2 - pos - 1));
             int b = Convert.ToInt32(c.Substring(pos2 + 1));
-            return System.Drawing.Color.FromArgb(255, (int)(byte)r, (int)(byte)g, (int)(byte)b);
+            return System.Drawing.Color.FromArgb(255, (byte)r, (byte)g, (byte)b);
         }
     }
 
