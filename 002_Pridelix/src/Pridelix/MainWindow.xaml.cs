@@ -404,7 +404,7 @@ namespace Pridelix
 
         private bool isMenuOpen;
 
-        public MainWindow(string arg, int line, SplashForm spl, bool iht8, bool iht7, bool ihtv, PridelixSettings s, string m)
+        public MainWindow(string arg, int line, SplashForm spl, bool winHigherEq8, bool winHigherEq7, bool winHigherEqVista, PridelixSettings s, string m)
         {
             // Named controls exist only after InitializeComponent, so every call below that
             // touches panels, menus or combos must stay after it.
@@ -416,9 +416,9 @@ namespace Pridelix
             startupFile = arg;
             startupLine = line;
             mac = m;
-            isWinHigherEqVista = ihtv;
-            isWinHigherEq7 = iht7;
-            isWinHigherEq8 = iht8;
+            isWinHigherEqVista = winHigherEqVista;
+            isWinHigherEq7 = winHigherEq7;
+            isWinHigherEq8 = winHigherEq8;
             ActiveProjectTab = null;
             BindDataContext();
             MyDocuments = new ObservableCollection<Pridelix.MDI.Document>();

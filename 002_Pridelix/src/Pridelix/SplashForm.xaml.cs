@@ -42,9 +42,9 @@ namespace Pridelix
         string MACaddressStr;
 
         string Info = "";
-        bool useQLaunch = true;
-        bool useQInstant = true;
-        bool useQRelaunchSpecial = true;
+        bool isWinHigherEq7 = true;
+        bool isWinHigherEqVista = true;
+        bool isWinHigherEq8 = true;
 
         public SplashForm()
         {
@@ -68,8 +68,8 @@ namespace Pridelix
 
             versionLabel.Content = FVI.ProductVersion;
 
-            // Called for its side effect of setting the useQLaunch, useQInstant and
-            // useQRelaunchSpecial flags from the detected platform.
+            // Called for its side effect of setting the isWinHigherEq7, isWinHigherEqVista and
+            // isWinHigherEq8 flags from the detected platform.
             string fullOSVersionString = GetVersionString(false);
 
         }
@@ -79,10 +79,10 @@ namespace Pridelix
             fadeInTimer = new System.Windows.Forms.Timer();
             fadeInTimer.Enabled = true;
             fadeInTimer.Interval = 10;
-            fadeInTimer.Tick += new EventHandler(t2_Tick);
+            fadeInTimer.Tick += new EventHandler(fadeInTimer_Tick);
         }
 
-        void t2_Tick(object sender, EventArgs e)
+        void fadeInTimer_Tick(object sender, EventArgs e)
         {
             // Steps of 0.2 every 10 ms, so the fade takes about five ticks before the worker
             // starts.
@@ -141,10 +141,10 @@ namespace Pridelix
 
             try
             {
-                // Taskbar progress is attempted only where useQLaunch is still set; any failure is
+                // Taskbar progress is attempted only where isWinHigherEq7 is still set; any failure is
                 // logged rather than stopping the splash.
-                if (useQLaunch)
-                    ((System.Windows.Window)this).SetTaskbarProgress((float)amountComplete);
+                if (isWinHigherEq7)
+                    this.SetTaskbarProgress(amountComplete);
             }
             catch
             {
@@ -225,9 +225,9 @@ namespace Pridelix
                             targetStartupMode,
                             startupDelayTime,
                             this,
-                            useQRelaunchSpecial,
-                            useQLaunch,
-                            useQInstant,
+                            isWinHigherEq8,
+                            isWinHigherEq7,
+                            isWinHigherEqVista,
                             pridelixSettings,
                             MACaddressStr
                             );
@@ -487,22 +487,22 @@ namespace Pridelix
             if (Platform == "")
                 Platform = "UNKNOWN";
 
-            // Taskbar progress (useQLaunch) stays on only for Windows 7 or 8, useQInstant also
-            // allows Vista, and useQRelaunchSpecial is set only for Windows 8.
+            // Taskbar progress (isWinHigherEq7) stays on only for Windows 7 or 8, isWinHigherEqVista also
+            // allows Vista, and isWinHigherEq8 is set only for Windows 8.
             if( Platform != "Microsoft Windows 7" )
             {
                 if (Platform != "Microsoft Windows 8")
                 {
-                    useQLaunch = false;
+                    isWinHigherEq7 = false;
                     if (Platform != "Microsoft Windows Vista")
-                        useQInstant = false;
+                        isWinHigherEqVista = false;
                 }
             }
 
             if (Platform == "Microsoft Windows 8")
-                useQRelaunchSpecial = true;
+                isWinHigherEq8 = true;
             else
-                useQRelaunchSpecial = false;
+                isWinHigherEq8 = false;
 
             return Platform;
         }
