@@ -43,19 +43,19 @@ namespace Pridelix
         /// <param name="backslash">Gibt an, ob dem Befehl ein Backslash vorangestellt wird</param>
         private void WrapSelection(string command, string prefix, string suffix, bool backslash = true)
         {
-            string str1 = "";
+            string backslashText = "";
             if (backslash)
-                str1 = "\\";
-            string str2 = prefix + str1 + command + "{";
+                backslashText = "\\";
+            string opening = prefix + backslashText + command + "{";
             if (ActiveEditor.SelectionLength > 0)
             {
-                string str3 = str2 + ActiveEditor.SelectedText + "}" + suffix;
-                ActiveEditor.SelectedText = str3;
+                string wrapped = opening + ActiveEditor.SelectedText + "}" + suffix;
+                ActiveEditor.SelectedText = wrapped;
                 // An offset beyond the document length throws, and the catch then places the caret
                 // at the end of the text.
                 try
                 {
-                    ActiveEditor.CaretOffset = ActiveEditor.SelectionStart + str3.Length;
+                    ActiveEditor.CaretOffset = ActiveEditor.SelectionStart + wrapped.Length;
                 }
                 catch
                 {
@@ -66,10 +66,10 @@ namespace Pridelix
             else
             {
                 int offset = ActiveEditor.TextArea.Caret.Offset;
-                ActiveEditor.Document.Insert(ActiveEditor.TextArea.Caret.Offset, str2 + "}" + suffix);
+                ActiveEditor.Document.Insert(ActiveEditor.TextArea.Caret.Offset, opening + "}" + suffix);
                 // The caret lands between the braces. For command "textbf" with no prefix inserted
-                // at offset 10, str2 is "\textbf{" (8 characters), so the caret goes to 18.
-                ActiveEditor.SelectionStart = offset + str2.Length;
+                // at offset 10, opening is "\textbf{" (8 characters), so the caret goes to 18.
+                ActiveEditor.SelectionStart = offset + opening.Length;
                 ActiveEditor.SelectionLength = 0;
             }
             // Any insertion marks the document as unsaved.
@@ -152,20 +152,19 @@ namespace Pridelix
         {
             if (ActiveEditorForm == null)
             {
-                DialogResult num = (DialogResult)System.Windows.Forms.MessageBox.Show(Pridelix.Language.ioManager.GetString("noEditorFoundMessage"), Pridelix.Language.ioManager.GetString("noEditorFoundMessageBoxTitle"), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
+                System.Windows.Forms.MessageBox.Show(Pridelix.Language.ioManager.GetString("noEditorFoundMessage"), Pridelix.Language.ioManager.GetString("noEditorFoundMessageBoxTitle"), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
             }
             else
             {
                 SelectInside = true;
-                string str1 = TabsInActiveLine();
-                string str2 = Name;
+                string indentation = TabsInActiveLine();
                 string end = Name.StartsWith("\\begin{") ? "\\end" + Name.Substring(6, Name.IndexOf('}') - 5) : Name.Replace('[', ']').Replace('(', ')');
-                string str3 = "";
+                string innerIndent = "";
                 if (SelectInside)
                 {
-                    str3 = "\t";
+                    innerIndent = "\t";
                     if (ActiveEditor.Options.ConvertTabsToSpaces)
-                        str3 = ReplaceTabsWithSpaces(str3);
+                        innerIndent = ReplaceTabsWithSpaces(innerIndent);
                 }
                 if (ActiveEditor.SelectedText.Length > 0)
                 {
@@ -173,31 +172,31 @@ namespace Pridelix
                     // The selection follows \begin{...} on the same line, after one indent unit
                     // and the line's indentation. Only "\r\n" breaks inside the selection get that
                     // indentation added, so a lone "\n" is left as it is.
-                    string str4 = (str2 + str3 + str1 + ActiveEditor.SelectedText.Replace("\r\n", "\r\n" + str1 + str3) + "\r\n" + str1 + end);
-                    ActiveEditor.SelectedText = (str4);
-                    ActiveEditor.SelectionLength = (0);
-                    ActiveEditor.SelectionStart = (ActiveEditor.SelectionStart + str4.Length);
+                    string wrapped = Name + innerIndent + indentation + ActiveEditor.SelectedText.Replace("\r\n", "\r\n" + indentation + innerIndent) + "\r\n" + indentation + end;
+                    ActiveEditor.SelectedText = wrapped;
+                    ActiveEditor.SelectionLength = 0;
+                    ActiveEditor.SelectionStart = ActiveEditor.SelectionStart + wrapped.Length;
                 }
                 else
                 {
                     int offset = ActiveEditor.TextArea.Caret.Offset;
-                    ActiveEditor.Document.Insert(ActiveEditor.TextArea.Caret.Offset, str2 + str3 + str1 + "\r\n" + str1 + end);
+                    ActiveEditor.Document.Insert(ActiveEditor.TextArea.Caret.Offset, Name + innerIndent + indentation + "\r\n" + indentation + end);
                     // The anchor sits right after the opening text and follows the text if it shifts.
                     // Its line and column place the caret inside the new environment.
-                    ICSharpCode.AvalonEdit.Document.TextAnchor textAnchor = ActiveEditor.Document.CreateAnchor(offset + str2.Length);
-                    ActiveEditor.TextArea.Caret.Line = (textAnchor.Line);
+                    ICSharpCode.AvalonEdit.Document.TextAnchor textAnchor = ActiveEditor.Document.CreateAnchor(offset + Name.Length);
+                    ActiveEditor.TextArea.Caret.Line = textAnchor.Line;
                     if (SelectInside)
                     {
-                        ActiveEditor.TextArea.Caret.Column = (textAnchor.Column + 1);
+                        ActiveEditor.TextArea.Caret.Column = textAnchor.Column + 1;
                     }
                     else
                     {
-                        ActiveEditor.TextArea.Caret.Column = (textAnchor.Column - 1);
+                        ActiveEditor.TextArea.Caret.Column = textAnchor.Column - 1;
                     }
                     // The caret ends after the inserted indentation. For "\begin{x}" inserted at
-                    // column 1, the anchor column is 10. With str3 "\t" and str1 empty, column 10
+                    // column 1, the anchor column is 10. With innerIndent "\t" and indentation empty, column 10
                     // + 1 becomes 11, and 11 + 0 + 1 - 1 stays 11.
-                    ActiveEditor.TextArea.Caret.Column = (ActiveEditor.TextArea.Caret.Column + str1.Length + str3.Length - 1);
+                    ActiveEditor.TextArea.Caret.Column = ActiveEditor.TextArea.Caret.Column + indentation.Length + innerIndent.Length - 1;
                 }
                 ActiveEditorForm.saved = false;
             }
@@ -214,7 +213,7 @@ namespace Pridelix
         {
             if (ActiveEditorForm == null)
             {
-                DialogResult num = (DialogResult)System.Windows.Forms.MessageBox.Show(Pridelix.Language.ioManager.GetString("noEditorFoundMessage"), Pridelix.Language.ioManager.GetString("noEditorFoundMessageBoxTitle"), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
+                System.Windows.Forms.MessageBox.Show(Pridelix.Language.ioManager.GetString("noEditorFoundMessage"), Pridelix.Language.ioManager.GetString("noEditorFoundMessageBoxTitle"), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
             }
             else
             {
@@ -283,7 +282,7 @@ namespace Pridelix
         {
             if (ActiveEditorForm == null)
             {
-                DialogResult num = (DialogResult)System.Windows.Forms.MessageBox.Show(Pridelix.Language.ioManager.GetString("noEditorFoundMessage"), Pridelix.Language.ioManager.GetString("noEditorFoundMessageBoxTitle"), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
+                System.Windows.Forms.MessageBox.Show(Pridelix.Language.ioManager.GetString("noEditorFoundMessage"), Pridelix.Language.ioManager.GetString("noEditorFoundMessageBoxTitle"), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
             }
             else
             {
@@ -298,13 +297,13 @@ namespace Pridelix
                 string insertText = "\\begin{table}[" + position + "]";
                 if (center)
                     insertText = insertText + tabsInActiveLine + "\\centering";
-                string str1 = insertText + tabsInActiveLine + "\\begin{tabular}{" + size + "\r\n";
-                string str2 = str1 + tabsInActiveLine + global::Core.StringResources.fc(13369);
+                string textToTabular = insertText + tabsInActiveLine + "\\begin{tabular}{" + size + "\r\n";
+                string textToColumns = textToTabular + tabsInActiveLine + global::Core.StringResources.fc(13369);
                 // A non-null special string replaces the whole column specification, and the
                 // border and align settings are then ignored for it.
                 if (special != null)
                 {
-                    str2 += special;
+                    textToColumns += special;
                 }
                 else
                 {
@@ -312,41 +311,41 @@ namespace Pridelix
                     // align 1 and border 3 give "|c|c|c|". An align value outside 0 to 2 adds no
                     // column letter.
                     if (border == 2 || border == 3)
-                        str2 += "|";
+                        textToColumns += "|";
                     for (int index = 0; index < data.Columns.Count; ++index)
                     {
                         if (align == 0)
-                            str2 += "l";
+                            textToColumns += "l";
                         if (align == 1)
-                            str2 += "c";
+                            textToColumns += "c";
                         if (align == 2)
-                            str2 += "r";
+                            textToColumns += "r";
                         if (border == 2 || border == 3)
-                            str2 += "|";
+                            textToColumns += "|";
                     }
                 }
-                string str3 = str2 + "}";
+                string textToRows = textToColumns + "}";
                 // Border 1 or 3 adds \hline after the column specification and after every written
                 // row.
                 if (border == 1 || border == 3)
-                    str3 = str3 + tabsInActiveLine + "\\hline";
+                    textToRows = textToRows + tabsInActiveLine + "\\hline";
                 for (int rowIndex = 0; rowIndex < data.Rows.Count; ++rowIndex)
                 {
                     // Rows whose cells are all null or empty are skipped, which includes the
                     // grid's blank new-entry row.
-                    bool flag = false;
+                    bool rowHasValue = false;
                     for (int index = 0; index < data.Columns.Count; ++index)
                     {
                         if (data.Rows[rowIndex].Cells[index].Value != null)
                         {
                             if (data.Rows[rowIndex].Cells[index].Value.ToString() != "")
                             {
-                                flag = true;
+                                rowHasValue = true;
                                 break;
                             }
                         }
                     }
-                    if (flag)
+                    if (rowHasValue)
                     {
                         
                         // Cells are joined with " & ", and the first gets the indentation and a
@@ -355,37 +354,37 @@ namespace Pridelix
                         for (int index = 0; index < data.Columns.Count; ++index)
                         {
                             if (data.Columns.Count == 1)
-                                str3 = str3 + tabsInActiveLine + "\t" + data.Rows[rowIndex].Cells[index].Value;
+                                textToRows = textToRows + tabsInActiveLine + "\t" + data.Rows[rowIndex].Cells[index].Value;
                             else if (index == 0)
-                                str3 = str3 + tabsInActiveLine + "\t" + data.Rows[rowIndex].Cells[index].Value + " & ";
+                                textToRows = textToRows + tabsInActiveLine + "\t" + data.Rows[rowIndex].Cells[index].Value + " & ";
                             else if (index < data.Columns.Count - 1)
-                                str3 = str3 + data.Rows[rowIndex].Cells[index].Value + " & ";
+                                textToRows = textToRows + data.Rows[rowIndex].Cells[index].Value + " & ";
                             else
-                                str3 = str3 + data.Rows[rowIndex].Cells[index].Value;
+                                textToRows = textToRows + data.Rows[rowIndex].Cells[index].Value;
                         }
-                        str3 += " \\\\";
+                        textToRows += " \\\\";
                         if (border == 1 || border == 3)
-                            str3 = str3 + tabsInActiveLine + "\\hline";
+                            textToRows = textToRows + tabsInActiveLine + "\\hline";
                     }
                 }
-                string str4 = str3 + tabsInActiveLine + "\\end{tabular}";
+                string textToLabel = textToRows + tabsInActiveLine + "\\end{tabular}";
                 if (cap != "")
-                    str4 = str4 + tabsInActiveLine + "\\caption{" + cap + "}";
+                    textToLabel = textToLabel + tabsInActiveLine + "\\caption{" + cap + "}";
                 if (lab != "")
                 {
                     if (addTypesToLabel)
                         lab = global::Core.StringResources.fc(13511) + lab;
-                    str4 = str4 + tabsInActiveLine + "\\label{" + lab + "}";
+                    textToLabel = textToLabel + tabsInActiveLine + "\\label{" + lab + "}";
                 }
-                string text = str4 + tabsInActiveLine + "\\end{table}";
+                string text = textToLabel + tabsInActiveLine + "\\end{table}";
                 text = ReplaceTabsWithSpaces(text);
                 if (edit)
                     ActiveEditor.Document.Replace(navigator.TagStart, navigator.TagEnd - navigator.TagStart, text);
                 else
                 {
-                    string str5 = text + "\r\n" + ReplaceTabsWithSpaces(tabsInActiveLine);
-                    ActiveEditor.Document.Insert(ActiveEditor.TextArea.Caret.Offset, str5);
-                    ActiveEditor.SelectionStart = offset + str5.Length;
+                    string textWithIndent = text + "\r\n" + ReplaceTabsWithSpaces(tabsInActiveLine);
+                    ActiveEditor.Document.Insert(ActiveEditor.TextArea.Caret.Offset, textWithIndent);
+                    ActiveEditor.SelectionStart = offset + textWithIndent.Length;
                     ActiveEditor.SelectionLength = 0;
                 }
                 navigator.refreshDoc(true);
@@ -405,7 +404,7 @@ namespace Pridelix
         {
             if (ActiveEditorForm == null)
             {
-                DialogResult num = (DialogResult)System.Windows.Forms.MessageBox.Show(Pridelix.Language.ioManager.GetString("noEditorFoundMessage"), Pridelix.Language.ioManager.GetString("noEditorFoundMessageBoxTitle"), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
+                System.Windows.Forms.MessageBox.Show(Pridelix.Language.ioManager.GetString("noEditorFoundMessage"), Pridelix.Language.ioManager.GetString("noEditorFoundMessageBoxTitle"), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
             }
             else
             {
@@ -425,53 +424,53 @@ namespace Pridelix
                     text = text + "\\left[";
                 else if (type == 3)
                     text = text + "\\left(";
-                string str1 = text + "\\begin{matrix}";
+                string textToRows = text + "\\begin{matrix}";
                 for (int rowIndex = 0; rowIndex < data.Rows.Count; ++rowIndex)
                 {
-                    bool flag = false;
+                    bool rowHasValue = false;
                     for (int index = 0; index < data.Columns.Count; ++index)
                     {
                         if (data.Rows[rowIndex].Cells[index].Value != null)
                         {
                             if (data.Rows[rowIndex].Cells[index].Value.ToString() != "")
                             {
-                                flag = true;
+                                rowHasValue = true;
                                 break;
                             }
                         }
                     }
-                    if (flag)
+                    if (rowHasValue)
                     {
                         // Unlike the table layout, every cell after the first also gets a tab
                         // before its value.
                         for (int index = 0; index < data.Columns.Count; ++index)
                         {
                             if (data.Columns.Count == 1)
-                                str1 = str1 + tabsInActiveLine + "\t" + data.Rows[rowIndex].Cells[index].Value;
+                                textToRows = textToRows + tabsInActiveLine + "\t" + data.Rows[rowIndex].Cells[index].Value;
                             else if (index == 0)
-                                str1 = str1 + tabsInActiveLine + "\t" + data.Rows[rowIndex].Cells[index].Value + " & ";
+                                textToRows = textToRows + tabsInActiveLine + "\t" + data.Rows[rowIndex].Cells[index].Value + " & ";
                             else if (index < data.Columns.Count - 1)
-                                str1 = str1 + "\t" + data.Rows[rowIndex].Cells[index].Value + " & ";
+                                textToRows = textToRows + "\t" + data.Rows[rowIndex].Cells[index].Value + " & ";
                             else
-                                str1 = str1 + "\t" + data.Rows[rowIndex].Cells[index].Value;
+                                textToRows = textToRows + "\t" + data.Rows[rowIndex].Cells[index].Value;
                         }
-                        str1 += " \\\\";
+                        textToRows += " \\\\";
                     }
                 }
-                string str2 = str1 + tabsInActiveLine + "\\end{matrix}";
+                string textToEnd = textToRows + tabsInActiveLine + "\\end{matrix}";
                 if (type == 1)
-                    str2 += "\\right\\}";
+                    textToEnd += "\\right\\}";
                 else if (type == 2)
-                    str2 += "\\right]";
+                    textToEnd += "\\right]";
                 else if (type == 3)
-                    str2 += "\\right)";
-                string text2 = ReplaceTabsWithSpaces(str2);
+                    textToEnd += "\\right)";
+                string matrixText = ReplaceTabsWithSpaces(textToEnd);
                 if (edit)
-                    ActiveEditor.Document.Replace(navigator.TagStart, navigator.TagEnd - navigator.TagStart, text2);
+                    ActiveEditor.Document.Replace(navigator.TagStart, navigator.TagEnd - navigator.TagStart, matrixText);
                 else
                 {
-                    ActiveEditor.Document.Insert(ActiveEditor.TextArea.Caret.Offset, text2);
-                    ActiveEditor.SelectionStart = offset + text2.Length;
+                    ActiveEditor.Document.Insert(ActiveEditor.TextArea.Caret.Offset, matrixText);
+                    ActiveEditor.SelectionStart = offset + matrixText.Length;
                     ActiveEditor.SelectionLength = 0;
                 }
                 navigator.refreshDoc(true);
@@ -488,7 +487,7 @@ namespace Pridelix
         {
             if (ActiveEditorForm == null)
             {
-                DialogResult num = (DialogResult)System.Windows.Forms.MessageBox.Show(Pridelix.Language.ioManager.GetString("noEditorFoundMessage"), Pridelix.Language.ioManager.GetString("noEditorFoundMessageBoxTitle"), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
+                System.Windows.Forms.MessageBox.Show(Pridelix.Language.ioManager.GetString("noEditorFoundMessage"), Pridelix.Language.ioManager.GetString("noEditorFoundMessageBoxTitle"), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
             }
             else
             {
@@ -584,10 +583,10 @@ namespace Pridelix
             else if (type == 2)
                 str = "\\provideenvironment{" + name + "}";
             string text = str + "{" + before + "}";
-            string text2 = text + "{" + after + "}";
+            string definition = text + "{" + after + "}";
             if (des != "")
-                text2 = text2 + " % " + des;
-            ActiveEditor.Document.Insert(ActiveEditor.TextArea.Caret.Offset, text2 + "\r\n");
+                definition = definition + " % " + des;
+            ActiveEditor.Document.Insert(ActiveEditor.TextArea.Caret.Offset, definition + "\r\n");
         }
 
         /// <summary>
