@@ -575,8 +575,7 @@ namespace Pridelix
                     // checkUpdate runs on a worker thread and only sets refreshFolding. The
                     // foldings themselves are rebuilt later by UpdateFoldingIfNeeded on the
                     // timer's thread.
-                    var t = new Thread(checkUpdate);
-                    t.Start();
+                    new Thread(checkUpdate).Start();
                     foldingTextSnapshot = ActiveEditor.Document.Text;
                 }
             }
@@ -636,32 +635,6 @@ namespace Pridelix
             return numSections;
         }
 
-
-        private int CountLineTerminatedMatches(string body, string stringToCount)
-        {
-            int numSections = 0;
-
-            int i = body.IndexOf(stringToCount);
-
-            while (i != -1)
-            {
-                int lineend = body.Length;
-                if (body.IndexOf("\n", i) != -1)
-                {
-                    lineend = body.IndexOf("\n", i);
-                }
-                if (body.IndexOf("{", i) != -1)
-                {
-                    if (body.IndexOf("{", i) < lineend)
-                    {
-                        numSections++;
-                    }
-                }
-                i = body.IndexOf(stringToCount, i + 1);
-            }
-
-            return numSections;
-        }
 
         /// <summary>
         /// Counts each \begin{name} on a line that also holds a "{", when a matching \end{name}
@@ -793,8 +766,7 @@ namespace Pridelix
             ActiveEditorForm.Activate();
             // Focusing is done from a worker thread that waits 20 ms and then marshals back
             // through the Dispatcher. This runs after the form activation on the previous line.
-            var t = new Thread(activateEditor);
-            t.Start();
+            new Thread(activateEditor).Start();
             ActiveEditorForm.jumpToSumatra(false);
             return true;
         }
