@@ -41,8 +41,8 @@ namespace Pridelix
             ProfileComboBoxAlt.Items.Clear();
             compilerProfiles = c;
             foreach (CompilerProfile varProfile in compilerProfiles) {
-                int bla = ProfileComboBox.Items.Add(varProfile.profileName);
-                int mod = ProfileComboBoxAlt.Items.Add(varProfile.profileName);
+                ProfileComboBox.Items.Add(varProfile.profileName);
+                ProfileComboBoxAlt.Items.Add(varProfile.profileName);
             }
             ProfileComboBox.SelectedIndex = -1;
             ProfileComboBoxAlt.SelectedIndex = -1;
@@ -178,8 +178,8 @@ namespace Pridelix
             // This appends without clearing, so it relies on loadProfiles having emptied both
             // combo boxes first.
             foreach (CompilerProfile varProfile in compilerProfiles) {
-                int bla = ProfileComboBox.Items.Add(varProfile.profileName);
-                int mod = ProfileComboBoxAlt.Items.Add(varProfile.profileName);
+                ProfileComboBox.Items.Add(varProfile.profileName);
+                ProfileComboBoxAlt.Items.Add(varProfile.profileName);
             }
             if (currentProfile == -1) {
                 string storedcm = settings.getValue("currentProfileDocument", null) as string;
@@ -342,12 +342,11 @@ namespace Pridelix
                 }
                 GlassHelper.ExtendGlass(this);
                 handled = true;
-            } else if (msg == WM_COPYDATA) {
-                App.COPYDATASTRUCT var;
-                var = new App.COPYDATASTRUCT();
-                Type var_type = var.GetType();
-                var = (App.COPYDATASTRUCT)Marshal.PtrToStructure(lParam, var_type);
-                string str = var.lpData;
+            } else if (msg == App.WM_COPYDATA) {
+                App.COPYDATASTRUCT copyData;
+                copyData = new App.COPYDATASTRUCT();
+                copyData = (App.COPYDATASTRUCT)Marshal.PtrToStructure(lParam, copyData.GetType());
+                string str = copyData.lpData;
                 bool isStart = false;
                 if (str.Length > 6) {
 
@@ -423,7 +422,7 @@ namespace Pridelix
             }
             catch
             {
-                System.Windows.Forms.DialogResult dr; dr = System.Windows.Forms.MessageBox.Show("Beim Lesen der Logdateien trat ein Fehler uf.", "Fehler", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+                System.Windows.Forms.MessageBox.Show("Beim Lesen der Logdateien trat ein Fehler uf.", "Fehler", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
             }
         }
         /// <summary>
@@ -530,8 +529,7 @@ namespace Pridelix
                 {
                     // The name must exist both in the Icons resources and as a PNG under Res. If
                     // loading fails, the remaining slots keep their default values.
-                    BitmapImage b = new BitmapImage(new Uri(@"pack://application:,,,/Res/" + s + ".png", UriKind.RelativeOrAbsolute));
-                    imgData[i].image =  b;
+                    imgData[i].image = new BitmapImage(new Uri(@"pack://application:,,,/Res/" + s + ".png", UriKind.RelativeOrAbsolute));
                     imgData[i].name = name[i];
                         i++;
 

@@ -73,7 +73,6 @@ namespace Pridelix
         // Clipboard API
         public const int WM_DRAWCLIPBOARD = 0x0308;
         public const int WM_CHANGECBCHAIN = 0x030D;
-        public const int WM_COPYDATA = 74;
         [DllImport("user32.dll", CharSet = CharSet.Auto)]
         public static extern IntPtr SetClipboardViewer(IntPtr hWnd);
         [DllImport("user32.dll", CharSet = CharSet.Auto)]
