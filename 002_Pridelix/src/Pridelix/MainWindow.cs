@@ -496,10 +496,10 @@ namespace Pridelix
                 else if (System.IO.File.Exists(filename))
                 {
                     //file is not open
-                    System.IO.StreamReader slidereader = new System.IO.StreamReader(filename);
+                    System.IO.StreamReader reader = new System.IO.StreamReader(filename);
                     tb = new PridelixTextEditor();
-                    tb.Text = slidereader.ReadToEnd();
-                    slidereader.Close();
+                    tb.Text = reader.ReadToEnd();
+                    reader.Close();
 
                     isFile = true;
                 }
@@ -684,42 +684,42 @@ namespace Pridelix
 
         private void InsertLeft_Click(System.Object sender, System.Windows.RoutedEventArgs e)
         {
-            WrapInEnvironment("\\begin{flushleft}" + "", false);
+            WrapInEnvironment("\\begin{flushleft}", false);
             ActiveEditorForm.saved = false;
             navigator.refreshDoc(true);
         }
 
         private void InsertCenter_Click(System.Object sender, System.Windows.RoutedEventArgs e)
         {
-            WrapInEnvironment("\\begin{center}" + "", false);
+            WrapInEnvironment("\\begin{center}", false);
             ActiveEditorForm.saved = false;
             navigator.refreshDoc(true);
         }
 
         private void InsertRight_Click(System.Object sender, System.Windows.RoutedEventArgs e)
         {
-            WrapInEnvironment("\\begin{flushright}" + "", false);
+            WrapInEnvironment("\\begin{flushright}", false);
             ActiveEditorForm.saved = false;
             navigator.refreshDoc(true);
         }
 
         private void InsertTab_Click(System.Object sender, System.Windows.RoutedEventArgs e)
         {
-            WrapInEnvironment("\\begin{tabular}{ |l|l| } & \\\\" + "", true);
+            WrapInEnvironment("\\begin{tabular}{ |l|l| } & \\\\", true);
             ActiveEditorForm.saved = false;
             navigator.refreshDoc(true);
         }
 
         private void InsertQuote_Click(System.Object sender, System.Windows.RoutedEventArgs e)
         {
-            WrapInEnvironment("\\begin{quote}" + "", false);
+            WrapInEnvironment("\\begin{quote}", false);
             ActiveEditorForm.saved = false;
             navigator.refreshDoc(true);
         }
 
         private void InsertAbstract_Click(System.Object sender, System.Windows.RoutedEventArgs e)
         {
-            WrapInEnvironment("\\begin{abstract}" + "", false);
+            WrapInEnvironment("\\begin{abstract}", false);
             ActiveEditorForm.saved = false;
             navigator.refreshDoc(true);
         }
@@ -776,7 +776,7 @@ namespace Pridelix
         {
             // By the time Click fires, IsChecked already holds the state the user toggled to, so
             // checked means show.
-            if ((bool)navigatorMenuItem.IsChecked)
+            if (navigatorMenuItem.IsChecked)
             {
                 navigator.Show();
             }
@@ -788,7 +788,7 @@ namespace Pridelix
 
         private void ProjectExplorerMDI_Click(System.Object sender, System.Windows.RoutedEventArgs e)
         {
-            if ((bool)explorerMenuItem.IsChecked)
+            if (explorerMenuItem.IsChecked)
             {
                 explorer.Show();
             }
@@ -800,7 +800,7 @@ namespace Pridelix
 
         private void CompilerOutputMDI_Click(System.Object sender, System.Windows.RoutedEventArgs e)
         {
-            if ((bool)compilerOutputMenuItem.IsChecked)
+            if (compilerOutputMenuItem.IsChecked)
             {
                 outputTool.Show();
             }
@@ -812,7 +812,7 @@ namespace Pridelix
 
         private void LogWindowMDI_Click(System.Object sender, System.Windows.RoutedEventArgs e)
         {
-            if ((bool)logWindowMenuItem.IsChecked)
+            if (logWindowMenuItem.IsChecked)
             {
                 logTool.Show();
             }
@@ -824,7 +824,7 @@ namespace Pridelix
 
         private void SearchResultsMDI_Click(System.Object sender, System.Windows.RoutedEventArgs e)
         {
-            if ((bool)searchResultsMenuItem.IsChecked)
+            if (searchResultsMenuItem.IsChecked)
             {
                 resultsTool.Show();
             }
@@ -836,7 +836,7 @@ namespace Pridelix
 
         private void ScriptManagerMDI_Click(System.Object sender, System.Windows.RoutedEventArgs e)
         {
-            if ((bool)scriptManagerMenuItem.IsChecked)
+            if (scriptManagerMenuItem.IsChecked)
             {
                 scripts.Show();
             }
@@ -848,7 +848,7 @@ namespace Pridelix
 
         private void InsertToolMDI_Click(System.Object sender, System.Windows.RoutedEventArgs e)
         {
-            if ((bool)insertToolMenuItem.IsChecked)
+            if (insertToolMenuItem.IsChecked)
             {
                 insert.Show();
             }
@@ -860,7 +860,7 @@ namespace Pridelix
 
         private void ScriptEditorMDI_Click(System.Object sender, System.Windows.RoutedEventArgs e)
         {
-            if ((bool)scriptEditorMenuItem.IsChecked)
+            if (scriptEditorMenuItem.IsChecked)
             {
                 // Showing the script editor loads the script chosen in the script manager.
                 pythonDocument.loadScript(scripts.selectedScript());
@@ -958,8 +958,7 @@ namespace Pridelix
             navigator.refreshDoc(true);
 
             // activateEditor runs on its own thread, so this method returns before it does.
-            System.Threading.Thread test = new System.Threading.Thread(new System.Threading.ThreadStart(activateEditor));
-            test.Start();
+            new System.Threading.Thread(new System.Threading.ThreadStart(activateEditor)).Start();
         }
 
         public void InsertFig(string filename, string caption, string shortcut, string width, string labeln, string position, bool centered, int type, bool edit)
@@ -1042,8 +1041,7 @@ namespace Pridelix
                 UpdatePackage("array");
             ActiveEditorForm.saved = false;
 
-            System.Threading.Thread test = new System.Threading.Thread(new System.Threading.ThreadStart(activateEditor));
-            test.Start();
+            new System.Threading.Thread(new System.Threading.ThreadStart(activateEditor)).Start();
         }
 
         public void UpdatePackage(string p)
@@ -1081,7 +1079,7 @@ namespace Pridelix
             string format = "#.##0";
 
             //[0;1]
-            string addparam3 = "{rgb}{" + 
+            string rgbDefinition = "{rgb}{" + 
                 (Convert.ToDouble(c.R) / 255).ToString(format).Replace(",", ".") + "," + 
                 (Convert.ToDouble(c.G) / 255).ToString(format).Replace(",", ".") + "," + 
                 (Convert.ToDouble(c.B) / 255).ToString(format).Replace(",", ".") + "}";
@@ -1089,36 +1087,34 @@ namespace Pridelix
             // The selection is wrapped first. The definition line and the package are then added
             // only if missing.
             WrapSelection("textcolor{" + cName + "}", "", "", true);
-            InsertLineIfMissing("\\definecolor{" + cName + "}" + addparam3);
+            InsertLineIfMissing("\\definecolor{" + cName + "}" + rgbDefinition);
             UpdatePackage("color");
 
-            System.Threading.Thread test = new System.Threading.Thread(new System.Threading.ThreadStart(activateEditor));
-            test.Start();
+            new System.Threading.Thread(new System.Threading.ThreadStart(activateEditor)).Start();
         }
 
-        private void InsertLineIfMissing(string addparam3)
+        private void InsertLineIfMissing(string line)
         {
             if (ActiveEditor == null)
                 return;
             // The check is on the exact line, so the same colour name with other values gets a
             // second definition.
-            if (ActiveEditor.Text.IndexOf(addparam3) == -1)
+            if (ActiveEditor.Text.IndexOf(line) == -1)
             {
                 int prevSelection = ActiveEditor.SelectionStart;
                 int ms = ActiveEditor.Text.IndexOf("\\begin{document}");
                 // Without \begin{document}, the line goes at the very top of the text.
                 if (ms == -1)
                 {
-                    ActiveEditor.Document.Insert(0, addparam3 + "\n");
+                    ActiveEditor.Document.Insert(0, line + "\n");
                 }
                 else
                 {
-                    ActiveEditor.Document.Insert(ms, addparam3 + "\n");
+                    ActiveEditor.Document.Insert(ms, line + "\n");
                 }
-                ActiveEditor.SelectionStart = prevSelection + addparam3.Length + 1;
+                ActiveEditor.SelectionStart = prevSelection + line.Length + 1;
             }
-            System.Threading.Thread test = new System.Threading.Thread(new System.Threading.ThreadStart(activateEditor));
-            test.Start();
+            new System.Threading.Thread(new System.Threading.ThreadStart(activateEditor)).Start();
         }
 
         public void InsertSection(string sec, string name, string label, bool edit)
@@ -1153,8 +1149,7 @@ namespace Pridelix
             navigator.refreshDoc(true);
             ActiveEditorForm.saved = false;
 
-            System.Threading.Thread test = new System.Threading.Thread(new System.Threading.ThreadStart(activateEditor));
-            test.Start();
+            new System.Threading.Thread(new System.Threading.ThreadStart(activateEditor)).Start();
         }
 
         private void InsertTag(string insertText, bool selection = true)
