@@ -25,13 +25,6 @@ using Pridelix;
 using Pridelix.MDI;
 using Core;
 
-using System.Collections.ObjectModel;
-using System.Windows;
-using System.Windows.Input;
-using System.Windows.Media;
-using System.Windows.Media.Effects;
-using System.Windows.Shapes;
-using System.Windows.Media.Imaging;
 using System.Windows.Forms.Integration;
 using System.Threading;
 using NHunspell;
@@ -45,12 +38,8 @@ using Microsoft.Scripting.Hosting;
 using Windows7.DesktopIntegration;
 using Windows7.DesktopIntegration.WindowsForms;
 
-using System.Windows.Controls;
-using System.Windows.Media;
-using System.Windows.Media.Imaging;
 using System.Windows.Automation;
 
-using System.Windows.Markup;
 using System.Globalization;
 using System.Xml.XPath;
 
