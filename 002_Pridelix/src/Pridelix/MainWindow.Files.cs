@@ -835,7 +835,7 @@ namespace Pridelix
                 // When several documents match activeFile, the last one wins.
                 for (int j = 0; j < dockingManager.Documents.Count; j++)
                 {
-                    if (!(dockingManager.Documents[j].GetType() != typeof(Pridelix.MDI.Document)))
+                    if (dockingManager.Documents[j].GetType() == typeof(Pridelix.MDI.Document))
                     {
                         Pridelix.MDI.Document document = (Pridelix.MDI.Document)dockingManager.Documents[j];
                         if (document.fileName == activeFile)

@@ -520,7 +520,7 @@ namespace Pridelix
             string str = "\\bibliography{" + file + "}" + TabsInActiveLine() + "\\bibliographystyle{" + style + "}";
             // Replaces the current selection. With an empty selection, this inserts at the
             // selection start.
-            ActiveEditor.Document.Replace((ICSharpCode.AvalonEdit.Document.ISegment)new ICSharpCode.AvalonEdit.Document.TextSegment()
+            ActiveEditor.Document.Replace(new ICSharpCode.AvalonEdit.Document.TextSegment()
             {
                 StartOffset = ActiveEditor.SelectionStart,
                 Length = ActiveEditor.SelectionLength,
@@ -799,7 +799,7 @@ namespace Pridelix
                 {
                     // A positive width such as 800 limits the text column to 800 units and aligns
                     // it left.
-                    editor.TextArea.TextView.MaxWidth = (double)number;
+                    editor.TextArea.TextView.MaxWidth = number;
                     editor.TextArea.HorizontalAlignment = System.Windows.HorizontalAlignment.Left;   
                 }
                 else

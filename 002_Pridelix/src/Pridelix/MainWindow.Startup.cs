@@ -428,10 +428,10 @@ namespace Pridelix
         /// <summary>
         /// Einlesen der Pakete nach dem aktuellen Suchpfad
         /// </summary>
-        public void makePackages(string mtf)
+        public void makePackages(string packageFolder)
         {
         
-            if (!Directory.Exists(mtf))
+            if (!Directory.Exists(packageFolder))
             {
                 allPackages = null;
                 return;
@@ -441,7 +441,7 @@ namespace Pridelix
             {
                 // A missing folder sets allPackages to null. Any exception during the scan leaves
                 // allPackages as it was, with no partial list.
-                string[] files = Directory.GetFiles(mtf + @"\", "*.sty");
+                string[] files = Directory.GetFiles(packageFolder + @"\", "*.sty");
                 for (int i = 0; i < files.Length; i++)
                 {
                     string data = File.ReadAllText(files[i]);
