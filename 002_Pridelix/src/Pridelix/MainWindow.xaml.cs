@@ -25,13 +25,6 @@ using Pridelix;
 using Pridelix.MDI;
 using Core;
 
-using System.Collections.ObjectModel;
-using System.Windows;
-using System.Windows.Input;
-using System.Windows.Media;
-using System.Windows.Media.Effects;
-using System.Windows.Shapes;
-using System.Windows.Media.Imaging;
 using System.Windows.Forms.Integration;
 using System.Threading;
 using NHunspell;
@@ -45,12 +38,8 @@ using Microsoft.Scripting.Hosting;
 using Windows7.DesktopIntegration;
 using Windows7.DesktopIntegration.WindowsForms;
 
-using System.Windows.Controls;
-using System.Windows.Media;
-using System.Windows.Media.Imaging;
 using System.Windows.Automation;
 
-using System.Windows.Markup;
 using System.Globalization;
 using System.Xml.XPath;
 
@@ -73,7 +62,6 @@ namespace Pridelix
         // Clipboard API
         public const int WM_DRAWCLIPBOARD = 0x0308;
         public const int WM_CHANGECBCHAIN = 0x030D;
-        public const int WM_COPYDATA = 74;
         [DllImport("user32.dll", CharSet = CharSet.Auto)]
         public static extern IntPtr SetClipboardViewer(IntPtr hWnd);
         [DllImport("user32.dll", CharSet = CharSet.Auto)]
@@ -404,7 +392,7 @@ namespace Pridelix
 
         private bool isMenuOpen;
 
-        public MainWindow(string arg, int line, SplashForm spl, bool iht8, bool iht7, bool ihtv, PridelixSettings s, string m)
+        public MainWindow(string arg, int line, SplashForm spl, bool winHigherEq8, bool winHigherEq7, bool winHigherEqVista, PridelixSettings s, string m)
         {
             // Named controls exist only after InitializeComponent, so every call below that
             // touches panels, menus or combos must stay after it.
@@ -416,9 +404,9 @@ namespace Pridelix
             startupFile = arg;
             startupLine = line;
             mac = m;
-            isWinHigherEqVista = ihtv;
-            isWinHigherEq7 = iht7;
-            isWinHigherEq8 = iht8;
+            isWinHigherEqVista = winHigherEqVista;
+            isWinHigherEq7 = winHigherEq7;
+            isWinHigherEq8 = winHigherEq8;
             ActiveProjectTab = null;
             BindDataContext();
             MyDocuments = new ObservableCollection<Pridelix.MDI.Document>();
