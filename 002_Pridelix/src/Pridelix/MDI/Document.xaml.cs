@@ -691,13 +691,13 @@ namespace Pridelix.MDI
                 ContextMenu contextMenu = new ContextMenu();
                 // The first entry shows the word itself and is disabled. Each item copies the font
                 // of the first default item, which must be a MenuItem.
-                int num = contextMenu.Items.Add(new MenuItem
+                contextMenu.Items.Add(new MenuItem
                 {
                     Header = word,
                     IsEnabled = false,
                     FontFamily = (defaultContextMenu.Items[0] as MenuItem).FontFamily
                 });
-                int num1 = contextMenu.Items.Add(new System.Windows.Controls.Separator());
+                contextMenu.Items.Add(new System.Windows.Controls.Separator());
                 MenuItem menuItem1 = new MenuItem
                 {
                     Header = StringResources.Get(155866),
@@ -712,7 +712,7 @@ namespace Pridelix.MDI
                 // without a space.
                 if (word.IndexOf(' ') == -1)
                 {
-                    int num2 = contextMenu.Items.Add(menuItem1);
+                    contextMenu.Items.Add(menuItem1);
                 }
                 MenuItem menuItem2 = new MenuItem
                 {
@@ -726,11 +726,11 @@ namespace Pridelix.MDI
                 menuItem2.Click += googleWord_Click;
                 if (word.IndexOf(' ') == -1)
                 {
-                    int num3 = contextMenu.Items.Add(menuItem2);
+                    contextMenu.Items.Add(menuItem2);
                 }
                 if (word.IndexOf(' ') == -1)
                 {
-                    int num4 = contextMenu.Items.Add(new System.Windows.Controls.Separator());
+                    contextMenu.Items.Add(new System.Windows.Controls.Separator());
                 }
                 List<string> rechtschreibVorschlaege = Editor.Spell.Suggest(word);
                 // A segment with a space offers only its first word. Picking it replaces the whole
@@ -747,7 +747,7 @@ namespace Pridelix.MDI
                         }
                     };
                     menuItem3.Click += SuggestionList_Click;
-                    int num5 = contextMenu.Items.Add(menuItem3);
+                    contextMenu.Items.Add(menuItem3);
                 }
                 else
                 {
@@ -763,7 +763,7 @@ namespace Pridelix.MDI
                             }
                         };
                         vorschlagsElement.Click += SuggestionList_Click;
-                        int num5 = contextMenu.Items.Add(vorschlagsElement);
+                        contextMenu.Items.Add(vorschlagsElement);
                     }
                 }
                 // The custom menu replaces the editor's menu until a later right-click or menu-key
@@ -1915,7 +1915,7 @@ namespace Pridelix.MDI
                     relativeName = relativeName.Substring(0, relativeName.Length - 4).Replace('\\', '/');
                 }
                 Editor.Document.Replace(Editor.CaretOffset - 8, 8, relativeName);
-                int num8 = mainForm.openFiles(saveFileDialog.FileName, 0);
+                mainForm.openFiles(saveFileDialog.FileName, 0);
                 return;
             }
             // A cancelled dialog still removes the 8 characters.
@@ -2699,14 +2699,13 @@ namespace Pridelix.MDI
                             StreamReader reader = new StreamReader(str, mainForm.fileEncoding);
                             string text = reader.ReadToEnd();
                             reader.Close();
-                            PridelixTextEditor editorText = mainForm.ActiveEditor;
                             tmp = text.IndexOf(LabelCommand + link[1] + "}");
                             if (tmp != -1)
                             {
                                 // openFiles may return before the new tab holds its text, so the
                                 // selection is applied later by delayedSelect through tmpStart and
                                 // tmpLen.
-                                int num8 = mainForm.openFiles(str, 0);
+                                mainForm.openFiles(str, 0);
                                 tmpStart = tmp + LabelCommand.Length;
                                 tmpLen = link[1].Length;
                                 // tmpStart and tmpLen are shared fields. A second jump started
@@ -2723,7 +2722,7 @@ namespace Pridelix.MDI
                 {
                     goToElementGenerator.IsEnabled = false;
                     new Thread(RedrawDelayed).Start();
-                    DialogResult num8 = System.Windows.Forms.MessageBox.Show(
+                    System.Windows.Forms.MessageBox.Show(
                                                 StringResources.Get(158855) + link[1] +
                                                 StringResources.Get(158928),
                                                 StringResources.Get(158961),
@@ -2758,7 +2757,7 @@ namespace Pridelix.MDI
                         int tmp = text.IndexOf("{" + link[1]);
                         if (tmp != -1)
                         {
-                            int num8 = mainForm.openFiles(str, 0);
+                            mainForm.openFiles(str, 0);
                             // +1 skips the '{' so only the key is selected.
                             tmpStart = tmp + 1;
                             tmpLen = link[1].Length;
@@ -2772,7 +2771,7 @@ namespace Pridelix.MDI
                 {
                     goToElementGenerator.IsEnabled = false;
                     new Thread(RedrawDelayed).Start();
-                    DialogResult num8 = System.Windows.Forms.MessageBox.Show(
+                    System.Windows.Forms.MessageBox.Show(
                                                 StringResources.Get(158980) + link[1] +
                                                 StringResources.Get(158928),
                                                 StringResources.Get(158961),
@@ -2831,7 +2830,6 @@ namespace Pridelix.MDI
                             StreamReader reader = new StreamReader(str, mainForm.fileEncoding);
                             string text = reader.ReadToEnd();
                             reader.Close();
-                            PridelixTextEditor editorText = mainForm.ActiveEditor;
                             tmp = text.IndexOf(StringResources.Get(159053) + link[1]);
                             if (tmp == -1)
                             {
@@ -2855,7 +2853,7 @@ namespace Pridelix.MDI
                             }
                             if (tmp != -1)
                             {
-                                int num8 = mainForm.openFiles(str, 0);
+                                mainForm.openFiles(str, 0);
                                 tmpStart = text.IndexOf(link[1], tmp);
                                 tmpLen = link[1].Length;
                                 new Thread(delayedSelect).Start();
@@ -2869,7 +2867,7 @@ namespace Pridelix.MDI
                 {
                     goToElementGenerator.IsEnabled = false;
                     new Thread(RedrawDelayed).Start();
-                    DialogResult num8 = System.Windows.Forms.MessageBox.Show(
+                    System.Windows.Forms.MessageBox.Show(
                                                 StringResources.Get(159221) + link[1] +
                                                 StringResources.Get(158928),
                                                 StringResources.Get(158961),
@@ -2917,7 +2915,6 @@ namespace Pridelix.MDI
                             StreamReader reader = new StreamReader(str, mainForm.fileEncoding);
                             string text = reader.ReadToEnd();
                             reader.Close();
-                            PridelixTextEditor editorText = mainForm.ActiveEditor;
                             tmp = text.IndexOf(StringResources.Get(13821) + link[1] + "}");
                             if (tmp == -1)
                             {
@@ -2933,7 +2930,7 @@ namespace Pridelix.MDI
                             }
                             if (tmp != -1)
                             {
-                                int num8 = mainForm.openFiles(str, 0);
+                                mainForm.openFiles(str, 0);
                                 tmpStart = text.IndexOf(link[1], tmp);
                                 tmpLen = link[1].Length;
                                 new Thread(delayedSelect).Start();
@@ -2947,7 +2944,7 @@ namespace Pridelix.MDI
                 {
                     goToElementGenerator.IsEnabled = false;
                     new Thread(RedrawDelayed).Start();
-                    DialogResult num8 = System.Windows.Forms.MessageBox.Show(
+                    System.Windows.Forms.MessageBox.Show(
                                                 StringResources.Get(159221) + link[1] +
                                                 StringResources.Get(158928),
                                                 StringResources.Get(158961),
@@ -2973,7 +2970,7 @@ namespace Pridelix.MDI
                     else
                         filename += StringResources.Get(159285);
 
-                    int num8 = mainForm.openFiles(filename, 0);
+                    mainForm.openFiles(filename, 0);
                     goToElementGenerator.IsEnabled = false;
                     new Thread(RedrawDelayed).Start();
                 }
@@ -2991,7 +2988,7 @@ namespace Pridelix.MDI
                     {
                         if (File.Exists(foundFilePath))
                         {
-                            int num8 = mainForm.openFiles(foundFilePath, 0);
+                            mainForm.openFiles(foundFilePath, 0);
                             goToElementGenerator.IsEnabled = false;
                             new Thread(RedrawDelayed).Start();
                             e.Handled = true;
@@ -3011,7 +3008,7 @@ namespace Pridelix.MDI
                     string text = path + "\\" + link[1].Replace(StringResources.Get(1), "\\") + StringResources.Get(14478);
                     if (File.Exists(text))
                     {
-                        int num10 = mainForm.openFiles(text, 0);
+                        mainForm.openFiles(text, 0);
                         goToElementGenerator.IsEnabled = false;
                         new Thread(RedrawDelayed).Start();
                     }
@@ -3122,7 +3119,7 @@ namespace Pridelix.MDI
             {
                 if (showError == true)
                 {
-                    DialogResult num2 = System.Windows.Forms.MessageBox.Show(
+                    System.Windows.Forms.MessageBox.Show(
                         StringResources.Get(3891) + PDFFileName + StringResources.Get(7980),
                         StringResources.Get(3988), MessageBoxButtons.OK,
                         MessageBoxIcon.Hand);
@@ -3151,7 +3148,7 @@ namespace Pridelix.MDI
                 {
                     if (showError == true)
                     {
-                        DialogResult num3 = System.Windows.Forms.MessageBox.Show(StringResources.Get(159313),
+                        System.Windows.Forms.MessageBox.Show(StringResources.Get(159313),
                                                                                  StringResources.Get(3988),
                                                                                  MessageBoxButtons.OK,
                                                                                  MessageBoxIcon.Hand);
@@ -3183,8 +3180,7 @@ namespace Pridelix.MDI
                     }
                     if (File.Exists(text6))
                     {
-                        bool num4 =
-                            new Process
+                        new Process
                                 {
                                     StartInfo =
                                         {
@@ -3397,7 +3393,7 @@ namespace Pridelix.MDI
                     DialogResult.No)
                 {
                     saved = true;
-                    bool succes = this.Close();
+                    this.Close();
                 }
             }
             finally
@@ -3813,19 +3809,19 @@ namespace Pridelix.MDI
                 {
                     text = titleFileName;
                 }
-                DialogResult num = System.Windows.Forms.MessageBox.Show(
+                DialogResult answer = System.Windows.Forms.MessageBox.Show(
                     StringResources.Get(159852) + text + StringResources.Get(8483),
                     StringResources.Get(140882),
                     MessageBoxButtons.YesNoCancel,
                     MessageBoxIcon.Question);
-                if (num == DialogResult.Yes)
+                if (answer == DialogResult.Yes)
                 {
                     mainForm.Save(this);
                     bool focus = mainForm.Focus();
                 }
                 else
                 {
-                    if (num == DialogResult.Cancel)
+                    if (answer == DialogResult.Cancel)
                     {
                         mainForm.resetToLayout = null;
                         e.Cancel = true;

@@ -165,7 +165,7 @@ namespace Pridelix.MDI
                     else if (System.IO.File.Exists(f.Name + ".jpeg")) fn = f.Name + ".jpeg";
                     else
                     {
-                        System.Windows.Forms.DialogResult r = System.Windows.Forms.MessageBox.Show("Die Datei " + f.Name + " kann nicht gefunden werden." +
+                        System.Windows.Forms.MessageBox.Show("Die Datei " + f.Name + " kann nicht gefunden werden." +
                             " Bitte überprüfen Sie ob der angegebene Pfad richtig ist.", "Pridelix",
                             System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error
                             );
@@ -179,7 +179,7 @@ namespace Pridelix.MDI
                     }
                     catch
                     {
-                        System.Windows.Forms.DialogResult r = System.Windows.Forms.MessageBox.Show("Es kann keine Anwendung zum anzeigen der Datei gefunden werden."
+                        System.Windows.Forms.MessageBox.Show("Es kann keine Anwendung zum anzeigen der Datei gefunden werden."
                             , "Pridelix", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
                     }
                 }

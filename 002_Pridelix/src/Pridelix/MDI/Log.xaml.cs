@@ -68,7 +68,7 @@ namespace Pridelix.MDI
                     logFileReader.Close();
                     // The editor belongs to the UI thread, so the update goes through
                     // Dispatcher.Invoke, which blocks this thread until it is done.
-                    object c = this.Dispatcher.Invoke(new System.Windows.Forms.MethodInvoker(logUpdate), new object[] { });
+                    this.Dispatcher.Invoke(new System.Windows.Forms.MethodInvoker(logUpdate), new object[] { });
                 }
             }
             catch
@@ -81,7 +81,7 @@ namespace Pridelix.MDI
             logText = filename;
             // The editor is cleared before the worker starts so that earlier log text is not
             // shown.
-            object d = this.Dispatcher.Invoke(new System.Windows.Forms.MethodInvoker(logSetText), new object[] { });
+            this.Dispatcher.Invoke(new System.Windows.Forms.MethodInvoker(logSetText), new object[] { });
             t = new Thread(new ThreadStart(logWork)) { IsBackground = true };
             t.Start();
         }
@@ -92,12 +92,12 @@ namespace Pridelix.MDI
             t.Abort();
             // StartLogging must have run first, since t is set there. A last read on the UI thread
             // shows any text written after the final poll.
-            object b = this.Dispatcher.Invoke(new System.Windows.Forms.MethodInvoker(logAction), new object[] { });
+            this.Dispatcher.Invoke(new System.Windows.Forms.MethodInvoker(logAction), new object[] { });
         }
         public void SetLog(string s)
         {
             updateText = s;
-            object c = this.Dispatcher.Invoke(new MethodInvoker(logUpdate), new object[] { });
+            this.Dispatcher.Invoke(new MethodInvoker(logUpdate), new object[] { });
         }
         private void logUpdate()
         {

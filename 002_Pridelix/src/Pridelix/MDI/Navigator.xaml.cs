@@ -998,8 +998,7 @@ namespace Pridelix.MDI
         {
             if (parent.ActiveEditor == null)
             {
-                DialogResult rs;
-                rs = System.Windows.Forms.MessageBox.Show("No active file.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Stop);
+                System.Windows.Forms.MessageBox.Show("No active file.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Stop);
                 return;
             }
             if (treeView.SelectedItem == null)
@@ -1384,8 +1383,7 @@ namespace Pridelix.MDI
             tagStart = getPositionOf(l);
             if (tagStart == -1 || tagEnd == -1 || tagStart > tagEnd)
             {
-                DialogResult rs;
-                rs = System.Windows.Forms.MessageBox.Show("Unknown Location. Refreshed navigator.", "Hint", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                System.Windows.Forms.MessageBox.Show("Unknown Location. Refreshed navigator.", "Hint", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 refreshDoc();
             }
             else
@@ -1431,8 +1429,7 @@ namespace Pridelix.MDI
             tagStart = getPositionOf(l);
             if (tagStart == -1 || tagEnd == -1 || tagStart > tagEnd)
             {
-                DialogResult rs;
-                rs = System.Windows.Forms.MessageBox.Show("Unknown Location. Refreshed navigator.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                System.Windows.Forms.MessageBox.Show("Unknown Location. Refreshed navigator.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 refreshDoc();
                 return;
             }

@@ -183,23 +183,23 @@ namespace Pridelix.MDI
 
             // The order of the Add calls is the order shown in the tree. Captions must stay
             // distinct, because activateEditor finds the action by comparing caption text.
-            int id11 = commandTree.Items.Add(packagesLevel0);
-            int id12 = commandTree.Items.Add(packagesModulName);
-            int id13 = commandTree.Items.Add(titleAuthorDate);
-            int id14 = commandTree.Items.Add(equation);
-            int id15 = commandTree.Items.Add(text);
-            int id16 = commandTree.Items.Add(list);
-            int id17 = commandTree.Items.Add(math);
-            int id18 = commandTree.Items.Add(matrix);
-            int id19 = commandTree.Items.Add(leveltwo);
-            int id20 = commandTree.Items.Add(table);
-            int id21 = commandTree.Items.Add(figure);
-            int id22 = commandTree.Items.Add(sketch);
-            int id23 = commandTree.Items.Add(color);
-            int id24 = commandTree.Items.Add(heading);
-            int id25 = commandTree.Items.Add(bibliography);
-            int id26 = commandTree.Items.Add(commands);
-            int id27 = commandTree.Items.Add(environments);
+            commandTree.Items.Add(packagesLevel0);
+            commandTree.Items.Add(packagesModulName);
+            commandTree.Items.Add(titleAuthorDate);
+            commandTree.Items.Add(equation);
+            commandTree.Items.Add(text);
+            commandTree.Items.Add(list);
+            commandTree.Items.Add(math);
+            commandTree.Items.Add(matrix);
+            commandTree.Items.Add(leveltwo);
+            commandTree.Items.Add(table);
+            commandTree.Items.Add(figure);
+            commandTree.Items.Add(sketch);
+            commandTree.Items.Add(color);
+            commandTree.Items.Add(heading);
+            commandTree.Items.Add(bibliography);
+            commandTree.Items.Add(commands);
+            commandTree.Items.Add(environments);
 
         }
 
@@ -226,12 +226,12 @@ namespace Pridelix.MDI
             // This sleep blocks only the worker thread. Invoke then blocks the worker until set
             // has run on the UI thread.
             System.Threading.Thread.Sleep(100);
-            object returnvalue = Dispatcher.Invoke(new System.Windows.Forms.MethodInvoker(set), new object[] { });
+            Dispatcher.Invoke(new System.Windows.Forms.MethodInvoker(set), new object[] { });
 
             // The second pause lets the editor take focus before the insert action runs, so the
             // action starts about 300 ms after the click.
             System.Threading.Thread.Sleep(200);
-            object returnvalue2 = Dispatcher.Invoke(new System.Windows.Forms.MethodInvoker(activateEditor), new object[] { });
+            Dispatcher.Invoke(new System.Windows.Forms.MethodInvoker(activateEditor), new object[] { });
         }
 
 
@@ -244,7 +244,7 @@ namespace Pridelix.MDI
             // action afterwards.
             if (mainWindow.ActiveEditor != null)
             {
-                bool bb = mainWindow.ActiveEditor.Focus();
+                mainWindow.ActiveEditor.Focus();
             }
         }
 

@@ -141,7 +141,7 @@ namespace Pridelix.MDI
             shortcutBox.Items.Clear();
             // The "none" entry is always at index 0, and loadScript relies on that index for an
             // empty shortcut.
-            int none_id = shortcutBox.Items.Add(global::Core.StringResources.fc(163526));
+            shortcutBox.Items.Add(global::Core.StringResources.fc(163526));
 
             // Gather Shortcuts
             string usedShortcuts = reservedShortcuts;
@@ -163,7 +163,7 @@ namespace Pridelix.MDI
                 string s = ((char) ('0' + i)).ToString();
                 if (usedShortcuts.IndexOf(s) == -1)
                 {
-                    int id = shortcutBox.Items.Add(global::Core.StringResources.fc(163535) + s);
+                    shortcutBox.Items.Add(global::Core.StringResources.fc(163535) + s);
                 }
             }
             for (int i = 0; i < 26; i++)
@@ -171,7 +171,7 @@ namespace Pridelix.MDI
                 string s = ((char) ('A' + i)).ToString();
                 if (usedShortcuts.IndexOf(s) == -1)
                 {
-                    int id = shortcutBox.Items.Add(global::Core.StringResources.fc(163535) + s);
+                    shortcutBox.Items.Add(global::Core.StringResources.fc(163535) + s);
                 }
             }
         }
@@ -205,7 +205,7 @@ namespace Pridelix.MDI
             System.Threading.Thread.Sleep(200);
 
             // wait until system has reacted to event
-            object returnvalue = Dispatcher.Invoke(new System.Windows.Forms.MethodInvoker(set), new object[] { });
+            Dispatcher.Invoke(new System.Windows.Forms.MethodInvoker(set), new object[] { });
         }
 
 
@@ -214,7 +214,7 @@ namespace Pridelix.MDI
         /// </summary>
         void set()
         {
-            bool bb = Editor.Focus();
+            Editor.Focus();
         }
 
 

@@ -125,7 +125,7 @@ namespace Pridelix.MDI
             Document d = h.Doc != null && mainWindow.MyDocuments.Contains(h.Doc) ? h.Doc : null;
             if (d == null && h.File != null && File.Exists(h.File))
             {
-                int opened = mainWindow.openFiles(h.File, 0);
+                mainWindow.openFiles(h.File, 0);
                 d = OpenDocument(h.File);
             }
             if (d == null)
