@@ -231,7 +231,7 @@ namespace Pridelix.MDI {
         private void killProcess() {
             KillProcessAndChildren(killedPID);
             previewKilled = true;
-            Object result = this.Dispatcher.Invoke(
+            this.Dispatcher.Invoke(
                  new MethodInvoker(main.refreshAbort), null);
         }
         /// <summary>
@@ -295,7 +295,7 @@ namespace Pridelix.MDI {
                     // getErrorFile reads editor state and resets the lists, so it has to run
                     // on the UI thread. Invoke blocks until it returns, so it is called outside
                     // the lock that compile and loadErrorMessage take on the UI thread.
-                    Object result = this.Dispatcher.Invoke(
+                    this.Dispatcher.Invoke(
                       new MethodInvoker(getErrorFile), null);
                     if (noErrorFile)
                         break;
@@ -330,7 +330,7 @@ namespace Pridelix.MDI {
 				// Set by killProcess after an abort of the process tree. The remaining tools are
 				// then skipped.
 				if(previewKilled) {
-					Object result = this.Dispatcher.Invoke(
+					this.Dispatcher.Invoke(
 								new MethodInvoker(main.CompileDone), null);
 					break;
 				}
@@ -358,7 +358,7 @@ namespace Pridelix.MDI {
 					this.process.Dispose();
 					this.process = null;
 					main.autoSaveTimer.Enabled = main.autoSave;
-					Object result = this.Dispatcher.Invoke(new MethodInvoker(main.CompileDone), null);
+					this.Dispatcher.Invoke(new MethodInvoker(main.CompileDone), null);
 					return;
 				}
 				this.process.StartInfo.FileName = binary;
@@ -409,7 +409,7 @@ namespace Pridelix.MDI {
                 // null when no tool ran.
                 if (count == 0) {
                     if ((currentCompiler.livepreview || (p != null && ( p.binary.IndexOf(".dvi") != -1 || p.binary == "bibtex" || p.binary == "mdvipdfm")))) {
-                        Object result = this.Dispatcher.Invoke(
+                        this.Dispatcher.Invoke(
                                                  new MethodInvoker(main.OpenPDF), null);
                     }
                 }
@@ -423,7 +423,7 @@ namespace Pridelix.MDI {
                 this.process.Dispose();
             this.process = null;
             main.autoSaveTimer.Enabled = main.autoSave;
-            Object result1 = this.Dispatcher.Invoke(
+            this.Dispatcher.Invoke(
                 new MethodInvoker(main.CompileDone), null);
         }
 
@@ -680,7 +680,7 @@ namespace Pridelix.MDI {
                         }
                         backupLine = envMessage;
                         eLine = envLine;
-                        Object result2 = this.Dispatcher.Invoke(
+                        this.Dispatcher.Invoke(
                             new MethodInvoker(loadWarningMessage), null);
                     }
                     envString = null;
@@ -722,7 +722,7 @@ namespace Pridelix.MDI {
 
                     badboxText = trueLine;
                     underfull = true;
-                    Object result3 = this.Dispatcher.Invoke(
+                    this.Dispatcher.Invoke(
                          new MethodInvoker(refreshAfterMessageList), null);
                 }
 
@@ -730,12 +730,12 @@ namespace Pridelix.MDI {
                 // Written row. runawayText is cleared only when findErrors starts.
                 if (ci.IndexOf(line, "Runaway argument?", CompareOptions.IgnoreCase) != -1) {
                     runawayText = line;
-                    Object result6 = this.Dispatcher.Invoke(
+                    this.Dispatcher.Invoke(
                        new MethodInvoker(loadErrorMessageWhenRunaway), null);
                 } else {
                     if (runawayText != null) {
                         runawayText = line;
-                        Object result7 = this.Dispatcher.Invoke(
+                        this.Dispatcher.Invoke(
                            new MethodInvoker(addErrorMessageWhenRunaway), null);
                     }
                 }
@@ -746,7 +746,7 @@ namespace Pridelix.MDI {
                     eFile = "Error";
                     errorLine = "";
                     errorText = line.Substring(2);
-                    Object result8 = this.Dispatcher.Invoke(
+                    this.Dispatcher.Invoke(
                         new MethodInvoker(loadErrorMessage), null);
                 }
 
@@ -756,7 +756,7 @@ namespace Pridelix.MDI {
                     if (line.IndexOf("l.") == -1) {
                         errorLine = "";
                         eText = "\n" + line;
-                        Object result11 = this.Dispatcher.Invoke(
+                        this.Dispatcher.Invoke(
                              new MethodInvoker(addErrorMessageWithLoadWhenRunaway), null);
                     }
                     preferNonEmptyErr = false;
@@ -779,7 +779,7 @@ namespace Pridelix.MDI {
                         if (errorText.Substring(errorText.Length - 1) == "\t")
                             errorText = errorText.Substring(0, errorText.Length - 1);
                         errorLine = "";
-                        Object result9 = this.Dispatcher.Invoke(
+                        this.Dispatcher.Invoke(
                             new MethodInvoker(loadErrorMessage), null);
                     }
                 }
@@ -787,7 +787,7 @@ namespace Pridelix.MDI {
                 if (line.IndexOf("LaTeX Font Warning: Some font shapes were not available") != -1) {
                     errorText = "LaTeX Font Warning: Some font shapes were not available";
                     errorLine = "";
-                    Object result10 = this.Dispatcher.Invoke(
+                    this.Dispatcher.Invoke(
                         new MethodInvoker(loadErrorMessage), null);
                 }
 
@@ -801,7 +801,7 @@ namespace Pridelix.MDI {
                         int two = line.IndexOf(" ");
                         errorLine = line.Substring(2, two - 2);
                         eText = "\n" + line.Substring(two + 1);
-                        Object result12 = this.Dispatcher.Invoke(
+                        this.Dispatcher.Invoke(
                              new MethodInvoker(addErrorMessageWithLoadWhenRunaway), null);
                     }
                 }
@@ -815,7 +815,7 @@ namespace Pridelix.MDI {
                     } else {
                         errorText = "";
                     }
-                    Object result14 = this.Dispatcher.Invoke(
+                    this.Dispatcher.Invoke(
                         new MethodInvoker(addErrorMessageWithLoadWhenRunaway), null);
                 }
 
@@ -829,7 +829,7 @@ namespace Pridelix.MDI {
             p.WaitForExit();
 
             if (ignore) {
-                Object result15 = this.Dispatcher.Invoke(
+                this.Dispatcher.Invoke(
                      new MethodInvoker(refreshAfterErrorList), null);
             }
 
@@ -1233,7 +1233,7 @@ namespace Pridelix.MDI {
             while (main.fileNotOpenedYet)
                 Thread.Sleep(50);
 
-            Object result = this.Dispatcher.Invoke(
+            this.Dispatcher.Invoke(
                  new MethodInvoker(jumpToLine), null);
         }
 
