@@ -166,7 +166,7 @@ namespace Pridelix
                         // swapped for "pdf". For example, "C:\docs\thesis.tex" with an output path
                         // of "out\" gives "C:\docs\out\thesis.pdf". Only a three-letter extension
                         // maps cleanly.
-                        lastOutputPath = ioPath.GetDirectoryName(ActiveProject.MasterFile.Filename) + "\\" + Pridelix.MDI.Output.getOuputFilePath(compilerProfiles[ProfileComboBox.SelectedIndex]) + ioPath.GetFileName(ActiveProject.MasterFile.Filename).Substring(0, ioPath.GetFileName(ActiveProject.MasterFile.Filename).Length - 3) + "pdf";
+                        lastOutputPath = ioPath.GetDirectoryName(ActiveProject.MasterFile.Filename) + "\\" + Pridelix.MDI.Output.getOutputFilePath(compilerProfiles[ProfileComboBox.SelectedIndex]) + ioPath.GetFileName(ActiveProject.MasterFile.Filename).Substring(0, ioPath.GetFileName(ActiveProject.MasterFile.Filename).Length - 3) + "pdf";
                         if (System.IO.File.Exists(lastOutputPath))
                             OpenPDF(true);
                         else
@@ -178,7 +178,7 @@ namespace Pridelix
             if (ActiveEditorForm != null)
                 if (ActiveEditorForm.fileName != null && ioPath.GetFileName(ActiveEditorForm.fileName).Length >= 3)
                 {
-                    lastOutputPath = ioPath.GetDirectoryName(ActiveEditorForm.fileName) + "\\" + Pridelix.MDI.Output.getOuputFilePath(compilerProfiles[ProfileComboBox.SelectedIndex]) + ioPath.GetFileName(ActiveEditorForm.fileName).Substring(0, ioPath.GetFileName(ActiveEditorForm.fileName).Length - 3) + "pdf";
+                    lastOutputPath = ioPath.GetDirectoryName(ActiveEditorForm.fileName) + "\\" + Pridelix.MDI.Output.getOutputFilePath(compilerProfiles[ProfileComboBox.SelectedIndex]) + ioPath.GetFileName(ActiveEditorForm.fileName).Substring(0, ioPath.GetFileName(ActiveEditorForm.fileName).Length - 3) + "pdf";
                     if (System.IO.File.Exists(lastOutputPath))
                         OpenPDF(true);
                     else

@@ -44,7 +44,7 @@ namespace Pridelix.MDI {
         private CompilerProfile compiler;
 
         private string errorName = "";
-        private string errorPath = "";
+        private string miktexPath = "";
         private string errorFile = "";
         private string texliveString = "";
         private string pathLog = "";
@@ -121,21 +121,21 @@ namespace Pridelix.MDI {
         /// compile thread. It returns the pdf path. Example: "C:\doc\paper.tex" with output
         /// directory "out\" gives "C:\doc\out\paper.pdf".
         /// </summary>
-        public string compile(string f, string mt, string tl, CompilerProfile c) {
+        public string compile(string f, string miktexFolder, string texliveFolder, CompilerProfile c) {
             string outPath;
 
             lock (compileLock) {
                 compiler = c;
             }
             errorFile = f;
-            errorPath = mt;
-            texliveString = tl;
+            miktexPath = miktexFolder;
+            texliveString = texliveFolder;
 
             // The last three characters are replaced by "pdf" or "log", so shorter names return ""
             // and nothing runs.
             if (Path.GetFileName(errorFile).Length <= 3)
                 return "";
-            outPath = getOuputFilePath(c);
+            outPath = getOutputFilePath(c);
             errorName = Path.GetDirectoryName(errorFile) + "\\" + outPath + Path.GetFileName(errorFile).Substring(0, Path.GetFileName(errorFile).Length - 3) + "pdf";
             pathLog = Path.GetDirectoryName(errorFile) + "\\" + outPath + Path.GetFileName(errorFile).Substring(0, Path.GetFileName(errorFile).Length - 3) + "log";
 
@@ -152,7 +152,7 @@ namespace Pridelix.MDI {
         /// setting that has it. A non-empty result gets a trailing separator, so it can be put
         /// directly in front of a file name.
         /// </summary>
-        public static string getOuputFilePath(CompilerProfile c) {
+        public static string getOutputFilePath(CompilerProfile c) {
             const string s = "-output-directory";
             foreach (CompilerSettings setting in c.compiler)
                 if (setting.parameter != null) {
@@ -278,7 +278,7 @@ namespace Pridelix.MDI {
             killed = false;
             // Polling interval in tenths of a second. For example, "previewnew" = 5 means 500 ms
             // between live-preview passes.
-            int preambles = Convert.ToInt32(main.settings.getValue("previewnew", null));
+            int previewInterval = Convert.ToInt32(main.settings.getValue("previewnew", null));
             int count = 0;
 
             while (true) {
@@ -340,10 +340,10 @@ namespace Pridelix.MDI {
 				// otherwise from latex_exe. Texlive binaries come from bin\win32. Any other binary
 				// is used as written, so it must be an existing path.
 				if (cs.implementation == Implemantation.Miktex) {
-				    if (File.Exists(errorPath + "\\latexenv.bat"))
-					binary = errorPath + "\\latex_bat\\" + cs.binary + ".exe";
+				    if (File.Exists(miktexPath + "\\latexenv.bat"))
+					binary = miktexPath + "\\latex_bat\\" + cs.binary + ".exe";
 				    else
-					binary = errorPath + "\\latex_exe\\" + cs.binary + ".exe";
+					binary = miktexPath + "\\latex_exe\\" + cs.binary + ".exe";
 				}
 				else if(cs.implementation == Implemantation.Texlive)
 				    binary = texliveString + "\\bin\\win32\\" + cs.binary + ".exe";
@@ -416,7 +416,7 @@ namespace Pridelix.MDI {
 
 		if (!currentCompiler.livepreview)
 			break;
-                Thread.Sleep(preambles * 100);
+                Thread.Sleep(previewInterval * 100);
                 count++;
             }
             if (this.process != null)
@@ -484,7 +484,7 @@ namespace Pridelix.MDI {
 
             CompareInfo ci = CultureInfo.InvariantCulture.CompareInfo;
             List<string> myErrors = new List<string>();
-            int iigno = 0;
+            int openNonFileParens = 0;
             eFile = "";
             bool isSTDout = false;
             string envString = null;
@@ -528,9 +528,9 @@ namespace Pridelix.MDI {
                 } else if (!beginIsNumber) {
                     for (; errorStart < line.Length; errorStart++) {
                         // A '(' is pushed as a file only when the text after it contains ".tex" or
-                        // ".sty". Any other '(' raises iigno, so that its matching ')' does not
+                        // ".sty". Any other '(' raises openNonFileParens, so that its matching ')' does not
                         // close a file. Example: "(./paper.tex (see page 3)" pushes ./paper.tex,
-                        // and the ')' after "3" only lowers iigno.
+                        // and the ')' after "3" only lowers openNonFileParens.
                         if (line[errorStart] == '(') { // nothing before ( is important, does the ( begin a file name? Possible...
                             int myErrorsBefore = myErrors.Count;
                             if (errorStart + 2 < line.Length) {
@@ -544,7 +544,7 @@ namespace Pridelix.MDI {
                                             // The skipped range is never visited by the outer
                                             // loop, so any '(' inside it is counted here. Their
                                             // ')' then cannot pop a real file.
-                                            iigno += checkLogString(line, errorStart, nextScope);
+                                            openNonFileParens += checkLogString(line, errorStart, nextScope);
                                         }
                                         errorStart = nextScope;
                                     }
@@ -562,7 +562,7 @@ namespace Pridelix.MDI {
                                             if (checkFile(s)) {
                                                 myErrors.Add(s);
                                             } else {
-                                                iigno += checkLogString(line, errorStart, endOfString);
+                                                openNonFileParens += checkLogString(line, errorStart, endOfString);
                                             }
                                             errorStart = endOfString;
                                         } else {
@@ -590,7 +590,7 @@ namespace Pridelix.MDI {
                                             if (checkFile(s)) {
                                                 myErrors.Add(s);
                                             } else {
-                                                iigno += checkLogString(line, errorStart, endOfString);
+                                                openNonFileParens += checkLogString(line, errorStart, endOfString);
                                             }
                                             errorStart = endOfString;
                                         } else {
@@ -610,7 +610,7 @@ namespace Pridelix.MDI {
                                                 if (checkFile(s)) {
                                                     myErrors.Add(s);
                                                 } else {
-                                                    iigno += checkLogString(line, errorStart, endOfString);
+                                                    openNonFileParens += checkLogString(line, errorStart, endOfString);
                                                 }
                                                 errorStart = endOfString;
                                             }
@@ -619,13 +619,13 @@ namespace Pridelix.MDI {
                                 }
                             }
                             // Every '(' that did not push a file still needs its ')' absorbed.
-                            if (myErrors.Count == myErrorsBefore) iigno++;
+                            if (myErrors.Count == myErrorsBefore) openNonFileParens++;
                         } else if(line[errorStart] == ')') {
                             // A ')' first cancels a non-file parenthesis, then closes the
                             // innermost file. If neither is open, ignore is set, and a blank row
                             // is added after the process exits.
-                            if (iigno > 0) {
-                                iigno--;
+                            if (openNonFileParens > 0) {
+                                openNonFileParens--;
                             } else if (myErrors.Count > 0) {
                                 myErrors.RemoveAt(myErrors.Count - 1); 
                             } else {
