@@ -98,7 +98,7 @@ namespace Pridelix.MDI
             {
                 if (mainWindow.ActiveEditorForm.treeViewStateFiles != null)
                 {
-                    updateTreeViewExpendState(fileTree, mainWindow.ActiveEditorForm.treeViewStateFiles);
+                    updateTreeViewExpandState(fileTree, mainWindow.ActiveEditorForm.treeViewStateFiles);
                 }
             }
 
@@ -291,7 +291,7 @@ namespace Pridelix.MDI
         }
 
 
-        private void updateTreeViewExpendState(TreeView tree, Dictionary<string, bool> treeViewState)
+        private void updateTreeViewExpandState(TreeView tree, Dictionary<string, bool> treeViewState)
         {
             for (int i = 0; i < tree.Items.Count; ++i)
             {
@@ -303,13 +303,13 @@ namespace Pridelix.MDI
                         ((FileListItem)tree.Items[i]).IsExpanded = false;
                     if (((FileListItem)tree.Items[i]).Children != null)
                     {
-                        updateTreeViewExpendState(((FileListItem)tree.Items[i]).Children, treeViewState);
+                        updateTreeViewExpandState(((FileListItem)tree.Items[i]).Children, treeViewState);
                     }
                 }
             }
         }
 
-        private void updateTreeViewExpendState(List<FileListItem> children, Dictionary<string, bool> treeViewState)
+        private void updateTreeViewExpandState(List<FileListItem> children, Dictionary<string, bool> treeViewState)
         {
             for (int i = 0; i < children.Count; ++i)
             {
@@ -321,7 +321,7 @@ namespace Pridelix.MDI
                         children[i].IsExpanded = false;
                     if (children[i].Children != null)
                     {
-                        updateTreeViewExpendState(children[i].Children, treeViewState);
+                        updateTreeViewExpandState(children[i].Children, treeViewState);
                     }
                 }
             }
@@ -338,7 +338,7 @@ namespace Pridelix.MDI
             }
             else
                 refreshAll();
-            updateTreeViewExpendState(fileTree, treeViewState);
+            updateTreeViewExpandState(fileTree, treeViewState);
         }
 
         private void expand_Click(object sender, RoutedEventArgs e)
