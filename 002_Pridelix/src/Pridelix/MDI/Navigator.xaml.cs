@@ -211,7 +211,7 @@ namespace Pridelix.MDI
             return index2;
         }
 
-        int blocking2 = 0;
+        int openBeforeStart = 0;
         public int matchingBracketTest(int start, string text, string type = "{}")
         {
             int index2 = text.IndexOf(type[1], start);
@@ -224,17 +224,17 @@ namespace Pridelix.MDI
                 index4 = text.IndexOf(type[0], index4 + 1);
             }
             if (start > 0 && index2 < text.Length + 1)
-                blocking2 = 0;
+                openBeforeStart = 0;
             for (int i = start - 1; i >= 0; i--)
             {
                 if (text[i] == '\r' || text[i] == '\n')
                     break;
                 else if (text[i] == type[0])
-                    blocking2++;
+                    openBeforeStart++;
                 else if (text[i] == type[1])
-                    blocking2--;
+                    openBeforeStart--;
             }
-            if (blocking2 > 0 && index2 != -1)
+            if (openBeforeStart > 0 && index2 != -1)
                 return matchingBracketTest(index2 + 1, text, type);
             return index2;
         }
@@ -321,15 +321,15 @@ namespace Pridelix.MDI
         /// found, so that level is still searched once from the start of the enclosing range. -1
         /// instead ends the loop.
         /// </summary>
-        private void getHeadingsVariant(List<ListItem> list, string s, string su, string sus, string en)
+        private void getHeadingsVariant(List<ListItem> list, string section, string subsection, string subsubsection, string brackets)
         {
             string text = parent.ActiveEditor.Text;
             // Every occurrence of the resource string followed by the opening bracket is rewritten
             // to secStr, so it is found and listed as a section. All positions below refer to
             // altText.
-            string altText = text.Replace(StringResources.fc(157338) + en[0], secStr + en[0]);
+            string altText = text.Replace(StringResources.fc(157338) + brackets[0], secStr + brackets[0]);
 
-            int index = nextInstanceGH(altText, s, 0);
+            int index = nextInstanceGH(altText, section, 0);
             if (index == -1)
                 index = -2;
             while (index != -1 && index < altText.Length)
@@ -339,25 +339,25 @@ namespace Pridelix.MDI
                 if (index == -2)
                 {
                     // no section found, look for subsections from the beginning
-                    index4 = altText.IndexOf(su);
+                    index4 = altText.IndexOf(subsection);
                     endOfSection = altText.Length;
                 }
                 else
                 {
-                    index += s.Length;
-                    int matchingBracketPos = matchingBracket(index, altText, en);
+                    index += section.Length;
+                    int matchingBracketPos = matchingBracket(index, altText, brackets);
                     // An unclosed title ends this variant at once. Items already added stay in the
                     // list.
                     if (matchingBracketPos == -1)
                         return;
-                    int index2 = nextInstanceGH(altText, s, index);
+                    int index2 = nextInstanceGH(altText, section, index);
                     if (index2 == -1)
                         index2 = altText.Length;
                     endOfSection = index2;
                     string labeltext = altText.Substring(index, matchingBracketPos - index);
 
-                    list.Add(new ListItem { Text = labeltext, Type = ItemType.Section, StartPos = index - s.Length, EndPos = index2, Label = getLabel(index, matchingBracketPos) });
-                    index4 = nextInstanceGH(altText, su, index);
+                    list.Add(new ListItem { Text = labeltext, Type = ItemType.Section, StartPos = index - section.Length, EndPos = index2, Label = getLabel(index, matchingBracketPos) });
+                    index4 = nextInstanceGH(altText, subsection, index);
                 }
                 // now we got the start and end of this section, now look for a subsection
 
@@ -375,25 +375,25 @@ namespace Pridelix.MDI
                     if (index4 == -2)
                     {
                         if (index3 != -2)
-                            index5 = altText.IndexOf(sus, index3);
+                            index5 = altText.IndexOf(subsubsection, index3);
                         else
-                            index5 = altText.IndexOf(sus);
+                            index5 = altText.IndexOf(subsubsection);
                         endOfSubsection = index;
                     }
                     else
                     {
-                        index4 += su.Length;
-                        int matchingBracketPos = matchingBracket(index4, altText, en);
+                        index4 += subsection.Length;
+                        int matchingBracketPos = matchingBracket(index4, altText, brackets);
                         if (matchingBracketPos == -1)
                             return;
-                        int index2 = nextInstanceGH(altText, su, index4);
+                        int index2 = nextInstanceGH(altText, subsection, index4);
                         if (index2 == -1 || index2 > index)
                             index2 = index;
                         endOfSubsection = index2;
                         string labeltext = altText.Substring(index4, matchingBracketPos - index4);
 
-                        list.Add(new ListItem { Text = labeltext, Type = ItemType.Subsection, StartPos = index4 - su.Length, EndPos = index2, Label = getLabel(index4, matchingBracketPos) });
-                        index5 = altText.IndexOf(sus, index4);
+                        list.Add(new ListItem { Text = labeltext, Type = ItemType.Subsection, StartPos = index4 - subsection.Length, EndPos = index2, Label = getLabel(index4, matchingBracketPos) });
+                        index5 = altText.IndexOf(subsubsection, index4);
                     }
                     // index4 becomes either the next subsection's start or the section end. The
                     // loop goes on only in the first case.
@@ -401,17 +401,17 @@ namespace Pridelix.MDI
 
                     while (index5 != -1 && index5 <= index4) // still within a subsection: subsubsections
                     {
-                        index5 += sus.Length;
-                        int matchingBracketPos = matchingBracket(index5, altText, en);
+                        index5 += subsubsection.Length;
+                        int matchingBracketPos = matchingBracket(index5, altText, brackets);
                         if (matchingBracketPos == -1)
                             return;
-                        int next = altText.IndexOf(sus, index5);
+                        int next = altText.IndexOf(subsubsection, index5);
                         int index2 = next;
                         if (index2 == -1 || index2 > index4)
                             index2 = index4;
 
                         string labeltext = altText.Substring(index5, matchingBracketPos - index5);
-                        list.Add(new ListItem { Text = labeltext, Type = ItemType.Subsubsection, StartPos = index5 - sus.Length, EndPos = index2, Label = getLabel(index5, matchingBracketPos) });
+                        list.Add(new ListItem { Text = labeltext, Type = ItemType.Subsubsection, StartPos = index5 - subsubsection.Length, EndPos = index2, Label = getLabel(index5, matchingBracketPos) });
                         // Continue from the next match; -1 ends the loop.
                         index5 = next;
                     }
