@@ -213,19 +213,19 @@ namespace Pridelix.MDI
             }
             // Sprache setzen
             Hunspell lang;
-            string blang;
+            string languageName;
             // Files in the active project use the project's spelling language.
             if (mainForm.ActiveProject != null && fileName != null && mainForm.ActiveProject.HasFileInProject(fileName))
             {
-                blang = mainForm.ActiveProject.Language;
+                languageName = mainForm.ActiveProject.Language;
                 lang = mainForm.loadSpell(mainForm.ActiveProject.Language);
             }
             else
             {
-                blang = mainForm.spellLan;
+                languageName = mainForm.spellLan;
                 lang = mainForm.SpellLanguage;
             }
-            mainForm.refreshSpellChecker(Editor,blang, lang);
+            mainForm.refreshSpellChecker(Editor,languageName, lang);
             // Faltung installieren
             if (mainForm.folding)
             {
@@ -529,8 +529,7 @@ namespace Pridelix.MDI
                         // The window is opened before the marker is inserted. StartOffset is then
                         // moved past the marker so a chosen entry does not overwrite it.
                         commandCompletionWindow.CompletionList.SelectItem("");
-                        int num2 = commandCompletionWindow.StartOffset;
-                        commandCompletionWindow.StartOffset = num2 + 1;
+                        commandCompletionWindow.StartOffset++;
                     }
                     else
                     {
@@ -543,8 +542,7 @@ namespace Pridelix.MDI
                             // backslash stays in the text because StartOffset is moved past it.
                             Editor.Document.Insert(Editor.CaretOffset, "\\");
                             commandCompletionWindow.CompletionList.SelectItem("");
-                            int num3 = commandCompletionWindow.StartOffset;
-                            commandCompletionWindow.StartOffset = num3 + 1;
+                            commandCompletionWindow.StartOffset++;
                             // No typed word is pending, so the close handler has nothing to
                             // remove.
                             lastWord = null;
@@ -1694,9 +1692,9 @@ namespace Pridelix.MDI
             {
                 path = Path.GetDirectoryName(proj.MasterFile.Filename);
                 StreamReader tempReader2 = ICSharpCode.AvalonEdit.Utils.FileReader.OpenFile(proj.MasterFile.Filename, mainForm.fileEncoding);
-                string text9 = tempReader2.ReadToEnd();
+                string masterText = tempReader2.ReadToEnd();
                 tempReader2.Close();
-                AddBibEntries(path, text9, proj.MasterFile.Filename, defaultImage, labelImage, infoImage, warningImage, data);
+                AddBibEntries(path, masterText, proj.MasterFile.Filename, defaultImage, labelImage, infoImage, warningImage, data);
                 for (int i = 0; i < proj.Files.Count; i++)
                 {
                     string str = proj.Files[i];
@@ -2164,8 +2162,6 @@ namespace Pridelix.MDI
             // there is none. Every exit except the early one at tmp2 == -1 sorts.
             Array.Sort(ar, delegate(string left, string right)
             {
-                string s1 = left;
-                int startIndex = 0;
                 int length;
                 if (left.IndexOf('§') == -1)
                 {
@@ -2176,7 +2172,7 @@ namespace Pridelix.MDI
                     length = left.IndexOf('§');
                 }
                 return
-                    string.Compare(s1.Substring(startIndex, length),
+                    string.Compare(left.Substring(0, length),
                                     right.Substring(0,
                                                     right.IndexOf('§') != -1
                                                         ? right.IndexOf('§')
@@ -2288,8 +2284,6 @@ namespace Pridelix.MDI
             }
             Array.Sort(ar, delegate(string left, string right)
             {
-                string s1 = left;
-                int startIndex = 0;
                 int length;
                 if (left.IndexOf('§') == -1)
                 {
@@ -2300,7 +2294,7 @@ namespace Pridelix.MDI
                     length = left.IndexOf('§');
                 }
                 return
-                    string.Compare(s1.Substring(startIndex, length),
+                    string.Compare(left.Substring(0, length),
                                     right.Substring(0,
                                                     right.IndexOf('§') != -1
                                                         ? right.IndexOf('§')
@@ -2346,17 +2340,16 @@ namespace Pridelix.MDI
             if (editor == null)
                 return null;
             string[] tmpEntries;
-            string PATERN = "\\label";
             int subEntries = 0;
-            int ind = editor.Text.IndexOf(PATERN);
+            int ind = editor.Text.IndexOf(LabelCommand);
             while (ind != -1)
             {
                 if (IsComment(ind, editor.Text))
                 {
-                    ind = editor.Text.IndexOf(PATERN, ind + 1);
+                    ind = editor.Text.IndexOf(LabelCommand, ind + 1);
                     continue;
                 }
-                int ind1 = editor.Text.IndexOf(PATERN, ind) + PATERN.Length;
+                int ind1 = editor.Text.IndexOf(LabelCommand, ind) + LabelCommand.Length;
                 int ind2 = editor.Text.IndexOf("}", ind1);
                 if (ind2 == -1)
                     break;
@@ -2364,7 +2357,7 @@ namespace Pridelix.MDI
                     subEntries++;
                 try
                 {
-                    ind = editor.Text.IndexOf(PATERN, ind + 1);
+                    ind = editor.Text.IndexOf(LabelCommand, ind + 1);
                 }
                 catch
                 {
@@ -2376,15 +2369,15 @@ namespace Pridelix.MDI
             // past the array sized from subEntries.
             tmpEntries = new string[subEntries];
             int AVPos = 0;
-            ind = editor.Text.IndexOf(PATERN);
+            ind = editor.Text.IndexOf(LabelCommand);
             while (ind != -1)
             {
                 if (IsComment(ind, editor.Text))
                 {
-                    ind = editor.Text.IndexOf(PATERN, ind + 1);
+                    ind = editor.Text.IndexOf(LabelCommand, ind + 1);
                     continue;
                 }
-                int ind3 = editor.Text.IndexOf(PATERN, ind) + PATERN.Length;
+                int ind3 = editor.Text.IndexOf(LabelCommand, ind) + LabelCommand.Length;
                 int ind4 = editor.Text.IndexOf("}", ind3);
                 if (ind4 == -1)
                 {
@@ -2395,7 +2388,7 @@ namespace Pridelix.MDI
                 string labelName = editor.Text.Substring(ind3, ind4 - ind3);
                 try
                 {
-                    ind = editor.Text.IndexOf(PATERN, ind + 1);
+                    ind = editor.Text.IndexOf(LabelCommand, ind + 1);
                 }
                 catch
                 {
@@ -3095,7 +3088,7 @@ namespace Pridelix.MDI
             // shorter extension give other base names.
             string PDFFileName = fileName.Substring(0, fileName.Length - 3) + StringResources.Get(11751);
             string AUXFileName = fileName.Substring(0, fileName.Length - 3) + StringResources.Get(11822);
-            string SYNCTEXFileName1 = fileName.Substring(0, fileName.Length - 3) + StringResources.Get(159292);
+            string SYNCTEXFileName = fileName.Substring(0, fileName.Length - 3) + StringResources.Get(159292);
             string BlgFile = fileName.Substring(0, fileName.Length - 3) + StringResources.Get(11807);
             // Output files follow the master only when the master exists and this file belongs to
             // the project.
@@ -3109,7 +3102,7 @@ namespace Pridelix.MDI
                                                 mainForm.ActiveProject.MasterFile.Filename.Length - 3);
                         PDFFileName = masterBase + StringResources.Get(11751);
                         BlgFile = masterBase + StringResources.Get(11807);
-                        SYNCTEXFileName1 = masterBase + StringResources.Get(159292);
+                        SYNCTEXFileName = masterBase + StringResources.Get(159292);
                         AUXFileName = masterBase + StringResources.Get(11822);
                     }
                 }
@@ -3144,7 +3137,7 @@ namespace Pridelix.MDI
                 }
                 // Forward search needs the auxiliary or sync file. Without either, the viewer is
                 // not contacted.
-                if (!File.Exists(AUXFileName) && !File.Exists(SYNCTEXFileName1))
+                if (!File.Exists(AUXFileName) && !File.Exists(SYNCTEXFileName))
                 {
                     if (showError == true)
                     {
@@ -3173,19 +3166,19 @@ namespace Pridelix.MDI
                 }
                 else
                 {
-                    string text6 = mainForm.sumatraDir + "\\SumatraPDF.exe";
-                    if (!File.Exists(text6))
+                    string sumatraExe = mainForm.sumatraDir + "\\SumatraPDF.exe";
+                    if (!File.Exists(sumatraExe))
                     {
-                        text6 = mainForm.sumatraDir + StringResources.Get(159449);
+                        sumatraExe = mainForm.sumatraDir + StringResources.Get(159449);
                     }
-                    if (File.Exists(text6))
+                    if (File.Exists(sumatraExe))
                     {
                         new Process
                                 {
                                     StartInfo =
                                         {
                                             WorkingDirectory = mainForm.sumatraDir,
-                                            FileName = text6,
+                                            FileName = sumatraExe,
                                             Arguments = StringResources.Get(3891) + PDFFileName + StringResources.Get(3891)
                                         }
                                 }.Start();
@@ -3971,7 +3964,7 @@ namespace Pridelix.MDI
                     }
 
                     // Klammern anfügen, wenn der Befehl sie verlangt
-                    bool flag6 = false;
+                    bool addBraces = false;
                     CompletionData itemdata = this.commandCompletionWindow.CompletionList.SelectedItem as CompletionData;
                     // forceBrackets 1 always adds braces, -1 adds them when the title shows '{',
                     // and 0 never does.
@@ -3979,9 +3972,9 @@ namespace Pridelix.MDI
                          && this.commandCompletionWindow.CompletionList.SelectedItem.DescriptionTitle.ToString().IndexOf("{") != -1)
                         || itemdata.forceBrackets == 1)
                     {
-                        flag6 = true;
+                        addBraces = true;
                     }
-                    if (flag6)
+                    if (addBraces)
                     {
                         try
                         {
@@ -4098,29 +4091,29 @@ namespace Pridelix.MDI
                     {
                         if (Editor.SelectionStart == Editor.Text.Length || Editor.Text[Editor.SelectionStart] != '}')
                         {
-                            int num2 = 1;
+                            int indentWidth = 1;
                             string text = "\r\n" + mainForm.TabsInActiveLine() + "\n" + mainForm.TabsInActiveLine() + "\\end{" + environmentCompletionWindow.CompletionList.SelectedItem.Text + "}";
-                            // With spaces for tabs, num2 is the indent width used for the caret
+                            // With spaces for tabs, indentWidth is the indent width used for the caret
                             // step.
                             if (Editor.Options.ConvertTabsToSpaces)
                             {
                                 text = text.Replace("\t", mainForm.getSpaces());
-                                num2 = mainForm.getSpaces().Length;
+                                indentWidth = mainForm.getSpaces().Length;
                             }
                             Editor.Document.Insert(Editor.SelectionStart, text);
-                            Editor.CaretOffset += +mainForm.TabsInActiveLine().Length - text.Length + 3 + num2;
+                            Editor.CaretOffset += mainForm.TabsInActiveLine().Length - text.Length + 3 + indentWidth;
                         }
                         else
                         {
-                            int num2 = 1;
+                            int indentWidth = 1;
                             string text = "\r\n" + mainForm.TabsInActiveLine() + "\n" + mainForm.TabsInActiveLine() + "\\end{" + environmentCompletionWindow.CompletionList.SelectedItem.Text + "}";
                             if (Editor.Options.ConvertTabsToSpaces)
                             {
                                 text = text.Replace("\t", mainForm.getSpaces());
-                                num2 = mainForm.getSpaces().Length;
+                                indentWidth = mainForm.getSpaces().Length;
                             }
                             Editor.Document.Insert(Editor.SelectionStart + 1, text);
-                            Editor.CaretOffset += mainForm.TabsInActiveLine().Length + 3 + num2;
+                            Editor.CaretOffset += mainForm.TabsInActiveLine().Length + 3 + indentWidth;
                         }
                         new Thread(RefreshNavigatorDelayed).Start();
                     }
