@@ -1961,22 +1961,6 @@ namespace Pridelix.MDI
         #region - Command -
 
         /// <summary>
-        /// True when a '%' lies between pos and the start of its line, pos included. pos must be
-        /// inside the text.
-        /// </summary>
-        public static bool IsComment(int pos, string text)
-        {
-            for (int i = pos; i >= 0; i--)
-            {
-                if (text[i] == '\n' || text[i] == '\r')
-                    return false;
-                if (text[i] == '%')
-                    return true;
-            }
-            return false;
-        }
-
-        /// <summary>
         /// Finds definitions of newCommand in text and merges them into ar as
         /// "name‹sep›actions‹sep›description" entries.
         /// </summary>
@@ -1997,7 +1981,7 @@ namespace Pridelix.MDI
             while (ind != -1)
             {
                 // Occurrences inside a line comment are skipped.
-                if (IsComment(ind, text))
+                if (Navigator.IsComment(ind, text))
                 {
                     ind = text.IndexOf(newCommand, ind + 1);
                     continue;
@@ -2195,7 +2179,7 @@ namespace Pridelix.MDI
             int ind = text.IndexOf(newCommand);
             while (ind != -1)
             {
-                if (IsComment(ind, text))
+                if (Navigator.IsComment(ind, text))
                 {
                     ind = text.IndexOf(newCommand, ind + 1);
                     continue;
@@ -2344,7 +2328,7 @@ namespace Pridelix.MDI
             int ind = editor.Text.IndexOf(LabelCommand);
             while (ind != -1)
             {
-                if (IsComment(ind, editor.Text))
+                if (Navigator.IsComment(ind, editor.Text))
                 {
                     ind = editor.Text.IndexOf(LabelCommand, ind + 1);
                     continue;
@@ -2372,7 +2356,7 @@ namespace Pridelix.MDI
             ind = editor.Text.IndexOf(LabelCommand);
             while (ind != -1)
             {
-                if (IsComment(ind, editor.Text))
+                if (Navigator.IsComment(ind, editor.Text))
                 {
                     ind = editor.Text.IndexOf(LabelCommand, ind + 1);
                     continue;
@@ -2501,7 +2485,7 @@ namespace Pridelix.MDI
             int num = text.IndexOf(command);
             while (num != -1)
             {
-                if (IsComment(num, text))
+                if (Navigator.IsComment(num, text))
                 {
                     num = text.IndexOf(command, num + 1);
                     continue;
