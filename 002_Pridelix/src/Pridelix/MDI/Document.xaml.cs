@@ -2411,35 +2411,35 @@ namespace Pridelix.MDI
                 if (File.Exists(file))
                 {
                     StreamReader streamReader = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
-                    string text2 = streamReader.ReadToEnd();
+                    string bibText = streamReader.ReadToEnd();
                     streamReader.Close();
-                    for (int num = text2.IndexOf("@"); num != -1; num = text2.IndexOf("@", num + 1))
+                    for (int at = bibText.IndexOf("@"); at != -1; at = bibText.IndexOf("@", at + 1))
                     {
-                        int num2 = text2.IndexOf("{", num);
-                        if (num2 == -1)
+                        int openBrace = bibText.IndexOf("{", at);
+                        if (openBrace == -1)
                             continue;
-                        if (num != 0 && text2.Substring(num - 1, 1) != "\n")
+                        if (at != 0 && bibText.Substring(at - 1, 1) != "\n")
                             continue;
                         // The entry type lies between '@' and '{', and the key runs up to resource
                         // 13103.
-                        string entryType = text2.Substring(num + 1, num2 - num - 1);
-                        int num3 = text2.IndexOf(StringResources.Get(13103), num2);
-                        if (num3 == -1 || entryType.Length == 0)
+                        string entryType = bibText.Substring(at + 1, openBrace - at - 1);
+                        int keyEnd = bibText.IndexOf(StringResources.Get(13103), openBrace);
+                        if (keyEnd == -1 || entryType.Length == 0)
                             continue;
-                        string key = text2.Substring(num2 + 1, num3 - num2 - 1);
-                        int num4 = text2.IndexOf("}", num3 + 1);
-                        if (num4 == -1)
+                        string key = bibText.Substring(openBrace + 1, keyEnd - openBrace - 1);
+                        int closeBrace = bibText.IndexOf("}", keyEnd + 1);
+                        if (closeBrace == -1)
                             continue;
                         // The content end moves past nested braces, as in AddCommand.
-                        int num5 = text2.IndexOf("{", num3 + 1);
-                        while (num5 != -1 && num5 < num4)
+                        int nestedBrace = bibText.IndexOf("{", keyEnd + 1);
+                        while (nestedBrace != -1 && nestedBrace < closeBrace)
                         {
-                            num4 = text2.IndexOf("}", num4 + 1);
-                            num5 = text2.IndexOf("{", num5 + 1);
+                            closeBrace = bibText.IndexOf("}", closeBrace + 1);
+                            nestedBrace = bibText.IndexOf("{", nestedBrace + 1);
                         }
-                        if (num4 == -1)
+                        if (closeBrace == -1)
                             continue;
-                        string content = text2.Substring(num3 + 1, num4 - num3 - 1);
+                        string content = bibText.Substring(keyEnd + 1, closeBrace - keyEnd - 1);
                         BitmapImage image = defaultImage;
                         // Only the first letter is upper-cased before matching the type groups.
                         entryType = char.ToUpper(entryType[0]) + entryType.Substring(1);
