@@ -2002,51 +2002,51 @@ namespace Pridelix.MDI
                 {
                     string actions = StringResources.Get(158386);
                     string descriptions = StringResources.Get(158421);
-                    // tmp2 becomes the first '{' after the name, or the line end when that comes
+                    // bodyStart becomes the first '{' after the name, or the line end when that comes
                     // first.
-                    int tmp1 = text.IndexOf(Environment.NewLine, ind + newCommand.Length);
-                    int tmp2 = text.IndexOf("{", ind + newCommand.Length);
-                    if (tmp1 == -1)
-                        tmp1 = text.Length;
-                    if (tmp1 < tmp2 || tmp2 == -1)
-                        tmp2 = tmp1;
-                    if (tmp2 != -1 && tmp2 < text.Length)
+                    int lineEnd = text.IndexOf(Environment.NewLine, ind + newCommand.Length);
+                    int bodyStart = text.IndexOf("{", ind + newCommand.Length);
+                    if (lineEnd == -1)
+                        lineEnd = text.Length;
+                    if (lineEnd < bodyStart || bodyStart == -1)
+                        bodyStart = lineEnd;
+                    if (bodyStart != -1 && bodyStart < text.Length)
                     {
-                        // Finds the '}' that matches the brace at tmp2. Each nested '{' met before
+                        // Finds the '}' that matches the brace at bodyStart. Each nested '{' met before
                         // the current candidate pushes the end to the next '}'. Example: for
                         // "{a{b}c}" the first guess is the inner '}' at 4, the '{' at 2 moves it
                         // to 6, and actions becomes "a{b}c".
-                        int tmp2_2 = text.IndexOf("{", tmp2 + 1);
-                        int tmp3 = text.IndexOf("}", tmp2 + 1);
-                        while (tmp2_2 != -1 && tmp2_2 < tmp3)
+                        int nestedBrace = text.IndexOf("{", bodyStart + 1);
+                        int bodyEnd = text.IndexOf("}", bodyStart + 1);
+                        while (nestedBrace != -1 && nestedBrace < bodyEnd)
                         {
-                            tmp3 = text.IndexOf("}", tmp3 + 1);
-                            tmp2_2 = text.IndexOf("{", tmp2_2 + 1);
+                            bodyEnd = text.IndexOf("}", bodyEnd + 1);
+                            nestedBrace = text.IndexOf("{", nestedBrace + 1);
                         }
-                        if (tmp3 != -1)
+                        if (bodyEnd != -1)
                         {
-                            actions = text.Substring(tmp2 + 1, tmp3 - tmp2 - 1);
+                            actions = text.Substring(bodyStart + 1, bodyEnd - bodyStart - 1);
                             // A comment marker (resource 1008) after the body on the same line
                             // gives the description, without resource 122333.
-                            int tmp4 = text.IndexOf(StringResources.Get(1008), tmp3);
-                            if (tmp4 != -1)
+                            int commentStart = text.IndexOf(StringResources.Get(1008), bodyEnd);
+                            if (commentStart != -1)
                             {
-                                int tmp5 = text.IndexOf(Environment.NewLine, tmp3);
-                                if (tmp5 == -1)
-                                    tmp5 = text.Length;
-                                if (tmp4 < tmp5)
+                                int descriptionEnd = text.IndexOf(Environment.NewLine, bodyEnd);
+                                if (descriptionEnd == -1)
+                                    descriptionEnd = text.Length;
+                                if (commentStart < descriptionEnd)
                                 {
-                                    descriptions = text.Substring(tmp4 + 1, tmp5 - tmp4 - 1).Replace(StringResources.Get(122333), "");
-                                    actions = text.Substring(tmp2 + 1, tmp3 - tmp2 - 1);
+                                    descriptions = text.Substring(commentStart + 1, descriptionEnd - commentStart - 1).Replace(StringResources.Get(122333), "");
+                                    actions = text.Substring(bodyStart + 1, bodyEnd - bodyStart - 1);
                                 }
                             }
                         }
                     }
                     // Returns before sorting.
-                    if (tmp2 == -1)
+                    if (bodyStart == -1)
                         return ar;
                     
-                    string command = text.Substring(ind + newCommand.Length, tmp2 - ind - newCommand.Length);
+                    string command = text.Substring(ind + newCommand.Length, bodyStart - ind - newCommand.Length);
                     int v1 = command.IndexOf('[');
                     int v2 = command.IndexOf(']');
                     // An argument count in '[' ']' is parsed after removing spaces.
@@ -2143,7 +2143,7 @@ namespace Pridelix.MDI
                 ind = text.IndexOf(newCommand, ind + 1);
             }
             // Entries are ordered by their text before the first '§', or by the whole string when
-            // there is none. Every exit except the early one at tmp2 == -1 sorts.
+            // there is none. Every exit except the early one at bodyStart == -1 sorts.
             Array.Sort(ar, delegate(string left, string right)
             {
                 int length;
@@ -2211,28 +2211,28 @@ namespace Pridelix.MDI
                 }
                 if (opt1 != -1)
                 {
-                    int tmp2 = text.IndexOf("{", opt1 + 1);
-                    int tmp3 = text.IndexOf("}", opt1 + 1);
-                    while (tmp2 != -1 && tmp2 < tmp3)
+                    int nestedBrace = text.IndexOf("{", opt1 + 1);
+                    int bodyEnd = text.IndexOf("}", opt1 + 1);
+                    while (nestedBrace != -1 && nestedBrace < bodyEnd)
                     {
-                        tmp3 = text.IndexOf("}", tmp3 + 1);
-                        tmp2 = text.IndexOf("{", tmp2 + 1);
+                        bodyEnd = text.IndexOf("}", bodyEnd + 1);
+                        nestedBrace = text.IndexOf("{", nestedBrace + 1);
                     }
-                    if (tmp3 != -1)
+                    if (bodyEnd != -1)
                     {
-                        actions = text.Substring(opt1 + 1, tmp3 - opt1 - 1);
-                        int tmp4 = text.IndexOf(StringResources.Get(1008), tmp3);
-                        if (tmp4 != -1)
+                        actions = text.Substring(opt1 + 1, bodyEnd - opt1 - 1);
+                        int commentStart = text.IndexOf(StringResources.Get(1008), bodyEnd);
+                        if (commentStart != -1)
                         {
                             // Here the description ends at "\n", while AddCommand uses
                             // Environment.NewLine.
-                            int tmp5 = text.IndexOf("\n", tmp3);
-                            if (tmp5 == -1)
-                                tmp5 = text.Length;
-                            if (tmp4 < tmp5)
+                            int descriptionEnd = text.IndexOf("\n", bodyEnd);
+                            if (descriptionEnd == -1)
+                                descriptionEnd = text.Length;
+                            if (commentStart < descriptionEnd)
                             {
-                                descriptions = text.Substring(tmp4 + 1, tmp5 - tmp4 - 1);
-                                actions = text.Substring(opt1 + 1, tmp3 - opt1 - 1);
+                                descriptions = text.Substring(commentStart + 1, descriptionEnd - commentStart - 1);
+                                actions = text.Substring(opt1 + 1, bodyEnd - opt1 - 1);
                             }
                         }
                     }
