@@ -1101,22 +1101,22 @@ namespace Pridelix.MDI
                 if (tagEnd != -1) tagEnd++;
                 return result;
             }
-            string alpha = null;
+            string prefix = null;
             switch (t.Type)
             {
                 
-                case ItemType.Section: alpha = secStr + '{'; break;
-                case ItemType.Subsection: alpha = subStr + '{'; break;
-                case ItemType.Subsubsection: alpha = subsubStr + '{'; break;
-                case ItemType.Bibliography: alpha = citeStr; break;
-                case ItemType.BibliographyResource: alpha = "{"; break;
-                case ItemType.Include: alpha = incStr; break;
-                case ItemType.Input: alpha = inStr; break;
-                case ItemType.Subfigure: alpha = subfigStr; break;
+                case ItemType.Section: prefix = secStr + '{'; break;
+                case ItemType.Subsection: prefix = subStr + '{'; break;
+                case ItemType.Subsubsection: prefix = subsubStr + '{'; break;
+                case ItemType.Bibliography: prefix = citeStr; break;
+                case ItemType.BibliographyResource: prefix = "{"; break;
+                case ItemType.Include: prefix = incStr; break;
+                case ItemType.Input: prefix = inStr; break;
+                case ItemType.Subfigure: prefix = subfigStr; break;
 
-                default: alpha = beginStr + '{'; break;
+                default: prefix = beginStr + '{'; break;
             }
-            if (alpha != null)
+            if (prefix != null)
             {
                 if (t.Environment == null)
                 {
@@ -1124,22 +1124,22 @@ namespace Pridelix.MDI
                     if (t.Type == ItemType.Subfigure) stopType = "]";
                     // Items without an Environment are found by command, Name and closing bracket,
                     // which is ']' for subfigures.
-                    result = parent.ActiveEditor.Text.IndexOf(alpha + t.Name + stopType, start);
+                    result = parent.ActiveEditor.Text.IndexOf(prefix + t.Name + stopType, start);
                     if (result == -1)
                     {
                         if (t.Type == ItemType.Input)
                         {
-                            result = parent.ActiveEditor.Text.IndexOf(alpha.Replace("{", "[") + t.Name, start);
+                            result = parent.ActiveEditor.Text.IndexOf(prefix.Replace("{", "[") + t.Name, start);
                         }
                     }
                 }
                 else
                 {
                     // Environments are found by their \begin{name}.
-                    result = parent.ActiveEditor.Text.IndexOf(alpha + t.Environment + '}', start);
+                    result = parent.ActiveEditor.Text.IndexOf(prefix + t.Environment + '}', start);
                     if (t.Type == ItemType.Matrix)
                     {
-                        result = parent.ActiveEditor.Text.IndexOf(alpha + t.Environment + '}', start);
+                        result = parent.ActiveEditor.Text.IndexOf(prefix + t.Environment + '}', start);
                         if (result >= 6 && parent.ActiveEditor.Text.Length > result + 6 && parent.ActiveEditor.Text.Substring(result - 6, 5) == "mdseries")
                         {
                             result = result - 6;
@@ -1153,11 +1153,11 @@ namespace Pridelix.MDI
             } 
             if (t.Type == ItemType.Section || t.Type == ItemType.Subsubsection || t.Type == ItemType.Subsection)
             {
-                string alpha2 = alpha;
+                string altPrefix = prefix;
                 // Try the starred and optional-argument forms in turn until one matches.
-                if (result == -1) { alpha2 = alpha.Replace("{", "*{"); result = parent.ActiveEditor.Text.IndexOf(alpha2 + t.Name + '}', start); }
-                if (result == -1) { alpha2 = alpha.Replace("{", "["); result = parent.ActiveEditor.Text.IndexOf(alpha2 + t.Name + ']', start); }
-                if (result == -1) { alpha2 = alpha.Replace("{", "*["); result = parent.ActiveEditor.Text.IndexOf(alpha2 + t.Name + ']', start); }
+                if (result == -1) { altPrefix = prefix.Replace("{", "*{"); result = parent.ActiveEditor.Text.IndexOf(altPrefix + t.Name + '}', start); }
+                if (result == -1) { altPrefix = prefix.Replace("{", "["); result = parent.ActiveEditor.Text.IndexOf(altPrefix + t.Name + ']', start); }
+                if (result == -1) { altPrefix = prefix.Replace("{", "*["); result = parent.ActiveEditor.Text.IndexOf(altPrefix + t.Name + ']', start); }
                 // Moves result back to the leftmost backslash in the same run of non-blank
                 // characters, so a command directly in front of the heading belongs to its range.
                 // The walk stops at a newline, space or tab.
@@ -1173,12 +1173,12 @@ namespace Pridelix.MDI
                 }
                 // Keep the variant that matched so tagEnd below counts its marker; "*{" adds one
                 // character.
-                alpha = alpha2;
+                prefix = altPrefix;
             }
 
             if (result == -1)
                 return result;
-            if (alpha == beginStr+'{')
+            if (prefix == beginStr+'{')
             {
                 // The range runs through the first \end of the same environment name after the
                 // start.
@@ -1218,7 +1218,7 @@ namespace Pridelix.MDI
             else
             {
                 // For other commands the range is the command, the name and one closing bracket.
-                tagEnd = result + (alpha + t.Name + '}').Length;
+                tagEnd = result + (prefix + t.Name + '}').Length;
             }
             return result;
         }
