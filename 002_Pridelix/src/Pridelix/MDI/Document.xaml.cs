@@ -4363,14 +4363,14 @@ namespace Pridelix.MDI
                                 // just inserted. For "\abc{|", the backslash is at i and
                                 // SelectionStart is i + 5, so the length is 3 and the name is
                                 // "abc". The scan does not stop at whitespace.
-                                string te = Editor.Text.Substring(i+1, (Editor.SelectionStart-i)-2);
-                                if (te == StringResources.Get(154153) || te == StringResources.Get(158179) ||
-                                    te == StringResources.Get(158190) || te == StringResources.Get(158201) ||
-                                    te == StringResources.Get(158214) || te == StringResources.Get(158227))
+                                string commandName = Editor.Text.Substring(i+1, (Editor.SelectionStart-i)-2);
+                                if (commandName == StringResources.Get(154153) || commandName == StringResources.Get(158179) ||
+                                    commandName == StringResources.Get(158190) || commandName == StringResources.Get(158201) ||
+                                    commandName == StringResources.Get(158214) || commandName == StringResources.Get(158227))
                                 {
                                     ShowCitationCompletion();
                                 }
-                                ShowCompletionForCommand(te);
+                                ShowCompletionForCommand(commandName);
                                 break;
                             }
                         }

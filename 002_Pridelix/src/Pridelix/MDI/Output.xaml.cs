@@ -798,9 +798,9 @@ namespace Pridelix.MDI {
                     if (line.Substring(0, 2) == "l." && line.IndexOf(" ") != -1) {
                         underfull = true;
 
-                        int two = line.IndexOf(" ");
-                        errorLine = line.Substring(2, two - 2);
-                        eText = "\n" + line.Substring(two + 1);
+                        int space = line.IndexOf(" ");
+                        errorLine = line.Substring(2, space - 2);
+                        eText = "\n" + line.Substring(space + 1);
                         this.Dispatcher.Invoke(
                              new MethodInvoker(addErrorMessageWithLoadWhenRunaway), null);
                     }
