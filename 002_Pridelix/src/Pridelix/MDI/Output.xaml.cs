@@ -483,7 +483,7 @@ namespace Pridelix.MDI {
             runawayText = null;
 
             CompareInfo ci = CultureInfo.InvariantCulture.CompareInfo;
-            List<string> myErrors = new List<string>();
+            List<string> fileStack = new List<string>();
             int openNonFileParens = 0;
             eFile = "";
             bool isSTDout = false;
@@ -532,14 +532,14 @@ namespace Pridelix.MDI {
                         // close a file. Example: "(./paper.tex (see page 3)" pushes ./paper.tex,
                         // and the ')' after "3" only lowers openNonFileParens.
                         if (line[errorStart] == '(') { // nothing before ( is important, does the ( begin a file name? Possible...
-                            int myErrorsBefore = myErrors.Count;
+                            int stackSizeBefore = fileStack.Count;
                             if (errorStart + 2 < line.Length) {
                                 if (line[errorStart + 1] == '"') { // this handels spaces in file names
                                     int nextScope = line.IndexOf('"', errorStart + 2);
                                     if (nextScope != -1) {
                                         string s = line.Substring(errorStart + 2, nextScope - errorStart - 2);
                                         if (checkFile(s)) {
-                                            myErrors.Add(s);
+                                            fileStack.Add(s);
                                         } else {
                                             // The skipped range is never visited by the outer
                                             // loop, so any '(' inside it is counted here. Their
@@ -560,7 +560,7 @@ namespace Pridelix.MDI {
                                         if (endOfString < endOfString2) {
                                             string s = line.Substring(errorStart + 1, endOfString - errorStart - 1);
                                             if (checkFile(s)) {
-                                                myErrors.Add(s);
+                                                fileStack.Add(s);
                                             } else {
                                                 openNonFileParens += checkLogString(line, errorStart, endOfString);
                                             }
@@ -570,7 +570,7 @@ namespace Pridelix.MDI {
                                                 string s1 = line.Substring(errorStart + 1, endOfString2 - errorStart - 1);
                                                 if (checkFile(s1)) {
                                                     errorStart = endOfString2 - 1;
-                                                    myErrors.Add(s1);
+                                                    fileStack.Add(s1);
                                                     break;
                                                 }
                                                 endOfString2 = line.IndexOf(')', endOfString2 + 1);
@@ -578,7 +578,7 @@ namespace Pridelix.MDI {
                                                     s1 = line.Substring(errorStart + 1, endOfString - errorStart - 1);
                                                     if (checkFile(s1)) {
                                                         errorStart = endOfString;
-                                                        myErrors.Add(s1);
+                                                        fileStack.Add(s1);
                                                     }
                                                     break;
                                                 }
@@ -588,7 +588,7 @@ namespace Pridelix.MDI {
                                         if (endOfString != -1) {
                                             string s = line.Substring(errorStart + 1, endOfString - errorStart - 1);
                                             if (checkFile(s)) {
-                                                myErrors.Add(s);
+                                                fileStack.Add(s);
                                             } else {
                                                 openNonFileParens += checkLogString(line, errorStart, endOfString);
                                             }
@@ -599,7 +599,7 @@ namespace Pridelix.MDI {
                                                     string s = line.Substring(errorStart + 1, endOfString2 - errorStart - 1);
                                                     if (checkFile(s)) {
                                                         errorStart = endOfString2 - 1;
-                                                        myErrors.Add(s);
+                                                        fileStack.Add(s);
                                                         break;
                                                     }
                                                     endOfString2 = line.IndexOf(')', endOfString2 + 1);
@@ -608,7 +608,7 @@ namespace Pridelix.MDI {
                                                 endOfString = line.Length;
                                                 string s = line.Substring(errorStart + 1, endOfString - errorStart - 1);
                                                 if (checkFile(s)) {
-                                                    myErrors.Add(s);
+                                                    fileStack.Add(s);
                                                 } else {
                                                     openNonFileParens += checkLogString(line, errorStart, endOfString);
                                                 }
@@ -619,15 +619,15 @@ namespace Pridelix.MDI {
                                 }
                             }
                             // Every '(' that did not push a file still needs its ')' absorbed.
-                            if (myErrors.Count == myErrorsBefore) openNonFileParens++;
+                            if (fileStack.Count == stackSizeBefore) openNonFileParens++;
                         } else if(line[errorStart] == ')') {
                             // A ')' first cancels a non-file parenthesis, then closes the
                             // innermost file. If neither is open, ignore is set, and a blank row
                             // is added after the process exits.
                             if (openNonFileParens > 0) {
                                 openNonFileParens--;
-                            } else if (myErrors.Count > 0) {
-                                myErrors.RemoveAt(myErrors.Count - 1); 
+                            } else if (fileStack.Count > 0) {
+                                fileStack.RemoveAt(fileStack.Count - 1); 
                             } else {
                                 ignore = true;
                             }
@@ -636,8 +636,8 @@ namespace Pridelix.MDI {
 
                     // '/' is turned into '\' so that JumpToLine can compare this name with the
                     // editor's file path.
-                    if (myErrors.Count > 0)
-                        eFile = myErrors[myErrors.Count - 1].Replace("/", "\\");
+                    if (fileStack.Count > 0)
+                        eFile = fileStack[fileStack.Count - 1].Replace("/", "\\");
                     else
                         eFile = "";
                 }
@@ -833,7 +833,7 @@ namespace Pridelix.MDI {
                      new MethodInvoker(refreshAfterErrorList), null);
             }
 
-            myErrors = null;
+            fileStack = null;
         }
 
         /// <summary>
