@@ -213,19 +213,19 @@ namespace Pridelix.MDI
             }
             // Sprache setzen
             Hunspell lang;
-            string blang;
+            string languageName;
             // Files in the active project use the project's spelling language.
             if (mainForm.ActiveProject != null && fileName != null && mainForm.ActiveProject.HasFileInProject(fileName))
             {
-                blang = mainForm.ActiveProject.Language;
+                languageName = mainForm.ActiveProject.Language;
                 lang = mainForm.loadSpell(mainForm.ActiveProject.Language);
             }
             else
             {
-                blang = mainForm.spellLan;
+                languageName = mainForm.spellLan;
                 lang = mainForm.SpellLanguage;
             }
-            mainForm.refreshSpellChecker(Editor,blang, lang);
+            mainForm.refreshSpellChecker(Editor,languageName, lang);
             // Faltung installieren
             if (mainForm.folding)
             {
@@ -529,8 +529,7 @@ namespace Pridelix.MDI
                         // The window is opened before the marker is inserted. StartOffset is then
                         // moved past the marker so a chosen entry does not overwrite it.
                         commandCompletionWindow.CompletionList.SelectItem("");
-                        int num2 = commandCompletionWindow.StartOffset;
-                        commandCompletionWindow.StartOffset = num2 + 1;
+                        commandCompletionWindow.StartOffset++;
                     }
                     else
                     {
@@ -543,8 +542,7 @@ namespace Pridelix.MDI
                             // backslash stays in the text because StartOffset is moved past it.
                             Editor.Document.Insert(Editor.CaretOffset, "\\");
                             commandCompletionWindow.CompletionList.SelectItem("");
-                            int num3 = commandCompletionWindow.StartOffset;
-                            commandCompletionWindow.StartOffset = num3 + 1;
+                            commandCompletionWindow.StartOffset++;
                             // No typed word is pending, so the close handler has nothing to
                             // remove.
                             lastWord = null;
@@ -691,13 +689,13 @@ namespace Pridelix.MDI
                 ContextMenu contextMenu = new ContextMenu();
                 // The first entry shows the word itself and is disabled. Each item copies the font
                 // of the first default item, which must be a MenuItem.
-                int num = contextMenu.Items.Add(new MenuItem
+                contextMenu.Items.Add(new MenuItem
                 {
                     Header = word,
                     IsEnabled = false,
                     FontFamily = (defaultContextMenu.Items[0] as MenuItem).FontFamily
                 });
-                int num1 = contextMenu.Items.Add(new System.Windows.Controls.Separator());
+                contextMenu.Items.Add(new System.Windows.Controls.Separator());
                 MenuItem menuItem1 = new MenuItem
                 {
                     Header = StringResources.Get(155866),
@@ -712,7 +710,7 @@ namespace Pridelix.MDI
                 // without a space.
                 if (word.IndexOf(' ') == -1)
                 {
-                    int num2 = contextMenu.Items.Add(menuItem1);
+                    contextMenu.Items.Add(menuItem1);
                 }
                 MenuItem menuItem2 = new MenuItem
                 {
@@ -726,11 +724,11 @@ namespace Pridelix.MDI
                 menuItem2.Click += googleWord_Click;
                 if (word.IndexOf(' ') == -1)
                 {
-                    int num3 = contextMenu.Items.Add(menuItem2);
+                    contextMenu.Items.Add(menuItem2);
                 }
                 if (word.IndexOf(' ') == -1)
                 {
-                    int num4 = contextMenu.Items.Add(new System.Windows.Controls.Separator());
+                    contextMenu.Items.Add(new System.Windows.Controls.Separator());
                 }
                 List<string> rechtschreibVorschlaege = Editor.Spell.Suggest(word);
                 // A segment with a space offers only its first word. Picking it replaces the whole
@@ -747,7 +745,7 @@ namespace Pridelix.MDI
                         }
                     };
                     menuItem3.Click += SuggestionList_Click;
-                    int num5 = contextMenu.Items.Add(menuItem3);
+                    contextMenu.Items.Add(menuItem3);
                 }
                 else
                 {
@@ -763,7 +761,7 @@ namespace Pridelix.MDI
                             }
                         };
                         vorschlagsElement.Click += SuggestionList_Click;
-                        int num5 = contextMenu.Items.Add(vorschlagsElement);
+                        contextMenu.Items.Add(vorschlagsElement);
                     }
                 }
                 // The custom menu replaces the editor's menu until a later right-click or menu-key
@@ -1694,9 +1692,9 @@ namespace Pridelix.MDI
             {
                 path = Path.GetDirectoryName(proj.MasterFile.Filename);
                 StreamReader tempReader2 = ICSharpCode.AvalonEdit.Utils.FileReader.OpenFile(proj.MasterFile.Filename, mainForm.fileEncoding);
-                string text9 = tempReader2.ReadToEnd();
+                string masterText = tempReader2.ReadToEnd();
                 tempReader2.Close();
-                AddBibEntries(path, text9, proj.MasterFile.Filename, defaultImage, labelImage, infoImage, warningImage, data);
+                AddBibEntries(path, masterText, proj.MasterFile.Filename, defaultImage, labelImage, infoImage, warningImage, data);
                 for (int i = 0; i < proj.Files.Count; i++)
                 {
                     string str = proj.Files[i];
@@ -1915,7 +1913,7 @@ namespace Pridelix.MDI
                     relativeName = relativeName.Substring(0, relativeName.Length - 4).Replace('\\', '/');
                 }
                 Editor.Document.Replace(Editor.CaretOffset - 8, 8, relativeName);
-                int num8 = mainForm.openFiles(saveFileDialog.FileName, 0);
+                mainForm.openFiles(saveFileDialog.FileName, 0);
                 return;
             }
             // A cancelled dialog still removes the 8 characters.
@@ -1963,22 +1961,6 @@ namespace Pridelix.MDI
         #region - Command -
 
         /// <summary>
-        /// True when a '%' lies between pos and the start of its line, pos included. pos must be
-        /// inside the text.
-        /// </summary>
-        public static bool IsComment(int pos, string text)
-        {
-            for (int i = pos; i >= 0; i--)
-            {
-                if (text[i] == '\n' || text[i] == '\r')
-                    return false;
-                if (text[i] == '%')
-                    return true;
-            }
-            return false;
-        }
-
-        /// <summary>
         /// Finds definitions of newCommand in text and merges them into ar as
         /// "name‹sep›actions‹sep›description" entries.
         /// </summary>
@@ -1999,7 +1981,7 @@ namespace Pridelix.MDI
             while (ind != -1)
             {
                 // Occurrences inside a line comment are skipped.
-                if (IsComment(ind, text))
+                if (Navigator.IsComment(ind, text))
                 {
                     ind = text.IndexOf(newCommand, ind + 1);
                     continue;
@@ -2020,51 +2002,51 @@ namespace Pridelix.MDI
                 {
                     string actions = StringResources.Get(158386);
                     string descriptions = StringResources.Get(158421);
-                    // tmp2 becomes the first '{' after the name, or the line end when that comes
+                    // bodyStart becomes the first '{' after the name, or the line end when that comes
                     // first.
-                    int tmp1 = text.IndexOf(Environment.NewLine, ind + newCommand.Length);
-                    int tmp2 = text.IndexOf("{", ind + newCommand.Length);
-                    if (tmp1 == -1)
-                        tmp1 = text.Length;
-                    if (tmp1 < tmp2 || tmp2 == -1)
-                        tmp2 = tmp1;
-                    if (tmp2 != -1 && tmp2 < text.Length)
+                    int lineEnd = text.IndexOf(Environment.NewLine, ind + newCommand.Length);
+                    int bodyStart = text.IndexOf("{", ind + newCommand.Length);
+                    if (lineEnd == -1)
+                        lineEnd = text.Length;
+                    if (lineEnd < bodyStart || bodyStart == -1)
+                        bodyStart = lineEnd;
+                    if (bodyStart != -1 && bodyStart < text.Length)
                     {
-                        // Finds the '}' that matches the brace at tmp2. Each nested '{' met before
+                        // Finds the '}' that matches the brace at bodyStart. Each nested '{' met before
                         // the current candidate pushes the end to the next '}'. Example: for
                         // "{a{b}c}" the first guess is the inner '}' at 4, the '{' at 2 moves it
                         // to 6, and actions becomes "a{b}c".
-                        int tmp2_2 = text.IndexOf("{", tmp2 + 1);
-                        int tmp3 = text.IndexOf("}", tmp2 + 1);
-                        while (tmp2_2 != -1 && tmp2_2 < tmp3)
+                        int nestedBrace = text.IndexOf("{", bodyStart + 1);
+                        int bodyEnd = text.IndexOf("}", bodyStart + 1);
+                        while (nestedBrace != -1 && nestedBrace < bodyEnd)
                         {
-                            tmp3 = text.IndexOf("}", tmp3 + 1);
-                            tmp2_2 = text.IndexOf("{", tmp2_2 + 1);
+                            bodyEnd = text.IndexOf("}", bodyEnd + 1);
+                            nestedBrace = text.IndexOf("{", nestedBrace + 1);
                         }
-                        if (tmp3 != -1)
+                        if (bodyEnd != -1)
                         {
-                            actions = text.Substring(tmp2 + 1, tmp3 - tmp2 - 1);
+                            actions = text.Substring(bodyStart + 1, bodyEnd - bodyStart - 1);
                             // A comment marker (resource 1008) after the body on the same line
                             // gives the description, without resource 122333.
-                            int tmp4 = text.IndexOf(StringResources.Get(1008), tmp3);
-                            if (tmp4 != -1)
+                            int commentStart = text.IndexOf(StringResources.Get(1008), bodyEnd);
+                            if (commentStart != -1)
                             {
-                                int tmp5 = text.IndexOf(Environment.NewLine, tmp3);
-                                if (tmp5 == -1)
-                                    tmp5 = text.Length;
-                                if (tmp4 < tmp5)
+                                int descriptionEnd = text.IndexOf(Environment.NewLine, bodyEnd);
+                                if (descriptionEnd == -1)
+                                    descriptionEnd = text.Length;
+                                if (commentStart < descriptionEnd)
                                 {
-                                    descriptions = text.Substring(tmp4 + 1, tmp5 - tmp4 - 1).Replace(StringResources.Get(122333), "");
-                                    actions = text.Substring(tmp2 + 1, tmp3 - tmp2 - 1);
+                                    descriptions = text.Substring(commentStart + 1, descriptionEnd - commentStart - 1).Replace(StringResources.Get(122333), "");
+                                    actions = text.Substring(bodyStart + 1, bodyEnd - bodyStart - 1);
                                 }
                             }
                         }
                     }
                     // Returns before sorting.
-                    if (tmp2 == -1)
+                    if (bodyStart == -1)
                         return ar;
                     
-                    string command = text.Substring(ind + newCommand.Length, tmp2 - ind - newCommand.Length);
+                    string command = text.Substring(ind + newCommand.Length, bodyStart - ind - newCommand.Length);
                     int v1 = command.IndexOf('[');
                     int v2 = command.IndexOf(']');
                     // An argument count in '[' ']' is parsed after removing spaces.
@@ -2161,11 +2143,9 @@ namespace Pridelix.MDI
                 ind = text.IndexOf(newCommand, ind + 1);
             }
             // Entries are ordered by their text before the first '§', or by the whole string when
-            // there is none. Every exit except the early one at tmp2 == -1 sorts.
+            // there is none. Every exit except the early one at bodyStart == -1 sorts.
             Array.Sort(ar, delegate(string left, string right)
             {
-                string s1 = left;
-                int startIndex = 0;
                 int length;
                 if (left.IndexOf('§') == -1)
                 {
@@ -2176,7 +2156,7 @@ namespace Pridelix.MDI
                     length = left.IndexOf('§');
                 }
                 return
-                    string.Compare(s1.Substring(startIndex, length),
+                    string.Compare(left.Substring(0, length),
                                     right.Substring(0,
                                                     right.IndexOf('§') != -1
                                                         ? right.IndexOf('§')
@@ -2199,7 +2179,7 @@ namespace Pridelix.MDI
             int ind = text.IndexOf(newCommand);
             while (ind != -1)
             {
-                if (IsComment(ind, text))
+                if (Navigator.IsComment(ind, text))
                 {
                     ind = text.IndexOf(newCommand, ind + 1);
                     continue;
@@ -2231,28 +2211,28 @@ namespace Pridelix.MDI
                 }
                 if (opt1 != -1)
                 {
-                    int tmp2 = text.IndexOf("{", opt1 + 1);
-                    int tmp3 = text.IndexOf("}", opt1 + 1);
-                    while (tmp2 != -1 && tmp2 < tmp3)
+                    int nestedBrace = text.IndexOf("{", opt1 + 1);
+                    int bodyEnd = text.IndexOf("}", opt1 + 1);
+                    while (nestedBrace != -1 && nestedBrace < bodyEnd)
                     {
-                        tmp3 = text.IndexOf("}", tmp3 + 1);
-                        tmp2 = text.IndexOf("{", tmp2 + 1);
+                        bodyEnd = text.IndexOf("}", bodyEnd + 1);
+                        nestedBrace = text.IndexOf("{", nestedBrace + 1);
                     }
-                    if (tmp3 != -1)
+                    if (bodyEnd != -1)
                     {
-                        actions = text.Substring(opt1 + 1, tmp3 - opt1 - 1);
-                        int tmp4 = text.IndexOf(StringResources.Get(1008), tmp3);
-                        if (tmp4 != -1)
+                        actions = text.Substring(opt1 + 1, bodyEnd - opt1 - 1);
+                        int commentStart = text.IndexOf(StringResources.Get(1008), bodyEnd);
+                        if (commentStart != -1)
                         {
                             // Here the description ends at "\n", while AddCommand uses
                             // Environment.NewLine.
-                            int tmp5 = text.IndexOf("\n", tmp3);
-                            if (tmp5 == -1)
-                                tmp5 = text.Length;
-                            if (tmp4 < tmp5)
+                            int descriptionEnd = text.IndexOf("\n", bodyEnd);
+                            if (descriptionEnd == -1)
+                                descriptionEnd = text.Length;
+                            if (commentStart < descriptionEnd)
                             {
-                                descriptions = text.Substring(tmp4 + 1, tmp5 - tmp4 - 1);
-                                actions = text.Substring(opt1 + 1, tmp3 - opt1 - 1);
+                                descriptions = text.Substring(commentStart + 1, descriptionEnd - commentStart - 1);
+                                actions = text.Substring(opt1 + 1, bodyEnd - opt1 - 1);
                             }
                         }
                     }
@@ -2288,8 +2268,6 @@ namespace Pridelix.MDI
             }
             Array.Sort(ar, delegate(string left, string right)
             {
-                string s1 = left;
-                int startIndex = 0;
                 int length;
                 if (left.IndexOf('§') == -1)
                 {
@@ -2300,7 +2278,7 @@ namespace Pridelix.MDI
                     length = left.IndexOf('§');
                 }
                 return
-                    string.Compare(s1.Substring(startIndex, length),
+                    string.Compare(left.Substring(0, length),
                                     right.Substring(0,
                                                     right.IndexOf('§') != -1
                                                         ? right.IndexOf('§')
@@ -2346,17 +2324,16 @@ namespace Pridelix.MDI
             if (editor == null)
                 return null;
             string[] tmpEntries;
-            string PATERN = "\\label";
             int subEntries = 0;
-            int ind = editor.Text.IndexOf(PATERN);
+            int ind = editor.Text.IndexOf(LabelCommand);
             while (ind != -1)
             {
-                if (IsComment(ind, editor.Text))
+                if (Navigator.IsComment(ind, editor.Text))
                 {
-                    ind = editor.Text.IndexOf(PATERN, ind + 1);
+                    ind = editor.Text.IndexOf(LabelCommand, ind + 1);
                     continue;
                 }
-                int ind1 = editor.Text.IndexOf(PATERN, ind) + PATERN.Length;
+                int ind1 = editor.Text.IndexOf(LabelCommand, ind) + LabelCommand.Length;
                 int ind2 = editor.Text.IndexOf("}", ind1);
                 if (ind2 == -1)
                     break;
@@ -2364,7 +2341,7 @@ namespace Pridelix.MDI
                     subEntries++;
                 try
                 {
-                    ind = editor.Text.IndexOf(PATERN, ind + 1);
+                    ind = editor.Text.IndexOf(LabelCommand, ind + 1);
                 }
                 catch
                 {
@@ -2376,15 +2353,15 @@ namespace Pridelix.MDI
             // past the array sized from subEntries.
             tmpEntries = new string[subEntries];
             int AVPos = 0;
-            ind = editor.Text.IndexOf(PATERN);
+            ind = editor.Text.IndexOf(LabelCommand);
             while (ind != -1)
             {
-                if (IsComment(ind, editor.Text))
+                if (Navigator.IsComment(ind, editor.Text))
                 {
-                    ind = editor.Text.IndexOf(PATERN, ind + 1);
+                    ind = editor.Text.IndexOf(LabelCommand, ind + 1);
                     continue;
                 }
-                int ind3 = editor.Text.IndexOf(PATERN, ind) + PATERN.Length;
+                int ind3 = editor.Text.IndexOf(LabelCommand, ind) + LabelCommand.Length;
                 int ind4 = editor.Text.IndexOf("}", ind3);
                 if (ind4 == -1)
                 {
@@ -2395,7 +2372,7 @@ namespace Pridelix.MDI
                 string labelName = editor.Text.Substring(ind3, ind4 - ind3);
                 try
                 {
-                    ind = editor.Text.IndexOf(PATERN, ind + 1);
+                    ind = editor.Text.IndexOf(LabelCommand, ind + 1);
                 }
                 catch
                 {
@@ -2434,35 +2411,35 @@ namespace Pridelix.MDI
                 if (File.Exists(file))
                 {
                     StreamReader streamReader = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
-                    string text2 = streamReader.ReadToEnd();
+                    string bibText = streamReader.ReadToEnd();
                     streamReader.Close();
-                    for (int num = text2.IndexOf("@"); num != -1; num = text2.IndexOf("@", num + 1))
+                    for (int at = bibText.IndexOf("@"); at != -1; at = bibText.IndexOf("@", at + 1))
                     {
-                        int num2 = text2.IndexOf("{", num);
-                        if (num2 == -1)
+                        int openBrace = bibText.IndexOf("{", at);
+                        if (openBrace == -1)
                             continue;
-                        if (num != 0 && text2.Substring(num - 1, 1) != "\n")
+                        if (at != 0 && bibText.Substring(at - 1, 1) != "\n")
                             continue;
                         // The entry type lies between '@' and '{', and the key runs up to resource
                         // 13103.
-                        string entryType = text2.Substring(num + 1, num2 - num - 1);
-                        int num3 = text2.IndexOf(StringResources.Get(13103), num2);
-                        if (num3 == -1 || entryType.Length == 0)
+                        string entryType = bibText.Substring(at + 1, openBrace - at - 1);
+                        int keyEnd = bibText.IndexOf(StringResources.Get(13103), openBrace);
+                        if (keyEnd == -1 || entryType.Length == 0)
                             continue;
-                        string key = text2.Substring(num2 + 1, num3 - num2 - 1);
-                        int num4 = text2.IndexOf("}", num3 + 1);
-                        if (num4 == -1)
+                        string key = bibText.Substring(openBrace + 1, keyEnd - openBrace - 1);
+                        int closeBrace = bibText.IndexOf("}", keyEnd + 1);
+                        if (closeBrace == -1)
                             continue;
                         // The content end moves past nested braces, as in AddCommand.
-                        int num5 = text2.IndexOf("{", num3 + 1);
-                        while (num5 != -1 && num5 < num4)
+                        int nestedBrace = bibText.IndexOf("{", keyEnd + 1);
+                        while (nestedBrace != -1 && nestedBrace < closeBrace)
                         {
-                            num4 = text2.IndexOf("}", num4 + 1);
-                            num5 = text2.IndexOf("{", num5 + 1);
+                            closeBrace = bibText.IndexOf("}", closeBrace + 1);
+                            nestedBrace = bibText.IndexOf("{", nestedBrace + 1);
                         }
-                        if (num4 == -1)
+                        if (closeBrace == -1)
                             continue;
-                        string content = text2.Substring(num3 + 1, num4 - num3 - 1);
+                        string content = bibText.Substring(keyEnd + 1, closeBrace - keyEnd - 1);
                         BitmapImage image = defaultImage;
                         // Only the first letter is upper-cased before matching the type groups.
                         entryType = char.ToUpper(entryType[0]) + entryType.Substring(1);
@@ -2508,7 +2485,7 @@ namespace Pridelix.MDI
             int num = text.IndexOf(command);
             while (num != -1)
             {
-                if (IsComment(num, text))
+                if (Navigator.IsComment(num, text))
                 {
                     num = text.IndexOf(command, num + 1);
                     continue;
@@ -2699,14 +2676,13 @@ namespace Pridelix.MDI
                             StreamReader reader = new StreamReader(str, mainForm.fileEncoding);
                             string text = reader.ReadToEnd();
                             reader.Close();
-                            PridelixTextEditor editorText = mainForm.ActiveEditor;
                             tmp = text.IndexOf(LabelCommand + link[1] + "}");
                             if (tmp != -1)
                             {
                                 // openFiles may return before the new tab holds its text, so the
                                 // selection is applied later by delayedSelect through tmpStart and
                                 // tmpLen.
-                                int num8 = mainForm.openFiles(str, 0);
+                                mainForm.openFiles(str, 0);
                                 tmpStart = tmp + LabelCommand.Length;
                                 tmpLen = link[1].Length;
                                 // tmpStart and tmpLen are shared fields. A second jump started
@@ -2723,7 +2699,7 @@ namespace Pridelix.MDI
                 {
                     goToElementGenerator.IsEnabled = false;
                     new Thread(RedrawDelayed).Start();
-                    DialogResult num8 = System.Windows.Forms.MessageBox.Show(
+                    System.Windows.Forms.MessageBox.Show(
                                                 StringResources.Get(158855) + link[1] +
                                                 StringResources.Get(158928),
                                                 StringResources.Get(158961),
@@ -2758,7 +2734,7 @@ namespace Pridelix.MDI
                         int tmp = text.IndexOf("{" + link[1]);
                         if (tmp != -1)
                         {
-                            int num8 = mainForm.openFiles(str, 0);
+                            mainForm.openFiles(str, 0);
                             // +1 skips the '{' so only the key is selected.
                             tmpStart = tmp + 1;
                             tmpLen = link[1].Length;
@@ -2772,7 +2748,7 @@ namespace Pridelix.MDI
                 {
                     goToElementGenerator.IsEnabled = false;
                     new Thread(RedrawDelayed).Start();
-                    DialogResult num8 = System.Windows.Forms.MessageBox.Show(
+                    System.Windows.Forms.MessageBox.Show(
                                                 StringResources.Get(158980) + link[1] +
                                                 StringResources.Get(158928),
                                                 StringResources.Get(158961),
@@ -2831,7 +2807,6 @@ namespace Pridelix.MDI
                             StreamReader reader = new StreamReader(str, mainForm.fileEncoding);
                             string text = reader.ReadToEnd();
                             reader.Close();
-                            PridelixTextEditor editorText = mainForm.ActiveEditor;
                             tmp = text.IndexOf(StringResources.Get(159053) + link[1]);
                             if (tmp == -1)
                             {
@@ -2855,7 +2830,7 @@ namespace Pridelix.MDI
                             }
                             if (tmp != -1)
                             {
-                                int num8 = mainForm.openFiles(str, 0);
+                                mainForm.openFiles(str, 0);
                                 tmpStart = text.IndexOf(link[1], tmp);
                                 tmpLen = link[1].Length;
                                 new Thread(delayedSelect).Start();
@@ -2869,7 +2844,7 @@ namespace Pridelix.MDI
                 {
                     goToElementGenerator.IsEnabled = false;
                     new Thread(RedrawDelayed).Start();
-                    DialogResult num8 = System.Windows.Forms.MessageBox.Show(
+                    System.Windows.Forms.MessageBox.Show(
                                                 StringResources.Get(159221) + link[1] +
                                                 StringResources.Get(158928),
                                                 StringResources.Get(158961),
@@ -2917,7 +2892,6 @@ namespace Pridelix.MDI
                             StreamReader reader = new StreamReader(str, mainForm.fileEncoding);
                             string text = reader.ReadToEnd();
                             reader.Close();
-                            PridelixTextEditor editorText = mainForm.ActiveEditor;
                             tmp = text.IndexOf(StringResources.Get(13821) + link[1] + "}");
                             if (tmp == -1)
                             {
@@ -2933,7 +2907,7 @@ namespace Pridelix.MDI
                             }
                             if (tmp != -1)
                             {
-                                int num8 = mainForm.openFiles(str, 0);
+                                mainForm.openFiles(str, 0);
                                 tmpStart = text.IndexOf(link[1], tmp);
                                 tmpLen = link[1].Length;
                                 new Thread(delayedSelect).Start();
@@ -2947,7 +2921,7 @@ namespace Pridelix.MDI
                 {
                     goToElementGenerator.IsEnabled = false;
                     new Thread(RedrawDelayed).Start();
-                    DialogResult num8 = System.Windows.Forms.MessageBox.Show(
+                    System.Windows.Forms.MessageBox.Show(
                                                 StringResources.Get(159221) + link[1] +
                                                 StringResources.Get(158928),
                                                 StringResources.Get(158961),
@@ -2973,7 +2947,7 @@ namespace Pridelix.MDI
                     else
                         filename += StringResources.Get(159285);
 
-                    int num8 = mainForm.openFiles(filename, 0);
+                    mainForm.openFiles(filename, 0);
                     goToElementGenerator.IsEnabled = false;
                     new Thread(RedrawDelayed).Start();
                 }
@@ -2991,7 +2965,7 @@ namespace Pridelix.MDI
                     {
                         if (File.Exists(foundFilePath))
                         {
-                            int num8 = mainForm.openFiles(foundFilePath, 0);
+                            mainForm.openFiles(foundFilePath, 0);
                             goToElementGenerator.IsEnabled = false;
                             new Thread(RedrawDelayed).Start();
                             e.Handled = true;
@@ -3011,7 +2985,7 @@ namespace Pridelix.MDI
                     string text = path + "\\" + link[1].Replace(StringResources.Get(1), "\\") + StringResources.Get(14478);
                     if (File.Exists(text))
                     {
-                        int num10 = mainForm.openFiles(text, 0);
+                        mainForm.openFiles(text, 0);
                         goToElementGenerator.IsEnabled = false;
                         new Thread(RedrawDelayed).Start();
                     }
@@ -3098,7 +3072,7 @@ namespace Pridelix.MDI
             // shorter extension give other base names.
             string PDFFileName = fileName.Substring(0, fileName.Length - 3) + StringResources.Get(11751);
             string AUXFileName = fileName.Substring(0, fileName.Length - 3) + StringResources.Get(11822);
-            string SYNCTEXFileName1 = fileName.Substring(0, fileName.Length - 3) + StringResources.Get(159292);
+            string SYNCTEXFileName = fileName.Substring(0, fileName.Length - 3) + StringResources.Get(159292);
             string BlgFile = fileName.Substring(0, fileName.Length - 3) + StringResources.Get(11807);
             // Output files follow the master only when the master exists and this file belongs to
             // the project.
@@ -3112,7 +3086,7 @@ namespace Pridelix.MDI
                                                 mainForm.ActiveProject.MasterFile.Filename.Length - 3);
                         PDFFileName = masterBase + StringResources.Get(11751);
                         BlgFile = masterBase + StringResources.Get(11807);
-                        SYNCTEXFileName1 = masterBase + StringResources.Get(159292);
+                        SYNCTEXFileName = masterBase + StringResources.Get(159292);
                         AUXFileName = masterBase + StringResources.Get(11822);
                     }
                 }
@@ -3122,7 +3096,7 @@ namespace Pridelix.MDI
             {
                 if (showError == true)
                 {
-                    DialogResult num2 = System.Windows.Forms.MessageBox.Show(
+                    System.Windows.Forms.MessageBox.Show(
                         StringResources.Get(3891) + PDFFileName + StringResources.Get(7980),
                         StringResources.Get(3988), MessageBoxButtons.OK,
                         MessageBoxIcon.Hand);
@@ -3147,11 +3121,11 @@ namespace Pridelix.MDI
                 }
                 // Forward search needs the auxiliary or sync file. Without either, the viewer is
                 // not contacted.
-                if (!File.Exists(AUXFileName) && !File.Exists(SYNCTEXFileName1))
+                if (!File.Exists(AUXFileName) && !File.Exists(SYNCTEXFileName))
                 {
                     if (showError == true)
                     {
-                        DialogResult num3 = System.Windows.Forms.MessageBox.Show(StringResources.Get(159313),
+                        System.Windows.Forms.MessageBox.Show(StringResources.Get(159313),
                                                                                  StringResources.Get(3988),
                                                                                  MessageBoxButtons.OK,
                                                                                  MessageBoxIcon.Hand);
@@ -3176,20 +3150,19 @@ namespace Pridelix.MDI
                 }
                 else
                 {
-                    string text6 = mainForm.sumatraDir + "\\SumatraPDF.exe";
-                    if (!File.Exists(text6))
+                    string sumatraExe = mainForm.sumatraDir + "\\SumatraPDF.exe";
+                    if (!File.Exists(sumatraExe))
                     {
-                        text6 = mainForm.sumatraDir + StringResources.Get(159449);
+                        sumatraExe = mainForm.sumatraDir + StringResources.Get(159449);
                     }
-                    if (File.Exists(text6))
+                    if (File.Exists(sumatraExe))
                     {
-                        bool num4 =
-                            new Process
+                        new Process
                                 {
                                     StartInfo =
                                         {
                                             WorkingDirectory = mainForm.sumatraDir,
-                                            FileName = text6,
+                                            FileName = sumatraExe,
                                             Arguments = StringResources.Get(3891) + PDFFileName + StringResources.Get(3891)
                                         }
                                 }.Start();
@@ -3397,7 +3370,7 @@ namespace Pridelix.MDI
                     DialogResult.No)
                 {
                     saved = true;
-                    bool succes = this.Close();
+                    this.Close();
                 }
             }
             finally
@@ -3813,19 +3786,19 @@ namespace Pridelix.MDI
                 {
                     text = titleFileName;
                 }
-                DialogResult num = System.Windows.Forms.MessageBox.Show(
+                DialogResult answer = System.Windows.Forms.MessageBox.Show(
                     StringResources.Get(159852) + text + StringResources.Get(8483),
                     StringResources.Get(140882),
                     MessageBoxButtons.YesNoCancel,
                     MessageBoxIcon.Question);
-                if (num == DialogResult.Yes)
+                if (answer == DialogResult.Yes)
                 {
                     mainForm.Save(this);
                     bool focus = mainForm.Focus();
                 }
                 else
                 {
-                    if (num == DialogResult.Cancel)
+                    if (answer == DialogResult.Cancel)
                     {
                         mainForm.resetToLayout = null;
                         e.Cancel = true;
@@ -3975,7 +3948,7 @@ namespace Pridelix.MDI
                     }
 
                     // Klammern anfügen, wenn der Befehl sie verlangt
-                    bool flag6 = false;
+                    bool addBraces = false;
                     CompletionData itemdata = this.commandCompletionWindow.CompletionList.SelectedItem as CompletionData;
                     // forceBrackets 1 always adds braces, -1 adds them when the title shows '{',
                     // and 0 never does.
@@ -3983,9 +3956,9 @@ namespace Pridelix.MDI
                          && this.commandCompletionWindow.CompletionList.SelectedItem.DescriptionTitle.ToString().IndexOf("{") != -1)
                         || itemdata.forceBrackets == 1)
                     {
-                        flag6 = true;
+                        addBraces = true;
                     }
-                    if (flag6)
+                    if (addBraces)
                     {
                         try
                         {
@@ -4102,29 +4075,29 @@ namespace Pridelix.MDI
                     {
                         if (Editor.SelectionStart == Editor.Text.Length || Editor.Text[Editor.SelectionStart] != '}')
                         {
-                            int num2 = 1;
+                            int indentWidth = 1;
                             string text = "\r\n" + mainForm.TabsInActiveLine() + "\n" + mainForm.TabsInActiveLine() + "\\end{" + environmentCompletionWindow.CompletionList.SelectedItem.Text + "}";
-                            // With spaces for tabs, num2 is the indent width used for the caret
+                            // With spaces for tabs, indentWidth is the indent width used for the caret
                             // step.
                             if (Editor.Options.ConvertTabsToSpaces)
                             {
                                 text = text.Replace("\t", mainForm.getSpaces());
-                                num2 = mainForm.getSpaces().Length;
+                                indentWidth = mainForm.getSpaces().Length;
                             }
                             Editor.Document.Insert(Editor.SelectionStart, text);
-                            Editor.CaretOffset += +mainForm.TabsInActiveLine().Length - text.Length + 3 + num2;
+                            Editor.CaretOffset += mainForm.TabsInActiveLine().Length - text.Length + 3 + indentWidth;
                         }
                         else
                         {
-                            int num2 = 1;
+                            int indentWidth = 1;
                             string text = "\r\n" + mainForm.TabsInActiveLine() + "\n" + mainForm.TabsInActiveLine() + "\\end{" + environmentCompletionWindow.CompletionList.SelectedItem.Text + "}";
                             if (Editor.Options.ConvertTabsToSpaces)
                             {
                                 text = text.Replace("\t", mainForm.getSpaces());
-                                num2 = mainForm.getSpaces().Length;
+                                indentWidth = mainForm.getSpaces().Length;
                             }
                             Editor.Document.Insert(Editor.SelectionStart + 1, text);
-                            Editor.CaretOffset += mainForm.TabsInActiveLine().Length + 3 + num2;
+                            Editor.CaretOffset += mainForm.TabsInActiveLine().Length + 3 + indentWidth;
                         }
                         new Thread(RefreshNavigatorDelayed).Start();
                     }
@@ -4390,14 +4363,14 @@ namespace Pridelix.MDI
                                 // just inserted. For "\abc{|", the backslash is at i and
                                 // SelectionStart is i + 5, so the length is 3 and the name is
                                 // "abc". The scan does not stop at whitespace.
-                                string te = Editor.Text.Substring(i+1, (Editor.SelectionStart-i)-2);
-                                if (te == StringResources.Get(154153) || te == StringResources.Get(158179) ||
-                                    te == StringResources.Get(158190) || te == StringResources.Get(158201) ||
-                                    te == StringResources.Get(158214) || te == StringResources.Get(158227))
+                                string commandName = Editor.Text.Substring(i+1, (Editor.SelectionStart-i)-2);
+                                if (commandName == StringResources.Get(154153) || commandName == StringResources.Get(158179) ||
+                                    commandName == StringResources.Get(158190) || commandName == StringResources.Get(158201) ||
+                                    commandName == StringResources.Get(158214) || commandName == StringResources.Get(158227))
                                 {
                                     ShowCitationCompletion();
                                 }
-                                ShowCompletionForCommand(te);
+                                ShowCompletionForCommand(commandName);
                                 break;
                             }
                         }

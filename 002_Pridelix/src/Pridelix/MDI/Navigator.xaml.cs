@@ -211,7 +211,7 @@ namespace Pridelix.MDI
             return index2;
         }
 
-        int blocking2 = 0;
+        int openBeforeStart = 0;
         public int matchingBracketTest(int start, string text, string type = "{}")
         {
             int index2 = text.IndexOf(type[1], start);
@@ -224,17 +224,17 @@ namespace Pridelix.MDI
                 index4 = text.IndexOf(type[0], index4 + 1);
             }
             if (start > 0 && index2 < text.Length + 1)
-                blocking2 = 0;
+                openBeforeStart = 0;
             for (int i = start - 1; i >= 0; i--)
             {
                 if (text[i] == '\r' || text[i] == '\n')
                     break;
                 else if (text[i] == type[0])
-                    blocking2++;
+                    openBeforeStart++;
                 else if (text[i] == type[1])
-                    blocking2--;
+                    openBeforeStart--;
             }
-            if (blocking2 > 0 && index2 != -1)
+            if (openBeforeStart > 0 && index2 != -1)
                 return matchingBracketTest(index2 + 1, text, type);
             return index2;
         }
@@ -321,15 +321,15 @@ namespace Pridelix.MDI
         /// found, so that level is still searched once from the start of the enclosing range. -1
         /// instead ends the loop.
         /// </summary>
-        private void getHeadingsVariant(List<ListItem> list, string s, string su, string sus, string en)
+        private void getHeadingsVariant(List<ListItem> list, string section, string subsection, string subsubsection, string brackets)
         {
             string text = parent.ActiveEditor.Text;
             // Every occurrence of the resource string followed by the opening bracket is rewritten
             // to secStr, so it is found and listed as a section. All positions below refer to
             // altText.
-            string altText = text.Replace(StringResources.fc(157338) + en[0], secStr + en[0]);
+            string altText = text.Replace(StringResources.fc(157338) + brackets[0], secStr + brackets[0]);
 
-            int index = nextInstanceGH(altText, s, 0);
+            int index = nextInstanceGH(altText, section, 0);
             if (index == -1)
                 index = -2;
             while (index != -1 && index < altText.Length)
@@ -339,25 +339,25 @@ namespace Pridelix.MDI
                 if (index == -2)
                 {
                     // no section found, look for subsections from the beginning
-                    index4 = altText.IndexOf(su);
+                    index4 = altText.IndexOf(subsection);
                     endOfSection = altText.Length;
                 }
                 else
                 {
-                    index += s.Length;
-                    int matchingBracketPos = matchingBracket(index, altText, en);
+                    index += section.Length;
+                    int matchingBracketPos = matchingBracket(index, altText, brackets);
                     // An unclosed title ends this variant at once. Items already added stay in the
                     // list.
                     if (matchingBracketPos == -1)
                         return;
-                    int index2 = nextInstanceGH(altText, s, index);
+                    int index2 = nextInstanceGH(altText, section, index);
                     if (index2 == -1)
                         index2 = altText.Length;
                     endOfSection = index2;
                     string labeltext = altText.Substring(index, matchingBracketPos - index);
 
-                    list.Add(new ListItem { Text = labeltext, Type = ItemType.Section, StartPos = index - s.Length, EndPos = index2, Label = getLabel(index, matchingBracketPos) });
-                    index4 = nextInstanceGH(altText, su, index);
+                    list.Add(new ListItem { Text = labeltext, Type = ItemType.Section, StartPos = index - section.Length, EndPos = index2, Label = getLabel(index, matchingBracketPos) });
+                    index4 = nextInstanceGH(altText, subsection, index);
                 }
                 // now we got the start and end of this section, now look for a subsection
 
@@ -375,25 +375,25 @@ namespace Pridelix.MDI
                     if (index4 == -2)
                     {
                         if (index3 != -2)
-                            index5 = altText.IndexOf(sus, index3);
+                            index5 = altText.IndexOf(subsubsection, index3);
                         else
-                            index5 = altText.IndexOf(sus);
+                            index5 = altText.IndexOf(subsubsection);
                         endOfSubsection = index;
                     }
                     else
                     {
-                        index4 += su.Length;
-                        int matchingBracketPos = matchingBracket(index4, altText, en);
+                        index4 += subsection.Length;
+                        int matchingBracketPos = matchingBracket(index4, altText, brackets);
                         if (matchingBracketPos == -1)
                             return;
-                        int index2 = nextInstanceGH(altText, su, index4);
+                        int index2 = nextInstanceGH(altText, subsection, index4);
                         if (index2 == -1 || index2 > index)
                             index2 = index;
                         endOfSubsection = index2;
                         string labeltext = altText.Substring(index4, matchingBracketPos - index4);
 
-                        list.Add(new ListItem { Text = labeltext, Type = ItemType.Subsection, StartPos = index4 - su.Length, EndPos = index2, Label = getLabel(index4, matchingBracketPos) });
-                        index5 = altText.IndexOf(sus, index4);
+                        list.Add(new ListItem { Text = labeltext, Type = ItemType.Subsection, StartPos = index4 - subsection.Length, EndPos = index2, Label = getLabel(index4, matchingBracketPos) });
+                        index5 = altText.IndexOf(subsubsection, index4);
                     }
                     // index4 becomes either the next subsection's start or the section end. The
                     // loop goes on only in the first case.
@@ -401,17 +401,17 @@ namespace Pridelix.MDI
 
                     while (index5 != -1 && index5 <= index4) // still within a subsection: subsubsections
                     {
-                        index5 += sus.Length;
-                        int matchingBracketPos = matchingBracket(index5, altText, en);
+                        index5 += subsubsection.Length;
+                        int matchingBracketPos = matchingBracket(index5, altText, brackets);
                         if (matchingBracketPos == -1)
                             return;
-                        int next = altText.IndexOf(sus, index5);
+                        int next = altText.IndexOf(subsubsection, index5);
                         int index2 = next;
                         if (index2 == -1 || index2 > index4)
                             index2 = index4;
 
                         string labeltext = altText.Substring(index5, matchingBracketPos - index5);
-                        list.Add(new ListItem { Text = labeltext, Type = ItemType.Subsubsection, StartPos = index5 - sus.Length, EndPos = index2, Label = getLabel(index5, matchingBracketPos) });
+                        list.Add(new ListItem { Text = labeltext, Type = ItemType.Subsubsection, StartPos = index5 - subsubsection.Length, EndPos = index2, Label = getLabel(index5, matchingBracketPos) });
                         // Continue from the next match; -1 ends the loop.
                         index5 = next;
                     }
@@ -998,8 +998,7 @@ namespace Pridelix.MDI
         {
             if (parent.ActiveEditor == null)
             {
-                DialogResult rs;
-                rs = System.Windows.Forms.MessageBox.Show("No active file.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Stop);
+                System.Windows.Forms.MessageBox.Show("No active file.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Stop);
                 return;
             }
             if (treeView.SelectedItem == null)
@@ -1102,22 +1101,22 @@ namespace Pridelix.MDI
                 if (tagEnd != -1) tagEnd++;
                 return result;
             }
-            string alpha = null;
+            string prefix = null;
             switch (t.Type)
             {
                 
-                case ItemType.Section: alpha = secStr + '{'; break;
-                case ItemType.Subsection: alpha = subStr + '{'; break;
-                case ItemType.Subsubsection: alpha = subsubStr + '{'; break;
-                case ItemType.Bibliography: alpha = citeStr; break;
-                case ItemType.BibliographyResource: alpha = "{"; break;
-                case ItemType.Include: alpha = incStr; break;
-                case ItemType.Input: alpha = inStr; break;
-                case ItemType.Subfigure: alpha = subfigStr; break;
+                case ItemType.Section: prefix = secStr + '{'; break;
+                case ItemType.Subsection: prefix = subStr + '{'; break;
+                case ItemType.Subsubsection: prefix = subsubStr + '{'; break;
+                case ItemType.Bibliography: prefix = citeStr; break;
+                case ItemType.BibliographyResource: prefix = "{"; break;
+                case ItemType.Include: prefix = incStr; break;
+                case ItemType.Input: prefix = inStr; break;
+                case ItemType.Subfigure: prefix = subfigStr; break;
 
-                default: alpha = beginStr + '{'; break;
+                default: prefix = beginStr + '{'; break;
             }
-            if (alpha != null)
+            if (prefix != null)
             {
                 if (t.Environment == null)
                 {
@@ -1125,22 +1124,22 @@ namespace Pridelix.MDI
                     if (t.Type == ItemType.Subfigure) stopType = "]";
                     // Items without an Environment are found by command, Name and closing bracket,
                     // which is ']' for subfigures.
-                    result = parent.ActiveEditor.Text.IndexOf(alpha + t.Name + stopType, start);
+                    result = parent.ActiveEditor.Text.IndexOf(prefix + t.Name + stopType, start);
                     if (result == -1)
                     {
                         if (t.Type == ItemType.Input)
                         {
-                            result = parent.ActiveEditor.Text.IndexOf(alpha.Replace("{", "[") + t.Name, start);
+                            result = parent.ActiveEditor.Text.IndexOf(prefix.Replace("{", "[") + t.Name, start);
                         }
                     }
                 }
                 else
                 {
                     // Environments are found by their \begin{name}.
-                    result = parent.ActiveEditor.Text.IndexOf(alpha + t.Environment + '}', start);
+                    result = parent.ActiveEditor.Text.IndexOf(prefix + t.Environment + '}', start);
                     if (t.Type == ItemType.Matrix)
                     {
-                        result = parent.ActiveEditor.Text.IndexOf(alpha + t.Environment + '}', start);
+                        result = parent.ActiveEditor.Text.IndexOf(prefix + t.Environment + '}', start);
                         if (result >= 6 && parent.ActiveEditor.Text.Length > result + 6 && parent.ActiveEditor.Text.Substring(result - 6, 5) == "mdseries")
                         {
                             result = result - 6;
@@ -1154,11 +1153,11 @@ namespace Pridelix.MDI
             } 
             if (t.Type == ItemType.Section || t.Type == ItemType.Subsubsection || t.Type == ItemType.Subsection)
             {
-                string alpha2 = alpha;
+                string altPrefix = prefix;
                 // Try the starred and optional-argument forms in turn until one matches.
-                if (result == -1) { alpha2 = alpha.Replace("{", "*{"); result = parent.ActiveEditor.Text.IndexOf(alpha2 + t.Name + '}', start); }
-                if (result == -1) { alpha2 = alpha.Replace("{", "["); result = parent.ActiveEditor.Text.IndexOf(alpha2 + t.Name + ']', start); }
-                if (result == -1) { alpha2 = alpha.Replace("{", "*["); result = parent.ActiveEditor.Text.IndexOf(alpha2 + t.Name + ']', start); }
+                if (result == -1) { altPrefix = prefix.Replace("{", "*{"); result = parent.ActiveEditor.Text.IndexOf(altPrefix + t.Name + '}', start); }
+                if (result == -1) { altPrefix = prefix.Replace("{", "["); result = parent.ActiveEditor.Text.IndexOf(altPrefix + t.Name + ']', start); }
+                if (result == -1) { altPrefix = prefix.Replace("{", "*["); result = parent.ActiveEditor.Text.IndexOf(altPrefix + t.Name + ']', start); }
                 // Moves result back to the leftmost backslash in the same run of non-blank
                 // characters, so a command directly in front of the heading belongs to its range.
                 // The walk stops at a newline, space or tab.
@@ -1174,12 +1173,12 @@ namespace Pridelix.MDI
                 }
                 // Keep the variant that matched so tagEnd below counts its marker; "*{" adds one
                 // character.
-                alpha = alpha2;
+                prefix = altPrefix;
             }
 
             if (result == -1)
                 return result;
-            if (alpha == beginStr+'{')
+            if (prefix == beginStr+'{')
             {
                 // The range runs through the first \end of the same environment name after the
                 // start.
@@ -1219,7 +1218,7 @@ namespace Pridelix.MDI
             else
             {
                 // For other commands the range is the command, the name and one closing bracket.
-                tagEnd = result + (alpha + t.Name + '}').Length;
+                tagEnd = result + (prefix + t.Name + '}').Length;
             }
             return result;
         }
@@ -1384,8 +1383,7 @@ namespace Pridelix.MDI
             tagStart = getPositionOf(l);
             if (tagStart == -1 || tagEnd == -1 || tagStart > tagEnd)
             {
-                DialogResult rs;
-                rs = System.Windows.Forms.MessageBox.Show("Unknown Location. Refreshed navigator.", "Hint", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                System.Windows.Forms.MessageBox.Show("Unknown Location. Refreshed navigator.", "Hint", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 refreshDoc();
             }
             else
@@ -1431,8 +1429,7 @@ namespace Pridelix.MDI
             tagStart = getPositionOf(l);
             if (tagStart == -1 || tagEnd == -1 || tagStart > tagEnd)
             {
-                DialogResult rs;
-                rs = System.Windows.Forms.MessageBox.Show("Unknown Location. Refreshed navigator.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                System.Windows.Forms.MessageBox.Show("Unknown Location. Refreshed navigator.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 refreshDoc();
                 return;
             }

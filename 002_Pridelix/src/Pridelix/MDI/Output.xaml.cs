@@ -44,7 +44,7 @@ namespace Pridelix.MDI {
         private CompilerProfile compiler;
 
         private string errorName = "";
-        private string errorPath = "";
+        private string miktexPath = "";
         private string errorFile = "";
         private string texliveString = "";
         private string pathLog = "";
@@ -121,21 +121,21 @@ namespace Pridelix.MDI {
         /// compile thread. It returns the pdf path. Example: "C:\doc\paper.tex" with output
         /// directory "out\" gives "C:\doc\out\paper.pdf".
         /// </summary>
-        public string compile(string f, string mt, string tl, CompilerProfile c) {
+        public string compile(string f, string miktexFolder, string texliveFolder, CompilerProfile c) {
             string outPath;
 
             lock (compileLock) {
                 compiler = c;
             }
             errorFile = f;
-            errorPath = mt;
-            texliveString = tl;
+            miktexPath = miktexFolder;
+            texliveString = texliveFolder;
 
             // The last three characters are replaced by "pdf" or "log", so shorter names return ""
             // and nothing runs.
             if (Path.GetFileName(errorFile).Length <= 3)
                 return "";
-            outPath = getOuputFilePath(c);
+            outPath = getOutputFilePath(c);
             errorName = Path.GetDirectoryName(errorFile) + "\\" + outPath + Path.GetFileName(errorFile).Substring(0, Path.GetFileName(errorFile).Length - 3) + "pdf";
             pathLog = Path.GetDirectoryName(errorFile) + "\\" + outPath + Path.GetFileName(errorFile).Substring(0, Path.GetFileName(errorFile).Length - 3) + "log";
 
@@ -152,7 +152,7 @@ namespace Pridelix.MDI {
         /// setting that has it. A non-empty result gets a trailing separator, so it can be put
         /// directly in front of a file name.
         /// </summary>
-        public static string getOuputFilePath(CompilerProfile c) {
+        public static string getOutputFilePath(CompilerProfile c) {
             const string s = "-output-directory";
             foreach (CompilerSettings setting in c.compiler)
                 if (setting.parameter != null) {
@@ -231,7 +231,7 @@ namespace Pridelix.MDI {
         private void killProcess() {
             KillProcessAndChildren(killedPID);
             previewKilled = true;
-            Object result = this.Dispatcher.Invoke(
+            this.Dispatcher.Invoke(
                  new MethodInvoker(main.refreshAbort), null);
         }
         /// <summary>
@@ -278,7 +278,7 @@ namespace Pridelix.MDI {
             killed = false;
             // Polling interval in tenths of a second. For example, "previewnew" = 5 means 500 ms
             // between live-preview passes.
-            int preambles = Convert.ToInt32(main.settings.getValue("previewnew", null));
+            int previewInterval = Convert.ToInt32(main.settings.getValue("previewnew", null));
             int count = 0;
 
             while (true) {
@@ -295,7 +295,7 @@ namespace Pridelix.MDI {
                     // getErrorFile reads editor state and resets the lists, so it has to run
                     // on the UI thread. Invoke blocks until it returns, so it is called outside
                     // the lock that compile and loadErrorMessage take on the UI thread.
-                    Object result = this.Dispatcher.Invoke(
+                    this.Dispatcher.Invoke(
                       new MethodInvoker(getErrorFile), null);
                     if (noErrorFile)
                         break;
@@ -330,7 +330,7 @@ namespace Pridelix.MDI {
 				// Set by killProcess after an abort of the process tree. The remaining tools are
 				// then skipped.
 				if(previewKilled) {
-					Object result = this.Dispatcher.Invoke(
+					this.Dispatcher.Invoke(
 								new MethodInvoker(main.CompileDone), null);
 					break;
 				}
@@ -340,10 +340,10 @@ namespace Pridelix.MDI {
 				// otherwise from latex_exe. Texlive binaries come from bin\win32. Any other binary
 				// is used as written, so it must be an existing path.
 				if (cs.implementation == Implemantation.Miktex) {
-				    if (File.Exists(errorPath + "\\latexenv.bat"))
-					binary = errorPath + "\\latex_bat\\" + cs.binary + ".exe";
+				    if (File.Exists(miktexPath + "\\latexenv.bat"))
+					binary = miktexPath + "\\latex_bat\\" + cs.binary + ".exe";
 				    else
-					binary = errorPath + "\\latex_exe\\" + cs.binary + ".exe";
+					binary = miktexPath + "\\latex_exe\\" + cs.binary + ".exe";
 				}
 				else if(cs.implementation == Implemantation.Texlive)
 				    binary = texliveString + "\\bin\\win32\\" + cs.binary + ".exe";
@@ -358,7 +358,7 @@ namespace Pridelix.MDI {
 					this.process.Dispose();
 					this.process = null;
 					main.autoSaveTimer.Enabled = main.autoSave;
-					Object result = this.Dispatcher.Invoke(new MethodInvoker(main.CompileDone), null);
+					this.Dispatcher.Invoke(new MethodInvoker(main.CompileDone), null);
 					return;
 				}
 				this.process.StartInfo.FileName = binary;
@@ -409,21 +409,21 @@ namespace Pridelix.MDI {
                 // null when no tool ran.
                 if (count == 0) {
                     if ((currentCompiler.livepreview || (p != null && ( p.binary.IndexOf(".dvi") != -1 || p.binary == "bibtex" || p.binary == "mdvipdfm")))) {
-                        Object result = this.Dispatcher.Invoke(
+                        this.Dispatcher.Invoke(
                                                  new MethodInvoker(main.OpenPDF), null);
                     }
                 }
 
 		if (!currentCompiler.livepreview)
 			break;
-                Thread.Sleep(preambles * 100);
+                Thread.Sleep(previewInterval * 100);
                 count++;
             }
             if (this.process != null)
                 this.process.Dispose();
             this.process = null;
             main.autoSaveTimer.Enabled = main.autoSave;
-            Object result1 = this.Dispatcher.Invoke(
+            this.Dispatcher.Invoke(
                 new MethodInvoker(main.CompileDone), null);
         }
 
@@ -483,8 +483,8 @@ namespace Pridelix.MDI {
             runawayText = null;
 
             CompareInfo ci = CultureInfo.InvariantCulture.CompareInfo;
-            List<string> myErrors = new List<string>();
-            int iigno = 0;
+            List<string> fileStack = new List<string>();
+            int openNonFileParens = 0;
             eFile = "";
             bool isSTDout = false;
             string envString = null;
@@ -528,23 +528,23 @@ namespace Pridelix.MDI {
                 } else if (!beginIsNumber) {
                     for (; errorStart < line.Length; errorStart++) {
                         // A '(' is pushed as a file only when the text after it contains ".tex" or
-                        // ".sty". Any other '(' raises iigno, so that its matching ')' does not
+                        // ".sty". Any other '(' raises openNonFileParens, so that its matching ')' does not
                         // close a file. Example: "(./paper.tex (see page 3)" pushes ./paper.tex,
-                        // and the ')' after "3" only lowers iigno.
+                        // and the ')' after "3" only lowers openNonFileParens.
                         if (line[errorStart] == '(') { // nothing before ( is important, does the ( begin a file name? Possible...
-                            int myErrorsBefore = myErrors.Count;
+                            int stackSizeBefore = fileStack.Count;
                             if (errorStart + 2 < line.Length) {
                                 if (line[errorStart + 1] == '"') { // this handels spaces in file names
                                     int nextScope = line.IndexOf('"', errorStart + 2);
                                     if (nextScope != -1) {
                                         string s = line.Substring(errorStart + 2, nextScope - errorStart - 2);
                                         if (checkFile(s)) {
-                                            myErrors.Add(s);
+                                            fileStack.Add(s);
                                         } else {
                                             // The skipped range is never visited by the outer
                                             // loop, so any '(' inside it is counted here. Their
                                             // ')' then cannot pop a real file.
-                                            iigno += checkLogString(line, errorStart, nextScope);
+                                            openNonFileParens += checkLogString(line, errorStart, nextScope);
                                         }
                                         errorStart = nextScope;
                                     }
@@ -560,9 +560,9 @@ namespace Pridelix.MDI {
                                         if (endOfString < endOfString2) {
                                             string s = line.Substring(errorStart + 1, endOfString - errorStart - 1);
                                             if (checkFile(s)) {
-                                                myErrors.Add(s);
+                                                fileStack.Add(s);
                                             } else {
-                                                iigno += checkLogString(line, errorStart, endOfString);
+                                                openNonFileParens += checkLogString(line, errorStart, endOfString);
                                             }
                                             errorStart = endOfString;
                                         } else {
@@ -570,7 +570,7 @@ namespace Pridelix.MDI {
                                                 string s1 = line.Substring(errorStart + 1, endOfString2 - errorStart - 1);
                                                 if (checkFile(s1)) {
                                                     errorStart = endOfString2 - 1;
-                                                    myErrors.Add(s1);
+                                                    fileStack.Add(s1);
                                                     break;
                                                 }
                                                 endOfString2 = line.IndexOf(')', endOfString2 + 1);
@@ -578,7 +578,7 @@ namespace Pridelix.MDI {
                                                     s1 = line.Substring(errorStart + 1, endOfString - errorStart - 1);
                                                     if (checkFile(s1)) {
                                                         errorStart = endOfString;
-                                                        myErrors.Add(s1);
+                                                        fileStack.Add(s1);
                                                     }
                                                     break;
                                                 }
@@ -588,9 +588,9 @@ namespace Pridelix.MDI {
                                         if (endOfString != -1) {
                                             string s = line.Substring(errorStart + 1, endOfString - errorStart - 1);
                                             if (checkFile(s)) {
-                                                myErrors.Add(s);
+                                                fileStack.Add(s);
                                             } else {
-                                                iigno += checkLogString(line, errorStart, endOfString);
+                                                openNonFileParens += checkLogString(line, errorStart, endOfString);
                                             }
                                             errorStart = endOfString;
                                         } else {
@@ -599,7 +599,7 @@ namespace Pridelix.MDI {
                                                     string s = line.Substring(errorStart + 1, endOfString2 - errorStart - 1);
                                                     if (checkFile(s)) {
                                                         errorStart = endOfString2 - 1;
-                                                        myErrors.Add(s);
+                                                        fileStack.Add(s);
                                                         break;
                                                     }
                                                     endOfString2 = line.IndexOf(')', endOfString2 + 1);
@@ -608,9 +608,9 @@ namespace Pridelix.MDI {
                                                 endOfString = line.Length;
                                                 string s = line.Substring(errorStart + 1, endOfString - errorStart - 1);
                                                 if (checkFile(s)) {
-                                                    myErrors.Add(s);
+                                                    fileStack.Add(s);
                                                 } else {
-                                                    iigno += checkLogString(line, errorStart, endOfString);
+                                                    openNonFileParens += checkLogString(line, errorStart, endOfString);
                                                 }
                                                 errorStart = endOfString;
                                             }
@@ -619,15 +619,15 @@ namespace Pridelix.MDI {
                                 }
                             }
                             // Every '(' that did not push a file still needs its ')' absorbed.
-                            if (myErrors.Count == myErrorsBefore) iigno++;
+                            if (fileStack.Count == stackSizeBefore) openNonFileParens++;
                         } else if(line[errorStart] == ')') {
                             // A ')' first cancels a non-file parenthesis, then closes the
                             // innermost file. If neither is open, ignore is set, and a blank row
                             // is added after the process exits.
-                            if (iigno > 0) {
-                                iigno--;
-                            } else if (myErrors.Count > 0) {
-                                myErrors.RemoveAt(myErrors.Count - 1); 
+                            if (openNonFileParens > 0) {
+                                openNonFileParens--;
+                            } else if (fileStack.Count > 0) {
+                                fileStack.RemoveAt(fileStack.Count - 1); 
                             } else {
                                 ignore = true;
                             }
@@ -636,8 +636,8 @@ namespace Pridelix.MDI {
 
                     // '/' is turned into '\' so that JumpToLine can compare this name with the
                     // editor's file path.
-                    if (myErrors.Count > 0)
-                        eFile = myErrors[myErrors.Count - 1].Replace("/", "\\");
+                    if (fileStack.Count > 0)
+                        eFile = fileStack[fileStack.Count - 1].Replace("/", "\\");
                     else
                         eFile = "";
                 }
@@ -680,7 +680,7 @@ namespace Pridelix.MDI {
                         }
                         backupLine = envMessage;
                         eLine = envLine;
-                        Object result2 = this.Dispatcher.Invoke(
+                        this.Dispatcher.Invoke(
                             new MethodInvoker(loadWarningMessage), null);
                     }
                     envString = null;
@@ -722,7 +722,7 @@ namespace Pridelix.MDI {
 
                     badboxText = trueLine;
                     underfull = true;
-                    Object result3 = this.Dispatcher.Invoke(
+                    this.Dispatcher.Invoke(
                          new MethodInvoker(refreshAfterMessageList), null);
                 }
 
@@ -730,12 +730,12 @@ namespace Pridelix.MDI {
                 // Written row. runawayText is cleared only when findErrors starts.
                 if (ci.IndexOf(line, "Runaway argument?", CompareOptions.IgnoreCase) != -1) {
                     runawayText = line;
-                    Object result6 = this.Dispatcher.Invoke(
+                    this.Dispatcher.Invoke(
                        new MethodInvoker(loadErrorMessageWhenRunaway), null);
                 } else {
                     if (runawayText != null) {
                         runawayText = line;
-                        Object result7 = this.Dispatcher.Invoke(
+                        this.Dispatcher.Invoke(
                            new MethodInvoker(addErrorMessageWhenRunaway), null);
                     }
                 }
@@ -746,7 +746,7 @@ namespace Pridelix.MDI {
                     eFile = "Error";
                     errorLine = "";
                     errorText = line.Substring(2);
-                    Object result8 = this.Dispatcher.Invoke(
+                    this.Dispatcher.Invoke(
                         new MethodInvoker(loadErrorMessage), null);
                 }
 
@@ -756,7 +756,7 @@ namespace Pridelix.MDI {
                     if (line.IndexOf("l.") == -1) {
                         errorLine = "";
                         eText = "\n" + line;
-                        Object result11 = this.Dispatcher.Invoke(
+                        this.Dispatcher.Invoke(
                              new MethodInvoker(addErrorMessageWithLoadWhenRunaway), null);
                     }
                     preferNonEmptyErr = false;
@@ -779,7 +779,7 @@ namespace Pridelix.MDI {
                         if (errorText.Substring(errorText.Length - 1) == "\t")
                             errorText = errorText.Substring(0, errorText.Length - 1);
                         errorLine = "";
-                        Object result9 = this.Dispatcher.Invoke(
+                        this.Dispatcher.Invoke(
                             new MethodInvoker(loadErrorMessage), null);
                     }
                 }
@@ -787,7 +787,7 @@ namespace Pridelix.MDI {
                 if (line.IndexOf("LaTeX Font Warning: Some font shapes were not available") != -1) {
                     errorText = "LaTeX Font Warning: Some font shapes were not available";
                     errorLine = "";
-                    Object result10 = this.Dispatcher.Invoke(
+                    this.Dispatcher.Invoke(
                         new MethodInvoker(loadErrorMessage), null);
                 }
 
@@ -798,10 +798,10 @@ namespace Pridelix.MDI {
                     if (line.Substring(0, 2) == "l." && line.IndexOf(" ") != -1) {
                         underfull = true;
 
-                        int two = line.IndexOf(" ");
-                        errorLine = line.Substring(2, two - 2);
-                        eText = "\n" + line.Substring(two + 1);
-                        Object result12 = this.Dispatcher.Invoke(
+                        int space = line.IndexOf(" ");
+                        errorLine = line.Substring(2, space - 2);
+                        eText = "\n" + line.Substring(space + 1);
+                        this.Dispatcher.Invoke(
                              new MethodInvoker(addErrorMessageWithLoadWhenRunaway), null);
                     }
                 }
@@ -815,7 +815,7 @@ namespace Pridelix.MDI {
                     } else {
                         errorText = "";
                     }
-                    Object result14 = this.Dispatcher.Invoke(
+                    this.Dispatcher.Invoke(
                         new MethodInvoker(addErrorMessageWithLoadWhenRunaway), null);
                 }
 
@@ -829,11 +829,11 @@ namespace Pridelix.MDI {
             p.WaitForExit();
 
             if (ignore) {
-                Object result15 = this.Dispatcher.Invoke(
+                this.Dispatcher.Invoke(
                      new MethodInvoker(refreshAfterErrorList), null);
             }
 
-            myErrors = null;
+            fileStack = null;
         }
 
         /// <summary>
@@ -1233,7 +1233,7 @@ namespace Pridelix.MDI {
             while (main.fileNotOpenedYet)
                 Thread.Sleep(50);
 
-            Object result = this.Dispatcher.Invoke(
+            this.Dispatcher.Invoke(
                  new MethodInvoker(jumpToLine), null);
         }
 
