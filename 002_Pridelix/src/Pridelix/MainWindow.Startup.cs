@@ -509,7 +509,7 @@ namespace Pridelix
                 string tokenString = "tok" + s;
                 if (ressourceImg(tokenString) == null)
                 {
-                    tokenString = "ico" + SecondMarker.stringToHex(s);
+                    tokenString = "ico" + TextUtil.stringToHex(s);
                     if (ressourceImg(tokenString) == null)
                     {
                         continue;

@@ -538,7 +538,7 @@ namespace Pridelix
                 // it.
                 if (inSelection && !isFile) t = t.Substring(0, tb.SelectionStart + tb.SelectionLength);
                 if (start > t.Length) break;
-                m = global::Core.SecondMarker.FindMatch(t, s, start, matchCase, matchWholeWord, useRegex, false);
+                m = global::Core.TextUtil.FindMatch(t, s, start, matchCase, matchWholeWord, useRegex, false);
                 if (m == null)
                     break;
                 if (!m.Success)
@@ -602,7 +602,7 @@ namespace Pridelix
             // instead of finding the selected one again.
             int start = tb.SelectionStart + tb.SelectionLength;
 
-            Match found = global::Core.SecondMarker.FindMatch(tb.Text, s, start, matchCase, matchWholeWord, useRegex, wrapSearch);
+            Match found = global::Core.TextUtil.FindMatch(tb.Text, s, start, matchCase, matchWholeWord, useRegex, wrapSearch);
             if (found != null)
             {
                 if (found.Success)

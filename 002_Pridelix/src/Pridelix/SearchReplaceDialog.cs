@@ -321,7 +321,7 @@ namespace Pridelix
 
                 // Wenn Regex nicht gültig abbrechen
                 if (cbSearchTxtRegEx.Checked)
-                    if (!SecondMarker.IsValidRegex(combobox1SearchString.Text)) {
+                    if (!TextUtil.IsValidRegex(combobox1SearchString.Text)) {
                         return;
                     }
         		// The value stays 0 when the selected entry is none of the three texts below, for
@@ -373,7 +373,7 @@ namespace Pridelix
         {
             // Wenn Regex nicht gültig abbrechen
             if (cbReplaceRegEx.Checked)
-                if (!SecondMarker.IsValidRegex(mbreplacesearchString.Text))
+                if (!TextUtil.IsValidRegex(mbreplacesearchString.Text))
                 {
                     return;
                 }
@@ -410,7 +410,7 @@ namespace Pridelix
         {
             // Wenn Regex nicht gültig abbrechen
             if (cbReplaceRegEx.Checked)
-                if (!SecondMarker.IsValidRegex(mbreplacesearchString.Text))  {
+                if (!TextUtil.IsValidRegex(mbreplacesearchString.Text))  {
                     return;
                 }
 

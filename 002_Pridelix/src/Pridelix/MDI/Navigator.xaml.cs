@@ -1091,7 +1091,7 @@ namespace Pridelix.MDI
             // ItemType values of 100 and up are searched as BibTeX entries in a lower-cased copy
             // of the text. On a miss tagEnd keeps its old value, so callers must check the
             // returned offset first.
-            if ((int)t.Type >= 100)
+            if (t.Type >= ItemType.Article)
             {
                 string textTmp = parent.ActiveEditor.Text.ToLower();
                 result = textTmp.IndexOf('@'.ToString() + t.ToolTipType.ToLower() + '{' + t.Text.ToLower(), start);

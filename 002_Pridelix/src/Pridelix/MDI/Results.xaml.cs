@@ -94,7 +94,7 @@ namespace Pridelix.MDI
             int counted = 0;
             while (start <= content.Length)
             {
-                Match m = SecondMarker.FindMatch(content, text, start, matchCase, wholeWord, regex, false);
+                Match m = TextUtil.FindMatch(content, text, start, matchCase, wholeWord, regex, false);
                 if (m == null || !m.Success || m.Length == 0)
                     break;
                 for (; counted < m.Index; counted++)

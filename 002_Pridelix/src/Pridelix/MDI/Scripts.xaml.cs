@@ -233,7 +233,7 @@ namespace Pridelix.MDI
                     XmlWriter w0 = XmlWriter.Create(mem, settings);
                     saveScripts(w0);
                     lastUploadedContent = Encoding.UTF8.GetString(mem.ToArray());
-                    string lastDownloadedContent = FirstMarker.GetDocument("https://notebook.galronia.com/app/synchivereader.php", "email=" + Uri.EscapeDataString(About.getMd5Hash(email)) + "&type=scripts&content=" + Uri.EscapeDataString(SecondMarker.Compress(lastUploadedContent)));
+                    string lastDownloadedContent = FirstMarker.GetDocument("https://notebook.galronia.com/app/synchivereader.php", "email=" + Uri.EscapeDataString(About.getMd5Hash(email)) + "&type=scripts&content=" + Uri.EscapeDataString(TextUtil.Compress(lastUploadedContent)));
                 }
             }
             catch

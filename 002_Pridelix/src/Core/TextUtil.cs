@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 
 namespace Core
 {
-    internal static class SecondMarker
+    internal static class TextUtil
     {
         /// <summary>
         /// Finds the first match of pattern at or after start; with wrap, a miss searches again
